@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class OpenURL : MonoBehaviour
+{
+
+	public void OpenUrl(string url)
+    {
+        Application.OpenURL(url);
+    }
+}

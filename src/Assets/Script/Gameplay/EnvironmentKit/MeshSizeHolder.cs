@@ -1,0 +1,42 @@
+using System;
+using AdvancedInspector;
+using UnityEngine;
+using UnityEngine.Rendering;
+using Object = System.Object;
+
+namespace _WildCity.Data
+{
+    public class MeshSizeHolder : THUtils.ScriptableSingleton<MeshSizeHolder>
+    {
+        [Serializable]
+        private class SizeDIctionary : UDictionary<string, Map.Point> { }
+        [SerializeField]
+        private SizeDIctionary _sizeDictionary = new SizeDIctionary();
+
+        public Map.Point GetSize(Mesh mesh)
+        {
+            if (mesh == null)
+            {
+                return Map.Point.One;
+            }
+
+            if (_sizeDictionary.TryGetValue(mesh.name, out Map.Point size))
+            {
+                return size;
+            }
+            return Map.Point.One;
+        }
+
+        public void SetCustomSize(Mesh mesh, Map.Point size)
+        {
+            if (_sizeDictionary.ContainsKey(mesh.name))
+            {
+                _sizeDictionary[mesh.name] = size;
+            }
+            else
+            {
+                _sizeDictionary.Add(mesh.name, size);
+            }
+        }
+    }
+}

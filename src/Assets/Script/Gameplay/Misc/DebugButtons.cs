@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DebugButtons : MonoBehaviour {
+    void OnEnable() {
+        gameObject.SetActive(false);
+    }
+}

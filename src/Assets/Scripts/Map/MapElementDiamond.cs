@@ -1,0 +1,42 @@
+using DG.Tweening;
+using PathologicalGames;
+using MiveRix;
+using UnityEngine;
+
+namespace _WildCity.Map
+{
+    public class MapElementDiamond : MapElementCollectableBase
+    {
+        private Vector3? _animateFrom;
+
+        protected override void OnCollected()
+        {
+            Singleton<ScoreManager>.Instance.DiamondCollected();
+            Singleton<IngameParticleManager>.Instance.SpawnDiamondParticle(_worldPosition);
+        }
+
+        protected override void OnSpawn()
+        {
+            if (!_animateFrom.HasValue) return;
+
+            _spawned.transform.position = _animateFrom.Value;
+            var boxSpawnSettings = MiveRix.Singleton<CoinSpawner>.Instance;
+
+            ParticleSystem spawnedParticles =
+                PoolManager.Pools["Particles"].Spawn(boxSpawnSettings.BoxSpawnSettings.CoinFlyParticlePrefab, Vector3.zero, Quaternion.identity, _spawned.transform);
+            spawnedParticles.transform.localPosition = Vector3.zero;
+            spawnedParticles.Play();
+            _spawned.transform.DOJump(_worldPosition, boxSpawnSettings.BoxSpawnSettings.JumpHeight, boxSpawnSettings.BoxSpawnSettings.NumJumps, boxSpawnSettings.BoxSpawnSettings.Duration).SetEase(boxSpawnSettings.BoxSpawnSettings.EasingCurve).OnComplete(() =>
+            {
+                // despawn particles
+                spawnedParticles.transform.SetParent(PoolManager.Pools["Particles"].group);
+                spawnedParticles.Stop();
+            });
+        }
+
+        public void AnimateFrom(Vector3 from)
+        {
+            _animateFrom = from;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using _WildCity.Procedual.GameplayModules;
+
+namespace _WildCity.Procedual.Sections
+{
+    [CodeOnly]
+    public class ChillSection : RandomLengthSection
+    {
+        
+    }
+}

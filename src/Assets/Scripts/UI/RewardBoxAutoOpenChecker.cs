@@ -1,0 +1,18 @@
+using UnityEngine;
+using WildCity;
+using WildCity.Rewards;
+
+public class RewardBoxAutoOpenChecker : MonoBehaviour
+{
+	void Start()
+	{
+
+		if (RewardBoxesInventory.Instance.AutoOpenRewardBoxInMenu != null && !RewardBoxesInventory.Instance.AutoOpenRewardBoxInMenu.IsEmptyBox && !LevelSelectionMenu.WonLastLevel)
+			RewardBoxesInventory.Instance.OpenBox(RewardBoxesInventory.Instance.AutoOpenRewardBoxInMenu, true, -1, () =>
+			{
+				RewardBoxesInventory.Instance.AutoOpenRewardBoxInMenu = null;
+				RewardBoxesInventory.Instance.Save();
+			});
+
+	}
+}

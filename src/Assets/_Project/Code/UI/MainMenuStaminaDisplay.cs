@@ -1,0 +1,46 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class MainMenuStaminaDisplay : MonoBehaviour
+{
+    private GameObject _gameObject;
+
+    private void Awake()
+    {
+        _gameObject = transform.GetChild(0).gameObject;
+        PlayerInventory.SelectedanimalChanged += OnEnable;
+
+        if (!PlayerInventory.HasLoaded)
+        {
+            PlayerInventory.Loaded += OnEnable;
+        }
+    }
+
+    private void OnEnable()
+    {
+        StopAllCoroutines();
+
+        if (isActiveAndEnabled)
+        {
+            StartCoroutine(CheckStamina());
+        }
+    }
+
+    private IEnumerator CheckStamina()
+    {
+        while (true)
+        {
+            if (PlayerInventory.HasLoaded)
+            {
+                _gameObject.SetActive(PlayerInventory.SelectedAnimalInfo.StaminaCooldownFinishTime > DateTime.Now);
+            }
+            yield return new WaitForSeconds(1f);
+        }
+    }
+
+    public void OnDestroy()
+    {
+        PlayerInventory.SelectedanimalChanged -= OnEnable;
+    }
+}

@@ -1,0 +1,26 @@
+using _WildCity;
+using MiveRix;
+using Trollpants.CloudOnce;
+using UnityEngine;
+
+public class MenuManager : MonoBehaviour
+{
+    private void Awake()
+    {
+        ScriptableSingleton<MaterialSettings>.Instance.RefreshGlobalShaderKeywords();
+
+        if (PlayerInventory.HasLoaded)
+        {
+            Run();
+        }
+        else
+        {
+            PlayerInventory.Loaded += Run;
+        }
+    }
+
+    void Run()
+    {
+        LevelSelectionMenu.LevelNumber = CloudVariables.LevelReached + 1;
+    }
+}

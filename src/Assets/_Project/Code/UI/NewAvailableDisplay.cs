@@ -1,0 +1,51 @@
+using MiveRix;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NewAvailableDisplay : MonoBehaviour
+{
+    [SerializeField]
+    private Text _text;
+
+    void Start()
+    {
+        _text = GetComponentInChildren<Text>();
+        MainMenuController.Instance.SwitchToTab += InstanceOnSwitchToTab;
+
+        if (PlayerInventory.HasLoaded)
+        {
+            DoUpdate();
+        }
+        else
+        {
+            PlayerInventory.Loaded += DoUpdate;
+        }
+
+        PlayerInventory.NewItemAquired += PlayerInventoryOnNewItemAquired;
+    }
+
+    void PlayerInventoryOnNewItemAquired()
+    {
+        DoUpdate();
+    }
+
+    public void OnDestroy()
+    {
+        PlayerInventory.NewItemAquired -= PlayerInventoryOnNewItemAquired;
+    }
+
+    private void InstanceOnSwitchToTab(int index)
+    {
+        if (index == 1)
+        {
+            this.DelayExec(0.3f, () => DoUpdate());
+        }
+    }
+
+    void DoUpdate()
+    {
+        var combinedVal = PlayerInventory.GetNewAvailable();
+        _text.text = combinedVal.ToString();
+        gameObject.SetActive(combinedVal > 0 && TutorialManager.Instance.IsDone(TutorialManager.TutorialType.AnimalsUnlockComplete ));
+    }
+}

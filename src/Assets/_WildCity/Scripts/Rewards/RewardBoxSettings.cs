@@ -1,0 +1,27 @@
+using UnityEngine;
+using System.Linq;
+using AdvancedInspector;
+
+using THUtils;
+
+
+namespace _WildCity.Rewards
+{
+    using Google2u;
+
+    public class RewardBoxSettings : ScriptableSingleton<RewardBoxSettings>
+    {
+		[System.Serializable]
+        private class RewadBoxSpriteDictionary : UDictionary<GSBoxConfig.rowIds, Sprite> { }
+		[Inspect]
+        [SerializeField] private RewadBoxSpriteDictionary _rewardBoxSprites = new RewadBoxSpriteDictionary();
+
+
+        public Sprite GetRewardBoxSprite(GSBoxConfig.rowIds type)
+        {
+            return _rewardBoxSprites.ContainsKey(type) ? _rewardBoxSprites[type] : _rewardBoxSprites.Values.FirstOrDefault();
+        }
+
+
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using _WildCity.Map;
+using _WildCity.Procedual.GraphicsSections;
+using ProceduralToolkit;
+using UnityEngine;
+
+namespace _WildCity.Procedual.Sections
+{
+	public class ZooEscapeSection : Section
+	{
+        [SerializeField]
+        private Transform _gatePrefab;
+
+		#region Implements Section
+		
+		public override int Length
+		{
+			get
+			{
+				return 3;
+			}
+		}
+
+		#region Implements VisualSection
+
+		protected override void CreateSpecialVisuals()
+		{
+		    var okBiome = CurrentCurve.Biome.LevelendSection;
+		    if (okBiome != null)
+		    {
+		        var graphicsSection = okBiome.GraphicsSection;
+		        EnviormentGraphicsPlacer.PlaceGraphics(graphicsSection, SectionStartPosition, CurrentCurve, true, _genericGraphicsLayout);
+		    }
+
+			for (int i = 0; i < Length + 10; ++i)
+			{
+				SectionMapGenerator.RegisterHorizontalLane(LogicalStartPosition + i, i >= Length);
+			}
+
+			SpecialVisuals.PlaceLevelFillingTile(
+				LogicalStartPosition + Length,
+				CurrentCurve,
+				25,
+                CurrentCurve.Biome.DefaultGroundMesh);
+			AddGraphicsElement(new Point(0, 0), _gatePrefab, Direction.D0);
+        }
+		#endregion
+
+		internal protected override void OnCreateSection()
+		{
+		}
+		#endregion
+
+		#region Implements Section
+
+		protected override void FillGameplayLayout()
+		{
+			base.FillGameplayLayout();
+
+			for (int x = 0; x < 2; ++x)
+			{
+				TriggerBlogger triggerBlogger = new TriggerBlogger(DestroyGate);
+				AddGameplayElement(new Point(-x, 1), triggerBlogger, true, true);
+			}
+		}
+
+		private void DestroyGate()
+		{
+            if (ZooGateMesh.Instance)
+                ZooGateMesh.Instance.OpenGate();
+		}
+		#endregion
+
+		#region Nested classes
+
+		private class TriggerBlogger : MapElementBlocker
+		{
+			private readonly Action _onDestroy;
+
+			public TriggerBlogger(Action onDestroy) : base(GraphicsSections.BiomeType.Zoo, true, false, null, false)
+			{
+				_onDestroy = onDestroy;
+			}
+
+			public override bool CollisionObjectEntered(ICollisionObject other)
+			{
+				if (_onDestroy != null)
+				{
+					_onDestroy();
+				}
+				return base.CollisionObjectEntered(other);
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using _WildCity.Enemies.Spawn;
+
+public class MovingSpawnGroup : SpawnGroup
+{
+    
+}

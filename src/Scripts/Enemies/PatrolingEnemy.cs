@@ -1,0 +1,22 @@
+using UnityEngine;
+
+using _WildCity.Map;
+using _WildCity.Map.Section;
+using _WildCity.Effects;
+
+namespace _WildCity.Enemies
+{
+    public abstract class PatrolingEnemy<T> : MovingEnemyBase where T : EnemyParameters
+    {
+        protected T _parameters;
+
+        public void SetParameters(T parameters)
+        {
+            _parameters = parameters;
+        }
+    }
+
+    public class EnemyParameters
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine.UI;
+
+namespace _WildCity.Scripts.UI
+{
+	public class NonDrawingGraphic : Graphic
+	{
+		public override void SetMaterialDirty()
+		{
+		}
+
+		public override void SetVerticesDirty()
+		{
+		}
+
+		protected override void OnPopulateMesh(VertexHelper vh)
+		{
+			vh.Clear();
+		}
+	}
+}

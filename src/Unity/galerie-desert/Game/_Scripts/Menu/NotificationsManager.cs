@@ -1,0 +1,88 @@
+using PathologicalGames;
+using THUtils;
+using SmartLocalization;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NotificationsManager : Singleton<NotificationsManager>
+{
+	[SerializeField]
+	private Animator _textAnimator;
+
+	private Animator _activeAnimator;
+
+	private int _index;
+
+	[SerializeField]
+	private float _showAnimLength = 0.3f;
+
+	[SerializeField]
+	private float _hideAnimLength = 0.3f;
+
+	private void Start()
+	{
+		_textAnimator.gameObject.SetActive(value: false);
+	}
+
+	public void Hide(bool instant)
+	{
+		if (_activeAnimator != null)
+		{
+			Animator activeAnimator = _activeAnimator;
+			_activeAnimator.SetBool("show", value: false);
+			if (instant)
+			{
+				PoolManager.Pools["Objects"].Despawn(activeAnimator.transform);
+			}
+			else
+			{
+				this.DelayExec(_hideAnimLength, delegate
+				{
+					PoolManager.Pools["Objects"].Despawn(activeAnimator.transform);
+				}, false, true);
+			}
+			_activeAnimator = null;
+		}
+	}
+
+	public void Show(string key)
+	{
+		if (_activeAnimator != null)
+		{
+			_activeAnimator.SetBool("show", value: false);
+			Animator activeAnimator = _activeAnimator;
+			this.DelayExec(_hideAnimLength, delegate
+			{
+				PoolManager.Pools["Objects"].Despawn(activeAnimator.transform);
+			}, false, true);
+		}
+		_textAnimator.gameObject.SetActive(value: true);
+		Transform transform = PoolManager.Pools["Objects"].Spawn(_textAnimator.gameObject, base.transform);
+		_textAnimator.gameObject.SetActive(value: false);
+		transform.localScale = Vector3.one;
+		transform.localPosition = Vector3.zero;
+		Animator component = transform.GetComponent<Animator>();
+		string textValue = LanguageManager.Instance.GetTextValue(key);
+		component.GetComponentInChildren<Text>().text = textValue;
+		float num = (float)textValue.Length * 0.1f + _showAnimLength;
+		component.SetBool("show", value: true);
+		_activeAnimator = component;
+		int currentIndex = _index;
+		component.SetInteger("index", _index++);
+		this.DelayExec(num, delegate
+		{
+			if (!(_activeAnimator == null) && _activeAnimator.GetInteger("index") == currentIndex)
+			{
+				component.SetBool("show", value: false);
+				this.DelayExec(_hideAnimLength, delegate
+				{
+					if (_activeAnimator != null && _activeAnimator.GetInteger("index") == currentIndex)
+					{
+						_activeAnimator = null;
+						PoolManager.Pools["Objects"].Despawn(transform);
+					}
+				}, false, true);
+			}
+		}, false, true);
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace _WildCity.Procedual
+{
+    public class CodeOnlyAttribute : Attribute
+    {
+        public CodeOnlyAttribute()
+        {
+        }
+    }
+}
