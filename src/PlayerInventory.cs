@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _WildCity.AnimalsControl;
+using _WildCity;
 using _WildCity.Data;
 using _WildCity.Rewards;
+using _WildCity.Scripts.UI.ButtonControllers;
 using GameAnalyticsSDK;
 using Google2u;
 using SIS;

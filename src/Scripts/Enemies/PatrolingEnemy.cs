@@ -1,8 +1,8 @@
 using UnityEngine;
 
 using _WildCity.Map;
-using _WildCity.Map.Section;
-using _WildCity.Effects;
+using _WildCity.Procedual;
+using THUtils;
 
 namespace _WildCity.Enemies
 {

@@ -2,9 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using _WildCity.Enemies.Pathfinding;
+using _WildCity.Map;
 using DG.Tweening;
-using _WildCity.Effects;
+using THUtils;
 
 namespace _WildCity.Enemies
 {

@@ -8,7 +8,7 @@ namespace _WildCity.Procedual
     {
         public Dictionary<int, List<GraphicsPlacementHolder>> _map = new Dictionary<int, List<GraphicsPlacementHolder>>();
 
-        public void AddMesh(Map.Point point, Curve curve, Mesh mesh, Map.Point size, Vector3 scale, Vector3 placementOffset, int rotation, bool castShadow)
+        public void AddMesh(Map.Point point, Curve curve, Mesh mesh, Map.Point size, Vector3 scale, Vector3 placementOffset, int rotation, bool castShadow = false)
         {
             if (mesh == null)
             {
@@ -27,6 +27,11 @@ namespace _WildCity.Procedual
             holder.PlacementOffset = placementOffset;
 
             _map[logicalPos].Add(holder);
+        }
+
+        public void AddPrefab(Map.Point point, Curve curve, Transform prefab, Map.Point size)
+        {
+            AddPrefab(point, curve, prefab, size, Vector3.one, Vector3.zero, 0, true);
         }
 
         public void AddPrefab(Map.Point point, Curve curve, Transform prefab, Map.Point size, Vector3 scale, Vector3 placementOffset, int rotation, bool castShadow)

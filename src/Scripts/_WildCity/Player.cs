@@ -707,7 +707,7 @@ namespace _WildCity
 			for (int i = 0; i < line.Count; i++)
 			{
 				if (MapManager.Instance.IsWalkable(line[i]))
-					MapManager.Instance.AddElement(new MapElementBlocker(type: BiomeType.City, vertically: true), line[i], logicalPos);
+					MapManager.Instance.AddElement(new MapElementBlocker(biomeType: BiomeType.City, isSidewalk: true), line[i], logicalPos);
 			}
 		}
 

@@ -43,7 +43,7 @@ namespace _WildCity.Procedual.GameplayModules
 		protected abstract bool SpawnAlsoOnSidewalk { get; }
 		protected abstract bool IsAfterCurve { get; }
 
-		public override void Generate( Sections.Gameplay.ISectionPlacement sectionPlacement )
+		public override void Generate( ISectionPlacement sectionPlacement )
 		{
 			List<int> xPositions = GetPossibleXPositions( sectionPlacement );
 
@@ -137,7 +137,7 @@ namespace _WildCity.Procedual.GameplayModules
 			}
 		}
 
-		protected virtual List<int> GetPossibleXPositions( Sections.Gameplay.ISectionPlacement sectionPlacement )
+		protected virtual List<int> GetPossibleXPositions( ISectionPlacement sectionPlacement )
 		{
 			List<int> xPositions;
 			if ( SpawnAlsoOnSidewalk )
@@ -151,6 +151,6 @@ namespace _WildCity.Procedual.GameplayModules
 			return xPositions;
 		}
 
-		protected abstract void AddSpawn( Map.Point point, SpawnFromVertical spawnFrom, Sections.Gameplay.ISectionPlacement sectionPlacement );
+		protected abstract void AddSpawn( Map.Point point, SpawnFromVertical spawnFrom, ISectionPlacement sectionPlacement );
 	}
 }

@@ -17,7 +17,7 @@ namespace _WildCity.Procedual
             _layout = layout;
         }
 
-        public static void SpawnCrossingStreet(Point position, ISectionPlacement sectionPlacement, int length)
+        public static void SpawnCrossingStreet(Point position, ISectionPlacement sectionPlacement, int length = 1)
         {
             for (int i = 0; i < length; i++)
             {

@@ -3,7 +3,7 @@ using AdvancedInspector;
 using System.Collections.Generic;
 using MiveRix;
 using UnityEngine;
-using _WildCity.Enemies.Snake;
+using SnakeParameters = _WildCity.Enemies.Snake.SnakeParameters;
 using _WildCity.Enemies.Spawn;
 using _WildCity.Map;
 using ProceduralToolkit;

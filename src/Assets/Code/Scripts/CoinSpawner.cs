@@ -189,7 +189,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
         Point start = MapManager.GetMapPos(transformWhere);
 
         int logicalPosition = THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(start);
-        List<Tuple<Point, SectionDirection>> availablePoints = new List<Tuple<Point, SectionDirection>>();
+        List<Unitilities.Tuples.Tuple<Point, SectionDirection>> availablePoints = new List<Unitilities.Tuples.Tuple<Point, SectionDirection>>();
         CoinSpawner spawner = THUtils.Singleton<CoinSpawner>.Instance;
 
         THUtils.Singleton<AudioManager>.Instance.PlayEffect(spawner.CoinCollectSound, -1);
@@ -216,7 +216,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
                 Point p = section.GetWorldPosition(rel);
                 if (THUtils.Singleton<MapManager>.Instance.IsFree(p))
                 {
-                    availablePoints.Add(new Tuple<Point, SectionDirection>(p, section.SectionDirection));
+                    availablePoints.Add(new Unitilities.Tuples.Tuple<Point, SectionDirection>(p, section.SectionDirection));
                 }
             }
         }
@@ -227,7 +227,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
         bool spawnedDiamond = false;
         while (countToSpawn > 0 && count < 100 && availablePoints.Count > 0)
         {
-            Tuple<Point, SectionDirection> point = ProceduralToolkit.RandomE.GetRandom(availablePoints);
+            Unitilities.Tuples.Tuple<Point, SectionDirection> point = ProceduralToolkit.RandomE.GetRandom(availablePoints);
             countToSpawn--;
             count = 0;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
-using WildCity;
-using WildCity.Rewards;
+using _WildCity;
+using _WildCity.Rewards;
 
 public class RewardBoxAutoOpenChecker : MonoBehaviour
 {

@@ -6,7 +6,7 @@ using THUtils;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
-using WildCity.Rewards;
+using _WildCity.Rewards;
 
 public class RewardBoxPopup : Singleton<RewardBoxPopup>
 {
@@ -56,7 +56,7 @@ public class RewardBoxPopup : Singleton<RewardBoxPopup>
 		Hide();
 	}
 
-	public void Show(RewardBox box, int index, string productId, bool showTime = true, bool showUnlock = false)
+	public void Show(RewardBox box, int index = -1, string productId = null, bool showTime = true, bool showUnlock = false)
 	{
 		_productId = productId;
 		_index = index;

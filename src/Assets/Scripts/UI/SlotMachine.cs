@@ -10,7 +10,7 @@ using THUtils;
 using Trollpants.CloudOnce;
 using UnityEngine;
 using UnityEngine.UI;
-using WildCity.Rewards;
+using _WildCity.Rewards;
 
 public class SlotMachine : Singleton<SlotMachine>
 {

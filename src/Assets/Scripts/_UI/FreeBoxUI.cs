@@ -36,7 +36,7 @@ public class FreeBoxUI : Singleton<FreeBoxUI>
 	private void OnButtonClick()
 	{
 		_highlight.SetActive(false);
-		RewardBoxesInventory.Instance.OpenBox(RewardBoxFactory.CreateGenericRewardBox(Google2u.GSBoxConfig.rowIds.Free.ToString(), onlyMinValue: true), isNew: true);
+		RewardBoxesInventory.Instance.OpenBox(RewardBoxFactory.CreateGenericRewardBox(Google2u.GSBoxConfig.rowIds.Free.ToString(), onlyMinValue: true), forceOpen: true);
 		CloudVariables.FreeBoxAvailable = DateTime.Now.AddMinutes(GSTimingConfig.Instance.GetRow(GSTimingConfig.rowIds.FreeBoxTime)._TimeInMinutes);
 
 		CloudManager.Instance.Save();
@@ -56,7 +56,7 @@ public class FreeBoxUI : Singleton<FreeBoxUI>
 				_openText.gameObject.SetActive(false);
 				_button.interactable = false;
 				_timeRemainingText.text = CloudVariables.FreeBoxAvailable.Subtract(DateTime.Now).ToReadable(true,
-					seconds: true);
+					showZeroValues: true);
 			}
 			else
 			{
@@ -72,7 +72,7 @@ public class FreeBoxUI : Singleton<FreeBoxUI>
 	}
 
 	public void CreateBox() {
-		RewardBoxesInventory.Instance.OpenBox(RewardBoxFactory.CreateGenericRewardBox(Google2u.GSBoxConfig.rowIds.Free.ToString(), onlyMinValue: true), isNew: true);
+		RewardBoxesInventory.Instance.OpenBox(RewardBoxFactory.CreateGenericRewardBox(Google2u.GSBoxConfig.rowIds.Free.ToString(), onlyMinValue: true), forceOpen: true);
 		CloudManager.Instance.Save();
 	}
 

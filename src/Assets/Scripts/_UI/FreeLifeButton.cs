@@ -1,6 +1,6 @@
 using System;
 using Trollpants.CloudOnce;
-using WildCity;
+using _WildCity;
 using THUtils;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,7 +42,7 @@ public class FreeLifeButton : MonoBehaviour
 				_activeParent.SetActive(false);
 				_button.interactable = false;
 				_timeRemainingText.text = CloudVariables.FreeLifesAvailable.Subtract(DateTime.Now).ToReadable(true,
-					seconds: true);
+					showZeroValues: true);
 			}
 			else
 			{

@@ -140,7 +140,7 @@ public class LevelSelectionButton : MonoBehaviour
 	{
 		LevelSelectionMenu.LevelNumber = LevelNumber;
 		SetHighlight(true);
-		MainMenuController.Instance.GoToTab(2,animate:false);
+		MainMenuController.Instance.GoToTab(2,instantMove:true);
 	}
 
 	public void Enable()

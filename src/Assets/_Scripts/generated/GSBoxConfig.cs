@@ -22,6 +22,7 @@ namespace Google2u
 			Slotmachine_3,
 			Slotmachine_4,
 			Slotmachine_5,
+			None,
 		}
 		private class NestedGSBoxConfig
 		{

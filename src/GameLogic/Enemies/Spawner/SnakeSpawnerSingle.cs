@@ -1,5 +1,5 @@
 using _WildCity.Map;
-using Snake;
+using SnakeParameters = _WildCity.Enemies.Snake.SnakeParameters;
 using UnityEngine;
 
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using _WildCity.Map;
-using _WildCity.Map.Section;
+using _WildCity.Procedual;
 
 namespace _WildCity.Enemies.Spawn
 {

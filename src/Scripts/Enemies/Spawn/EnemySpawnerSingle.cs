@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using _WildCity.Map;
-using _WildCity.Map.Section;
+using _WildCity.Procedual;
 
 namespace _WildCity.Enemies.Spawn
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using _WildCity.Data;
-using _WildCity.Map.Animals;
+using _WildCity;
 using Google2u;
 using THUtils.Scripts;
 using THUtils;

@@ -1,6 +1,6 @@
 using THUtils;
 using _WildCity.Data;
-using _WildCity.Map.Animals;
+using _WildCity;
 using UnityEngine;
 
 namespace _WildCity.PowerUp

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using _WildCity.Enemies;
 using _WildCity.Enemies.Spawn;
-using _WildCity.Map.Animals;
+using _WildCity;
 using THUtils;
 using AdvancedInspector;
 using UnityEngine;

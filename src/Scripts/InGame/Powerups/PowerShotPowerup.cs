@@ -5,7 +5,7 @@ using THUtils;
 using _WildCity.Enemies;
 using _WildCity.Enemies.Spawn;
 using _WildCity.Map;
-using _WildCity.Map.Animals;
+using _WildCity;
 using _WildCity.Procedual;
 using AdvancedInspector;
 using UnityEngine;

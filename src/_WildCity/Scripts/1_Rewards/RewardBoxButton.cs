@@ -81,7 +81,7 @@ namespace _WildCity.Rewards
 
                 case RewardButtonState.Closed_OtherUnlocking:
                 case RewardButtonState.DuringUnlock:
-                    if (rewardBox.BoxType == RewardBoxType.tutorial)
+                    if (rewardBox.BoxType == Google2u.GSBoxConfig.rowIds.Tutorial)
                         return;
 
                     RewardBoxPopup.Instance.Show(rewardBox, _index, null, true, false);

@@ -19,7 +19,7 @@ namespace _WildCity.Enemies
                 }
                 else
                 {
-                    MapManager.Instance.AddElement(new MapElementBlocker(GraphicsSections.BiomeType.City, false, false, null, false), cph.CurrentPosition, 0);
+                    MapManager.Instance.AddElement(new MapElementBlocker(Procedual.GraphicsSections.BiomeType.City, false, false, null, false), cph.CurrentPosition, 0);
                 }
             }
         }

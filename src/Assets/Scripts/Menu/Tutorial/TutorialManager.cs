@@ -1150,13 +1150,13 @@ public class TutorialManager : Singleton<TutorialManager>
 
     #endregion
 
-    public void SetDone(TutorialType tutorialType, bool checkAgain = true)
+    public void SetDone(TutorialType tutorialType, bool checkAgain = true, bool saveChanges = true)
     {
         if (!_loaded)
         {
             this.DelayUntil(() => _loaded, () =>
             {
-                SetDone(tutorialType, checkAgain);
+                SetDone(tutorialType, checkAgain, saveChanges);
             });
             return;
         }
@@ -1164,7 +1164,7 @@ public class TutorialManager : Singleton<TutorialManager>
         if (!_settings.TutorialsDone.Contains(tutorialType))
         {
             _settings.TutorialsDone.Add(tutorialType);
-            Save();
+            if (saveChanges) Save();
 
             if (checkAgain)
                 CheckTutorialProgress();

@@ -35,7 +35,7 @@ namespace _WildCity.Procedual
             if (powerupTutorialSection != null && parameters.LevelNumber > 0)
             {
                 sectionParams.LogicalPosition -= startSection.Length;
-                sectionParams.WorldPosition = CurveMap.Instance.Curves[0].GetWorldPosition(sectionParams.LogicalPosition);
+                sectionParams.WorldPosition = (Map.Point)CurveMap.Instance.Curves[0].GetWorldPosition(sectionParams.LogicalPosition);
             }
 
             sectionmap.AddSection(startSection);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using THUtils;
 using _WildCity.Map;
 using _WildCity.Procedual.GameplayModules;
 using UnityEngine;

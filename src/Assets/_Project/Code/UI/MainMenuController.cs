@@ -8,6 +8,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityQuery;
+using _WildCity.Scripts.UI.ButtonControllers;
 
 public class MainMenuController : Singleton<MainMenuController>
 {

@@ -10,7 +10,7 @@ namespace _WildCity.Rewards
 {
     public class RewardBoxFactory
     {
-        public static RewardBox CreateGenericRewardBox(string boxType, int overrideUnlockTime = 0, bool obeyLevelRestrictions = true)
+        public static RewardBox CreateGenericRewardBox(string boxType, int overrideUnlockTime = 0, bool obeyLevelRestrictions = true, bool onlyMinValue = false)
         {
             var boxDefenition = Google2u.GSBoxConfig.Instance.GetRow(boxType);
             if (boxDefenition == null)
@@ -20,8 +20,8 @@ namespace _WildCity.Rewards
                 boxDefenition = Google2u.GSBoxConfig.Instance.Rows[0];
             }
 
-            var lifes = CalculateAmount(boxDefenition._LifesMin, boxDefenition._LifesMax);
-            var coins = CalculateAmount(boxDefenition._CoinsMin, boxDefenition._CoinsMax);
+            var lifes = CalculateAmount(boxDefenition._LifesMin, onlyMinValue ? boxDefenition._LifesMin : boxDefenition._LifesMax);
+            var coins = CalculateAmount(boxDefenition._CoinsMin, onlyMinValue ? boxDefenition._CoinsMin : boxDefenition._CoinsMax);
             var openTime = boxDefenition._OpenTimeSeconds;
             if (overrideUnlockTime > 0)
                 openTime = overrideUnlockTime;

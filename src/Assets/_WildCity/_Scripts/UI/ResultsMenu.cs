@@ -68,7 +68,7 @@ public class ResultsMenu : MenuBase<ResultsMenu>
     private Button _rewardBoxButton;
     private EventSystem _eventSystem;
     private bool _doubleCoinsAnim;
-    public void Show(bool hasFinishedLevel, int coinCount, int diamondCount, bool doDelay)
+    public void Show(bool hasFinishedLevel, int coinCount, int diamondCount, bool doDelay = true)
     {        
         if (_rewardBoxButton == null)
         {

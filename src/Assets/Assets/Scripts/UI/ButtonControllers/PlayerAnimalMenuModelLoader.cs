@@ -1,3 +1,4 @@
+using THUtils;
 using UnityEngine;
 
 public class PlayerAnimalMenuModelLoader : MonoBehaviour

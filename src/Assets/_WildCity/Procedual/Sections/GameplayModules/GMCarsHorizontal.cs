@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AdvancedInspector;
+using ProceduralToolkit;
 using THUtils;
 using UnityEngine;
 using _WildCity.Enemies.Spawn;

@@ -6,7 +6,7 @@ using ProceduralToolkit;
 using THUtils;
 using UnityEngine;
 using _WildCity.Enemies;
-using _WildCity.Enemies.Crab;
+using CrabParameters = _WildCity.Enemies.Crab.CrabParameters;
 using _WildCity.Enemies.Spawn;
 using _WildCity.Map;
 using Object = UnityEngine.Object;

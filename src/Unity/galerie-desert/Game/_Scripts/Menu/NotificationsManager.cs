@@ -24,7 +24,7 @@ public class NotificationsManager : Singleton<NotificationsManager>
 		_textAnimator.gameObject.SetActive(value: false);
 	}
 
-	public void Hide(bool instant)
+	public void Hide(bool instant = false)
 	{
 		if (_activeAnimator != null)
 		{

@@ -13,6 +13,7 @@ using UnityEngine.UI;
 using _WildCity.Map;
 using _WildCity.Procedual;
 using _WildCity.Rewards;
+using _WildCity.Scripts.UI.ButtonControllers;
 
 public class StartGameButton : Singleton<StartGameButton>
 {
@@ -87,7 +88,7 @@ public class StartGameButton : Singleton<StartGameButton>
 				PlayerPrefs.SetString("pan_4", DateTime.Now.ToString("o"));
 				PlayAnywayPopup.Instance.Show(LanguageManager.Instance.GetTextValue("Menu.Popup.PlayAnyway.BuyChestPossible"), delegate
 				{
-					MainMenuController.Instance.GoToTab(0, immediate: false);
+					MainMenuController.Instance.GoToTab(0, instantMove: false);
 					this.DelayExec(0.1f, delegate
 					{
 						ShopScroller.Instance.ScrollToBoxes();

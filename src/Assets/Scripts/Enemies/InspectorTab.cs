@@ -1,0 +1,8 @@
+namespace _WildCity.Enemies
+{
+    public enum InspectorTab
+    {
+        Generic,
+        Collision
+    }
+}

@@ -1,0 +1,108 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Google2u;
+
+namespace Google2u
+{
+	public sealed class GSAchievementConfig : IGoogle2uDB
+	{
+		public enum rowIds
+		{
+			EscapeTheZoo,
+			ReachTheCity,
+			ReachThePark,
+		}
+		private class NestedGSAchievementConfig
+		{
+			static NestedGSAchievementConfig () { }
+			internal static readonly GSAchievementConfig instance = new GSAchievementConfig ();
+		}
+		
+		public string[] rowNames = {
+			"EscapeTheZoo",
+			"ReachTheCity",
+			"ReachThePark",
+		};
+		
+		public List<GSAchievementConfigRow> Rows = new List<GSAchievementConfigRow>();
+		
+		private GSAchievementConfig()
+		{
+			Rows.Add ( new GSAchievementConfigRow("EscapeTheZoo", "100" ) );
+			Rows.Add ( new GSAchievementConfigRow("ReachTheCity", "250" ) );
+			Rows.Add ( new GSAchievementConfigRow("ReachThePark", "500" ) );
+		}
+
+		public static GSAchievementConfig Instance
+		{
+			get
+			{
+				return NestedGSAchievementConfig.instance;
+			}
+		}
+		
+		public IGoogle2uRow GetGenRow ( string in_RowString )
+		{
+			IGoogle2uRow retVal = null;
+			try
+			{
+				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
+			}
+			catch ( ArgumentException e)
+			{
+				retVal = null;
+				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
+			}
+			
+			return retVal;
+		}
+		
+		public IGoogle2uRow GetGenRow ( rowIds in_RowID )
+		{
+			IGoogle2uRow retVal = null;
+			try
+			{
+				retVal = Rows[ (int)in_RowID ];
+			}
+			catch ( KeyNotFoundException e )
+			{
+				Debug.LogError(in_RowID + " not found: " + e.Message);
+			}
+			
+			return retVal;
+		}
+		
+		public GSAchievementConfigRow GetRow ( rowIds in_RowID )
+		{
+			GSAchievementConfigRow retVal = null;
+			try
+			{
+				retVal = Rows[ (int)in_RowID ];
+			}
+			catch ( KeyNotFoundException e )
+			{
+				Debug.LogError(in_RowID + " not found: " + e.Message);
+			}
+			
+			return retVal;
+		}
+		
+		public GSAchievementConfigRow GetRow ( string in_RowString )
+		{
+			GSAchievementConfigRow retVal = null;
+			try
+			{
+				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
+			}
+			catch ( ArgumentException e)
+			{
+				retVal = null;
+				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
+			}
+			
+			return retVal;
+		}
+		
+	}
+}

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Globalization;
+using System;
+
+namespace Google2u
+{
+	[System.Serializable]
+	public class GSLevelUpConfigRow : IGoogle2uRow
+	{
+		public int Length { get { return 2; } }
+		public string this[ int i ] { get { return GetStringDataByIndex( i ); } }
+		
+		public string GetStringDataByIndex( int index ) 
+		{ 
+			string returnVal = string.Empty;
+			
+		    switch( index )
+		    {
+		    	case 0:
+					returnVal = _CardsRequired.ToString();
+					break;
+		    	case 1:
+					returnVal = _Cost.ToString();
+					break;
+		    }
+			
+			return returnVal;
+		}
+			
+		public string GetStringData( string colID ) 
+		{ 
+			string returnVal = string.Empty;
+			
+		    switch( colID )
+		    {
+		    	case "CardsRequired":
+					returnVal = _CardsRequired.ToString();
+					break;
+		    	case "Cost":
+					returnVal = _Cost.ToString();
+					break;
+		    }
+			
+			return returnVal;
+		}
+
+		public List<int> _CardsRequired = new List<int>();
+		public List<int> _Cost = new List<int>();
+		
+		public GSLevelUpConfigRow (		
+ string __LevelUp
+,
+ string __CardsRequired
+,
+ string __Cost
+		) {
+
+			int TempParsedInt = 0;	
+
+			string[] tempArray = __CardsRequired.Split( ",".ToCharArray() , StringSplitOptions.RemoveEmptyEntries );
+			for( int i = 0; i < tempArray.Length; i++ ) {
+				if( int.TryParse(tempArray[i],  NumberStyles.Any, CultureInfo.InvariantCulture, out TempParsedInt ) ) {
+					_CardsRequired.Add( TempParsedInt );
+				}
+				else
+				{
+					_CardsRequired.Add( 0 );
+					Debug.LogError( "Failed To Convert _CardsRequired string: " + tempArray[i] + " to int" );
+				}
+			}
+
+			tempArray = __Cost.Split( ",".ToCharArray() , StringSplitOptions.RemoveEmptyEntries );
+			for( int i = 0; i < tempArray.Length; i++ ) {
+				if( int.TryParse(tempArray[i],  NumberStyles.Any, CultureInfo.InvariantCulture, out TempParsedInt ) ) {
+					_Cost.Add( TempParsedInt );
+				}
+				else
+				{
+					_Cost.Add( 0 );
+					Debug.LogError( "Failed To Convert _Cost string: " + tempArray[i] + " to int" );
+				}
+			}
+		}
+
+		public override string ToString() {
+			string returnString = string.Empty;
+			returnString += "{CardsRequired : " + _CardsRequired.ToString() + "} ";
+			returnString += "{Cost : " + _Cost.ToString() + "} ";
+			return returnString;
+		}
+	}
+}

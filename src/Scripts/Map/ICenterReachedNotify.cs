@@ -1,0 +1,7 @@
+namespace _WildCity.Map
+{
+    public interface ICenterReachedNotify
+    {
+        void ObjectCenterReached(Point point);
+    }
+}

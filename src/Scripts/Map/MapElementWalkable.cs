@@ -1,0 +1,13 @@
+namespace _WildCity.Map
+{
+    public class MapElementWalkable : MapElement
+    {
+        public override bool IsWalkable
+        {
+            get
+            {
+                return true;
+            }
+        }
+    }
+}

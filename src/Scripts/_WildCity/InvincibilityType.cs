@@ -1,0 +1,8 @@
+namespace _WildCity.Map
+{
+	public enum InvincibilityType
+	{
+		Powerup,
+		Respawn
+	}
+}

@@ -1,0 +1,9 @@
+namespace _WildCity.Procedual.GraphicsSections
+{
+	public enum BiomeType
+	{
+		City,
+		Park,
+		Zoo
+	}
+}

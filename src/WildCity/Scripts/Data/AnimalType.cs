@@ -1,0 +1,9 @@
+namespace _WildCity.Data
+{
+	public enum AnimalType
+	{
+		Tiger = 0,
+		Panda = 1,
+		Penguin = 2,
+	}
+}

@@ -1,0 +1,10 @@
+namespace _WildCity.Data
+{
+	public enum Rareness
+	{
+		Normal,
+		Rare,
+		Epic,
+		Legendary,
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.AsyncOperation: a scene load in progress; yielding it waits until it is done.
+namespace UnityEngine
+{
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+
+		public float progress => isDone ? 1f : 0f;
+	}
+}
