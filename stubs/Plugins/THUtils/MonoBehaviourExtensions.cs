@@ -17,7 +17,7 @@ namespace THUtils
 			behaviour.StartCoroutine(Delayed(behaviour, delay, action, autoAdapt, autoStop));
 		}
 
-		/// <summary>The same delayed call, for the scene changes the game makes from its long-lived managers.</summary>
+		/// <summary>The same delayed call as DelayExec; the game makes it on its long-lived managers around scene loads.</summary>
 		public static void DelayExecSpecial(this MonoBehaviour behaviour, float delay, Action action, bool autoAdapt = true)
 		{
 			behaviour.DelayExec(delay, action, autoAdapt);

@@ -11,6 +11,7 @@ namespace _WildCity.Procedual.Sections.Gameplay
     [Serializable]
     public class GMBlockersTimed : GameplayModule<GMBlockersTimed.ParametersBlockersTimes>
     {
+        [Serializable]
         public class ParametersBlockersTimes : Parameters
         {
             [RangeValue(0, 20)] public RangeFloat SafeTime = new RangeFloat(1, 5);

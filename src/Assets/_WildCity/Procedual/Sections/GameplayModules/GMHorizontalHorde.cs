@@ -7,21 +7,17 @@ using _WildCity.Map;
 namespace _WildCity.Procedual.Sections.Gameplay
 {
     /// <summary>
-    /// A stampede: hordes that run across the street side by side, one horde for every block of lanes of the section.
+    /// A stampede: one horde that runs across the whole section, a lane on every line.
     /// SpawnAmount is the number of animals running one behind the other in a lane.
     /// </summary>
     [Serializable]
     public class GMHorizontalHorde : GMHorizontalEnemies
     {
-        [SerializeField] private int _lanes = 2;
         [SerializeField] private MovingEnemyBase _audioPrefab;
 
         public override void Generate(ISectionPlacement sectionPlacement)
         {
-            for (int line = 0; line + _lanes <= sectionPlacement.Length; line += _lanes)
-            {
-                PlaceSpawner(line, sectionPlacement);
-            }
+            PlaceSpawner(0, sectionPlacement);
         }
 
         protected override MapElement CreateSpawner(float spawnDirection, SpawnFrom spawnFrom, ISectionPlacement sectionPlacement)
@@ -30,7 +26,7 @@ namespace _WildCity.Procedual.Sections.Gameplay
             hordeSpawner.Group = _spawnGroup;
             hordeSpawner.Init(spawnDirection, sectionPlacement.SectionDirection, DGetRange(_easy.SpawnTime, _hard.SpawnTime),
                 _streetLayout.StreetWidth + _spawnDistanceFromStreet * 2, DGetRandom(_easy.InitialSpawnDelay, _hard.InitialSpawnDelay),
-                false, DGetRandom(_easy.SpeedMultiplier, _hard.SpeedMultiplier), _spawnDistance, _lanes,
+                false, DGetRandom(_easy.SpeedMultiplier, _hard.SpeedMultiplier), _spawnDistance, sectionPlacement.Length,
                 DGetRange(_easy.SpawnAmount, _hard.SpawnAmount), spawnFrom == SpawnFrom.Left, false,
                 DGetValue(_easy.PreSpawnTriggerTime, _hard.PreSpawnTriggerTime), _audioPrefab);
             return hordeSpawner;
