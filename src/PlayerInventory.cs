@@ -403,7 +403,7 @@ public static class PlayerInventory
 				}
 
 				bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
-				bool coins = (Coins >= LevelUpCostsAnimals[keyValuePair.Value.Level - 1]);
+				bool coins = amount && (Coins >= LevelUpCostsAnimals[keyValuePair.Value.Level - 1]);
 				if (amount && coins)
 				{
 					return true;
@@ -427,7 +427,7 @@ public static class PlayerInventory
 				}
 
 				bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
-				bool coins = (Coins >= LevelUpCostsPowerups[keyValuePair.Value.Level - 1]);
+				bool coins = amount && (Coins >= LevelUpCostsPowerups[keyValuePair.Value.Level - 1]);
 				if (amount && coins)
 				{
 					return true;

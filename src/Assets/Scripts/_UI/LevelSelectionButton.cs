@@ -69,7 +69,7 @@ public class LevelSelectionButton : MonoBehaviour
 			GSAreaBoxConfigRow row = GSAreaBoxConfig.Instance.Rows[i];
 			if (row._UnlockAfterLevel == LevelNumber)
 			{
-				_chest.GetComponentInChildren<Image>().sprite = THUtils.ScriptableSingleton<RewardBoxSettings>.Instance.GetRewardBoxSprite((Google2u.GSBoxConfig.rowIds) Enum.Parse(typeof(Google2u.GSBoxConfig.rowIds), row._BoxType));
+				_chest.GetComponentInChildren<Image>(true).sprite = THUtils.ScriptableSingleton<RewardBoxSettings>.Instance.GetRewardBoxSprite((Google2u.GSBoxConfig.rowIds) Enum.Parse(typeof(Google2u.GSBoxConfig.rowIds), row._BoxType));
 				_chest.SetActive(true);
 				_chest.GetComponent<Button>().onClick.RemoveAllListeners();
 				_chest.GetComponent<Button>().onClick.AddListener(() =>

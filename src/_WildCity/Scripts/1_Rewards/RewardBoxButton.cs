@@ -76,7 +76,7 @@ namespace _WildCity.Rewards
                     break;
 
                 case RewardButtonState.Closed_Unlockable:
-                    RewardBoxPopup.Instance.Show(rewardBox, _index);
+                    RewardBoxPopup.Instance.Show(rewardBox, _index, null, true, true);
                     break;
 
                 case RewardButtonState.Closed_OtherUnlocking:
