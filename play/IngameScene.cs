@@ -52,6 +52,10 @@ namespace WildCity.Play
 				_ = PoolManager.Pools[pool];
 			}
 
+			// The device's reminders, rescheduled when the game is paused: LocalNotificationsManager makes its object in the
+			// scene where it is first asked for.
+			_ = LocalNotificationsManager.Instance;
+
 			List<GameObject> roots = new List<GameObject>();
 			roots.Add(EventSystem());
 			roots.Add(Light());

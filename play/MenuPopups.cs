@@ -3,6 +3,7 @@ using _WildCity.Scripts.UI.ButtonControllers;
 using _WildCity.UI;
 using SIS;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace WildCity.Play
@@ -159,11 +160,12 @@ namespace WildCity.Play
 				NewText("Label", facebook.transform, "");
 				facebook.gameObject.AddComponent<FacebookSettingsToggle>();
 
-				Toggle sound = NewToggle("Sound", panel, null, true);
+				// The toggles show the settings as kept.
+				Toggle sound = NewToggle("Sound", panel, null, _gameSettings.SFXEnabled);
 				sound.onValueChanged.AddListener(on => _gameSettings.SFXEnabled = on);
-				Toggle music = NewToggle("Music", panel, null, true);
+				Toggle music = NewToggle("Music", panel, null, _gameSettings.MusicEnabled);
 				music.onValueChanged.AddListener(on => _gameSettings.MusicEnabled = on);
-				Toggle notifications = NewToggle("Notifications", panel, null, true);
+				Toggle notifications = NewToggle("Notifications", panel, null, _gameSettings.AllowNotifications);
 				notifications.onValueChanged.AddListener(on => _gameSettings.AllowNotifications = on);
 
 				Button close = NewButton("SettingsClose", panel);
@@ -270,7 +272,6 @@ namespace WildCity.Play
 			{
 				GameObject popup = Ui("AnimalInfoPopup", canvas);
 				Image bg = PopupBackground("CloseAnimal", popup.transform);
-				_animalPopupBg = bg;
 				_animalPopupDisplay = PopupPanel(popup.transform);
 				Transform d = _animalPopupDisplay.transform;
 				_animalLevelUpButton = NewButton("AnimalLevelUp", d);
@@ -297,6 +298,14 @@ namespace WildCity.Play
 				Text secondText = NewText("Label", second.transform, "");
 				GameObject openAll = Ui("OpenAllHolder", p);
 				NewButton("PlayAnywayOpenAll", openAll.transform);
+				// Pressing the background closes the popup: a call of the scene's own, so it stays when Show clears the button's listeners.
+				EventTrigger.Entry close = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+				close.callback.AddListener(data =>
+				{
+					_playAnywayPanel.SetActive(false);
+					bg.raycastTarget = false;
+				});
+				bg.gameObject.AddComponent<EventTrigger>().triggers.Add(close);
 				SceneParts.Set(popup.AddComponent<PlayAnywayPopup>(),
 					"_bg", bg,
 					"_panel", _playAnywayPanel,

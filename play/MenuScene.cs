@@ -126,7 +126,6 @@ namespace WildCity.Play
 			GameObject _settingsPanel;
 			Button _unlockButton;
 			GameObject _animalPopupDisplay;
-			Graphic _animalPopupBg;
 			Button _animalLevelUpButton;
 			Button _animalRunButton;
 			Button _powerupLevelUpButton;
@@ -196,6 +195,10 @@ namespace WildCity.Play
 				// The settings' toggles call this one; it stays quiet when the one kept from the start already runs.
 				_gameSettings = SceneParts.Object("GameSettings", managers).AddComponent<GameSettings>();
 				SceneParts.Set(_gameSettings, "_mixer", Resources.Load<AudioMixer>("Art/Audio/Mixer"));
+
+				// The device's reminders, rescheduled when the game is paused: LocalNotificationsManager makes its object in the
+				// scene where it is first asked for.
+				_ = LocalNotificationsManager.Instance;
 			}
 
 			void BuildAnimalModel()
@@ -496,7 +499,7 @@ namespace WildCity.Play
 				levelButton._LevelLengthText = NewText("Length", t, "");
 				return SceneParts.Set(levelButton,
 					"_stars", stars,
-					"_highlight", Ui("Highlight", t),
+					"_highlight", Ui("Highlight", t, false),
 					"_chest", chest.gameObject,
 					"_facebookFriendDisplay", (RectTransform)friends.transform,
 					"_facebookFriends", friendImages);
@@ -659,11 +662,19 @@ namespace WildCity.Play
 				_livesPlus.GetComponent<Button>().onClick.AddListener(() => _tabToggles[ShopTab].isOn = true);
 				_livesPlus.GetComponent<Button>().onClick.AddListener(_shopScroller.ScrollToLifes);
 
-				// An animal of the inventory opens the animal popup; its run button leads back to the home tab.
+				// An unlocked animal of the inventory becomes the animal the next level is played with and opens the animal popup
+				// (its level-up acts on the selected animal); the popup's run button leads back to the home tab.
 				foreach (Toggle animal in _animalsButtonsParent.GetComponentsInChildren<Toggle>(true))
 				{
-					animal.onValueChanged.AddListener(on => _animalPopupDisplay.SetActive(true));
-					animal.onValueChanged.AddListener(on => _animalPopupBg.raycastTarget = true);
+					AnimalType type = (AnimalType)Enum.Parse(typeof(AnimalType), animal.name);
+					animal.onValueChanged.AddListener(on =>
+					{
+						if (PlayerInventory.GetAnimalInfo(type).Level >= 1)
+						{
+							PlayerInventory.SelectedAnimalType = type;
+							AnimalInfoPopup.Instance.Show();
+						}
+					});
 				}
 				_animalRunButton.onClick.AddListener(() => _tabToggles[HomeTab].isOn = true);
 			}

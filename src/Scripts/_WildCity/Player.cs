@@ -210,6 +210,7 @@ namespace _WildCity
 		{
 			base.Awake();
 
+			PlayerInventory.SelectedAnimalInfo.CheckResetStamina();
 			_animal = AnimalPrefabSettings.Instance.InstantiateAnimal(PlayerInventory.SelectedAnimalType);
 
 			var animalScale = _animal.localScale;

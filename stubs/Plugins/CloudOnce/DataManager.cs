@@ -2,12 +2,19 @@
 using System.Collections.Generic;
 using System.Text.Json;
 using Trollpants.CloudOnce.CloudSync;
+using UnityEngine;
 
 namespace Trollpants.CloudOnce.Internal
 {
 	public static class DataManager
 	{
 		static Dictionary<string, JsonElement> values;
+
+		// A fresh engine reads the cloud save of its own data folder.
+		static DataManager()
+		{
+			Host.EngineReset += () => values = null;
+		}
 
 		static Dictionary<string, JsonElement> Values
 		{

@@ -20,6 +20,12 @@ namespace SmartLocalization
 		readonly List<SmartCultureInfo> supportedLanguages;
 		Dictionary<string, string> texts;
 
+		// A fresh engine starts with the language kept in its PlayerPrefs.
+		static LanguageManager()
+		{
+			Host.EngineReset += () => instance = null;
+		}
+
 		public static LanguageManager Instance
 		{
 			get

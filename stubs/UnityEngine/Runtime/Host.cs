@@ -130,9 +130,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Raised at the end of <see cref="Reset"/>: a plug-in that keeps state outside the engine's objects forgets it, as a new process would.</summary>
+		public static event Action EngineReset;
+
 		/// <summary>
 		/// A fresh engine, for tests: destroys every object (scene and DontDestroyOnLoad), forgets the registered scenes, the loaded
-		/// assets and the PlayerPrefs in memory, and resets Time (timeScale 1, fixedDeltaTime 0.02, clocks and frameCount 0) and the Random seed.
+		/// assets and the PlayerPrefs in memory, and resets Time (timeScale 1, fixedDeltaTime 0.02, clocks and frameCount 0), the master volume and the Random seed;
+		/// then raises <see cref="EngineReset"/>.
 		/// </summary>
 		public static void Reset()
 		{
@@ -142,7 +146,9 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Input.Reset();
 			Time.Reset();
+			AudioListener.volume = 1f;
 			Random.InitState(DefaultSeed);
+			EngineReset?.Invoke();
 		}
 
 		/// <summary>Every live GameObject, roots and children, active or not, in the scene and kept across scene loads.</summary>

@@ -30,6 +30,27 @@ public class IAPItemVirtualCurrency : SIS.IAPItem
 		}
 	}
 
+	void Awake()
+	{
+		SIS.IAPManager.purchaseSucceededEvent += OnPurchaseSucceeded;
+	}
+
+	void OnDestroy()
+	{
+		SIS.IAPManager.purchaseSucceededEvent -= OnPurchaseSucceeded;
+	}
+
+	void OnPurchaseSucceeded(string id)
+	{
+		if (id != productId)
+			return;
+		PlayerInventory.UpdateCoins();
+		if (_isBox)
+			RewardBoxesInventory.Instance.OpenBox(RewardBoxFactory.CreateGenericRewardBox(boxType.ToString()), true);
+		else
+			PlayerInventory.AddLifes(Google2u.GSShopConfig.Instance.GetRow(productId)._Amount, productId);
+	}
+
 	private static Dictionary<string, int> all;
 
 	void SetText()

@@ -34,10 +34,18 @@ namespace _WildCity.Scripts.UI.ButtonControllers
             _displayParent.SetActive(false);
         }
 
+        public void Show()
+        {
+            _displayParent.SetActive(true);
+            _bgImage.raycastTarget = true;
+            _levelUpButton.interactable = PlayerInventory.CheckAnimalLevelUpAmountOnly(PlayerInventory.SelectedAnimalType);
+        }
+
         public void LevelUpOnClick()
         {
             if (PlayerInventory.DoAnimalLevelUp(PlayerInventory.SelectedAnimalType))
             {
+                Show();
                 _upgradeSound.Play();
                 _upgradeParticles.Stop(withChildren: true);
                 _upgradeParticles.Play(withChildren: true);

@@ -20,6 +20,8 @@ public class PowerupInfoDisplay : MonoBehaviour
 
     private void OnClick()
     {
+        if (PlayerInventory.GetPowerupInfo(_powerup).Level < 1)
+            return;
         PowerupInfoPopup.Instance.Show(_powerup, PlayerInventory.GetPowerupInfo(_powerup));
     }
 }

@@ -43,9 +43,9 @@ public class GMCarElephant : GameplayModule<GMHorizontalEnemies.ParametersHorizo
 
             if (Random.Range(0, 100) < chance)
             {
-                spawnPoint.Y *= -1;
+                spawnPoint.X *= -1;
                 float spawnDirection = 0;
-                if (spawnPoint.Y < 0)
+                if (spawnPoint.X < 0)
                 {
                     spawnDirection = 180;
                 }
