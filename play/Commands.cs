@@ -12,12 +12,12 @@ using UnityEngine.UI;
 namespace WildCity.Play
 {
 	/// <summary>
-	/// The typed commands (tap | swipe left|right|down | wait SECONDS | click NAME | state | quit), what each one
+	/// The typed commands (tap | swipe left|right|up|down [NAME] | wait SECONDS | click NAME | slide NAME VALUE | state | quit), what each one
 	/// plays on the host, and the state line printed after each.
 	/// </summary>
 	public static class Commands
 	{
-		public const string Usage = "commands: tap | swipe left|right|down | wait SECONDS | click NAME | state | quit";
+		public const string Usage = "commands: tap | swipe left|right|up|down [NAME] | wait SECONDS | click NAME | slide NAME VALUE | state | quit";
 
 		/// <summary>
 		/// A tap, a swipe or a click runs the frames of its gesture (Host: four frames for a tap or a press, six for a
@@ -48,12 +48,13 @@ namespace WildCity.Play
 					break;
 				case "swipe":
 					Vector2? direction = Direction(argument);
-					if (direction == null)
+					GameObject from = words.Length > 2 ? Find(words[2], go => go.transform is RectTransform) : null;
+					if (direction == null || (words.Length > 2 && from == null))
 					{
-						message = "swipe left|right|down";
+						message = direction == null ? "swipe left|right|up|down [NAME]" : "no active UI object named " + words[2];
 						break;
 					}
-					Host.Swipe(direction.Value);
+					Host.Swipe(direction.Value, from);
 					Settle();
 					break;
 				case "wait":
@@ -73,7 +74,23 @@ namespace WildCity.Play
 						message = name == null ? "click NAME" : "no active button or toggle named " + name;
 						break;
 					}
+					if (!target.GetComponent<Selectable>().IsInteractable())
+					{
+						message = name + " can't be pressed now";
+					}
 					Host.Press(target);
+					Settle();
+					break;
+				case "slide":
+					// as a finger moves the slider's handle: its value changes
+					GameObject slider = argument == null ? null : Find(argument, go => go.GetComponent<Slider>() != null);
+					float value;
+					if (slider == null || words.Length < 3 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+					{
+						message = slider == null && argument != null ? "no active slider named " + argument : "slide NAME VALUE";
+						break;
+					}
+					slider.GetComponent<Slider>().value = value;
 					Settle();
 					break;
 				case "state":
@@ -111,6 +128,8 @@ namespace WildCity.Play
 					return Vector2.left;
 				case "right":
 					return Vector2.right;
+				case "up":
+					return Vector2.up;
 				case "down":
 					return Vector2.down;
 			}
@@ -123,9 +142,15 @@ namespace WildCity.Play
 		/// </summary>
 		public static GameObject FindPressable(string name)
 		{
+			return Find(name, go => go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null);
+		}
+
+		/// <summary>The active GameObject of this name and kind, as <see cref="FindPressable"/> finds it.</summary>
+		static GameObject Find(string name, Func<GameObject, bool> kind)
+		{
 			foreach (GameObject go in Host.SceneObjects())
 			{
-				if (go.name == name && go.activeInHierarchy && (go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null))
+				if (go.name == name && go.activeInHierarchy && kind(go))
 				{
 					return go;
 				}

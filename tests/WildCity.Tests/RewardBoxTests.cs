@@ -116,7 +116,7 @@ namespace WildCity.Tests
 		}
 
 		[Fact]
-		public void OpenAllUnlocksEveryBoxForCoins()
+		public void OpenAllUnlocksEveryBoxForCoinsAndKeepsThemUnlocked()
 		{
 			Save("\"LevelReached\":4");
 			StartGame();
@@ -135,6 +135,9 @@ namespace WildCity.Tests
 			PlayerInventory.AddCoins(5000, false);
 			Run("click OpenAll");
 			Assert.Equal(0, PlayerInventory.Coins);
+			Run("quit");
+			NewProcess();
+			StartGame();
 			Assert.Equal(3, RewardBoxesInventory.Instance.RewardBoxes.Count(b => b.IsUnlocked));
 			Run("click Slot2");
 			Assert.True(Displayed());

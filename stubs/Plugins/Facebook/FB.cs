@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK's FB: a plain local social service. Logging in succeeds as one local player with
-// no friends, for as long as the SDK's object made by Init lives; the scores that player posts are kept in
-// Facebook.json in Application.persistentDataPath. Pictures and app invites answer with an error.
+// no friends, and the login is kept on the device (FacebookLogin in Application.persistentDataPath) until LogOut;
+// the scores that player posts are kept in Facebook.json beside it. Pictures and app invites answer with an error.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,12 @@ namespace Facebook.Unity
 
 		public static bool IsLoggedIn
 		{
-			get { return sdk != null && sdk.loggedIn; }
+			get { return sdk != null && File.Exists(LoginPath); }
+		}
+
+		static string LoginPath
+		{
+			get { return Path.Combine(Application.persistentDataPath, "FacebookLogin"); }
 		}
 
 		static string ScoresPath
@@ -56,7 +61,7 @@ namespace Facebook.Unity
 
 		public static void LogOut()
 		{
-			sdk.loggedIn = false;
+			File.Delete(LoginPath);
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData = null)
@@ -99,7 +104,7 @@ namespace Facebook.Unity
 
 		static void LogIn(FacebookDelegate<ILoginResult> callback)
 		{
-			sdk.loggedIn = true;
+			File.WriteAllText(LoginPath, PlayerId);
 			callback?.Invoke(new FacebookResult(new Dictionary<string, object> { { "user_id", PlayerId } }));
 		}
 

@@ -47,6 +47,12 @@ namespace UnityEngine.EventSystems
 
 		public GameObject pointerPress { get; set; }
 
+		public Vector2 pressPosition { get; set; }
+
+		public GameObject pointerDrag { get; set; }
+
+		public bool dragging { get; set; }
+
 		public RaycastResult pointerCurrentRaycast { get; set; }
 
 		public bool eligibleForClick { get; set; }

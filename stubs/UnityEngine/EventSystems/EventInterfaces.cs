@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' handler interfaces that the pointer input delivers to.
+// Stand-in for UnityEngine.EventSystems' handler interfaces that the pointer input delivers to: press, click and drag.
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler
@@ -18,5 +18,15 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler
 	{
 		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public interface IBeginDragHandler : IEventSystemHandler
+	{
+		void OnBeginDrag(PointerEventData eventData);
+	}
+
+	public interface IDragHandler : IEventSystemHandler
+	{
+		void OnDrag(PointerEventData eventData);
 	}
 }

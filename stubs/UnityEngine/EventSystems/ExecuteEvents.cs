@@ -17,6 +17,12 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } =
 			(handler, eventData) => handler.OnPointerClick(ValidateEventData<PointerEventData>(eventData));
 
+		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } =
+			(handler, eventData) => handler.OnBeginDrag(ValidateEventData<PointerEventData>(eventData));
+
+		public static EventFunction<IDragHandler> dragHandler { get; } =
+			(handler, eventData) => handler.OnDrag(ValidateEventData<PointerEventData>(eventData));
+
 		private static T ValidateEventData<T>(BaseEventData data) where T : class
 		{
 			T result = data as T;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.PointerInputModule: pointer data per touch, with the pressed UI object given by the host.
+// Stand-in for UnityEngine.EventSystems.PointerInputModule: pointer data per touch, with the pressed UI object given by the host, and the drag.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -25,6 +25,33 @@ namespace UnityEngine.EventSystems
 		protected void RemovePointerData(PointerEventData data)
 		{
 			_pointerData.Remove(data.pointerId);
+		}
+
+		// Once the finger has moved past the event system's drag threshold from where it pressed, the drag handler
+		// that the press found begins a drag and gets each move; the press is then no longer a click.
+		protected void ProcessDrag(PointerEventData pointerEvent)
+		{
+			if (pointerEvent.pointerDrag == null)
+			{
+				return;
+			}
+			int threshold = eventSystem.pixelDragThreshold;
+			if (!pointerEvent.dragging && (pointerEvent.position - pointerEvent.pressPosition).sqrMagnitude >= threshold * threshold)
+			{
+				ExecuteEvents.Execute(pointerEvent.pointerDrag, pointerEvent, ExecuteEvents.beginDragHandler);
+				pointerEvent.dragging = true;
+			}
+			if (!pointerEvent.dragging)
+			{
+				return;
+			}
+			if (pointerEvent.pointerPress != pointerEvent.pointerDrag)
+			{
+				ExecuteEvents.Execute(pointerEvent.pointerPress, pointerEvent, ExecuteEvents.pointerUpHandler);
+				pointerEvent.eligibleForClick = false;
+				pointerEvent.pointerPress = null;
+			}
+			ExecuteEvents.Execute(pointerEvent.pointerDrag, pointerEvent, ExecuteEvents.dragHandler);
 		}
 
 		// The touch's pointer data for this frame. There is no raycast: the object under the finger is the

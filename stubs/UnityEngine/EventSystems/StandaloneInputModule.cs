@@ -20,8 +20,9 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		// Down on press (to the first handler from the target upwards), up on release to the pressed object,
-		// and a click when the release is over the same object the press went to.
+		// Down on press (to the first handler from the target upwards), which also finds the drag handler from the
+		// target upwards; up on release to the pressed object, and a click when the release is over the same object the
+		// press went to.
 		protected void ProcessTouchPress(PointerEventData pointerEvent, bool pressed, bool released)
 		{
 			GameObject currentOverGo = pointerEvent.pointerCurrentRaycast.gameObject;
@@ -37,6 +38,9 @@ namespace UnityEngine.EventSystems
 				}
 
 				pointerEvent.pointerPress = newPressed;
+				pointerEvent.pressPosition = pointerEvent.position;
+				pointerEvent.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(currentOverGo);
+				pointerEvent.dragging = false;
 			}
 
 			if (released)
@@ -51,6 +55,8 @@ namespace UnityEngine.EventSystems
 
 				pointerEvent.eligibleForClick = false;
 				pointerEvent.pointerPress = null;
+				pointerEvent.pointerDrag = null;
+				pointerEvent.dragging = false;
 			}
 		}
 	}

@@ -11,9 +11,10 @@ namespace UnityEngine
 		static uint s3;
 		static int currentSeed;
 
+		// As the player does, each start of the program seeds from the clock; Host.Reset sets a fixed seed.
 		static Random()
 		{
-			InitState(Host.DefaultSeed);
+			InitState((int)DateTime.Now.Ticks);
 		}
 
 		public static int seed

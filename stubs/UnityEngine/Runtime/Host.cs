@@ -63,10 +63,13 @@ namespace UnityEngine
 			}, null);
 		}
 
-		/// <summary>A swipe on no UI object from the screen's centre: Began, Moved over four frames to about 400 px away in that direction, then Ended; runs those frames.</summary>
-		public static void Swipe(Vector2 direction)
+		/// <summary>
+		/// A swipe: Began, Moved over four frames to about 400 px away in that direction, then Ended; runs those frames.
+		/// It starts from the screen's centre on no UI object, or on the UI object given, at its screen position.
+		/// </summary>
+		public static void Swipe(Vector2 direction, GameObject uiObject = null)
 		{
-			Vector2 start = Centre;
+			Vector2 start = uiObject == null ? Centre : (Vector2)uiObject.transform.position;
 			Vector2 offset = direction.normalized * 400f;
 			List<Touch> touches = new List<Touch> { Make(TouchPhase.Began, start, Vector2.zero) };
 			const int steps = 4;
@@ -75,7 +78,7 @@ namespace UnityEngine
 				touches.Add(Make(TouchPhase.Moved, start + offset * (i / (float)steps), offset / steps));
 			}
 			touches.Add(Make(TouchPhase.Ended, start + offset, Vector2.zero));
-			Play(touches, null);
+			Play(touches, uiObject);
 		}
 
 		/// <summary>
@@ -135,7 +138,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A fresh engine, for tests: destroys every object (scene and DontDestroyOnLoad), forgets the registered scenes, the loaded
-		/// assets and the PlayerPrefs in memory, and resets Time (timeScale 1, fixedDeltaTime 0.02, clocks and frameCount 0), the master volume and the Random seed;
+		/// assets and the PlayerPrefs in memory, and resets Time (timeScale 1, fixedDeltaTime 0.02, clocks and frameCount 0), the master volume and the Random seed (a fixed one);
 		/// then raises <see cref="EngineReset"/>.
 		/// </summary>
 		public static void Reset()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.ScrollRect: a content rect moved inside a view; each frame in which the content moved invokes onValueChanged with the normalized position.
+// Stand-in for UnityEngine.UI.ScrollRect: a content rect moved inside a view, by code or by a finger's drag; each frame in which the content moved invokes onValueChanged with the normalized position.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public class ScrollRect : UIBehaviour
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler
 	{
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2>
@@ -14,6 +14,8 @@ namespace UnityEngine.UI
 		}
 
 		private Vector2 _lastContentPosition;
+		private Vector2 _pointerStartLocalCursor;
+		private Vector2 _contentStartPosition;
 
 		public RectTransform content { get; set; }
 
@@ -49,6 +51,42 @@ namespace UnityEngine.UI
 			Vector3 a = view.InverseTransformPoint(content.TransformPoint(new Vector3(local.xMin, local.yMin, 0f)));
 			Vector3 b = view.InverseTransformPoint(content.TransformPoint(new Vector3(local.xMax, local.yMax, 0f)));
 			return new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
+		}
+
+		public virtual void OnBeginDrag(PointerEventData eventData)
+		{
+			RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, eventData.position, null, out _pointerStartLocalCursor);
+			_contentStartPosition = content.anchoredPosition;
+		}
+
+		// The content follows the finger as far as it still covers the view; where it is smaller than the view, it
+		// stays at the view's left and top edges. There is no elastic overshoot and no inertia.
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			Vector2 localCursor;
+			RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, eventData.position, null, out localCursor);
+			content.anchoredPosition = _contentStartPosition + (localCursor - _pointerStartLocalCursor);
+
+			Rect view = ((RectTransform)transform).rect;
+			Rect bounds = ContentBoundsInView();
+			Vector2 shift = Vector2.zero;
+			if (bounds.xMin > view.xMin || bounds.width < view.width)
+			{
+				shift.x = view.xMin - bounds.xMin;
+			}
+			else if (bounds.xMax < view.xMax)
+			{
+				shift.x = view.xMax - bounds.xMax;
+			}
+			if (bounds.yMax < view.yMax || bounds.height < view.height)
+			{
+				shift.y = view.yMax - bounds.yMax;
+			}
+			else if (bounds.yMin > view.yMin)
+			{
+				shift.y = view.yMin - bounds.yMin;
+			}
+			content.anchoredPosition += shift;
 		}
 
 		protected override void OnEnable()

@@ -47,6 +47,7 @@ public class CustomTouchInputModule : StandaloneInputModule
             if (forcedObject == null)
             {
                 ProcessTouchPress(pointerEvent, pressed, released);
+                ProcessDrag(pointerEvent);
                 continue;
             }
 
@@ -59,6 +60,7 @@ public class CustomTouchInputModule : StandaloneInputModule
             if (_forcedObjectPressed)
             {
                 ProcessTouchPress(pointerEvent, pressed, released);
+                ProcessDrag(pointerEvent);
                 if (released && onForcedObject)
                 {
                     // The forced object has been clicked: everything is interactable again.

@@ -95,6 +95,7 @@ public class OpenAllBoxesButton : Singleton<OpenAllBoxesButton>
                 b.IsUnlocked = true;
             }
         }
+        RewardBoxesInventory.Instance.Save();
         _buttonParent.SetActive(false);
         _lines.SetActive(false);
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Coins", 5000f, "Timer", "Timer");
@@ -111,6 +112,7 @@ public class OpenAllBoxesButton : Singleton<OpenAllBoxesButton>
                 b.IsUnlocked = true;
             }
         }
+        RewardBoxesInventory.Instance.Save();
         _buttonParent.SetActive(false);
         _lines.SetActive(false);
     }
