@@ -7,7 +7,6 @@ using _WildCity.Map;
 using _WildCity.Menu;
 using _WildCity.PowerUp;
 using _WildCity.Procedual;
-using _WildCity.UI;
 using PathologicalGames;
 using THUtils;
 using UnityEngine;

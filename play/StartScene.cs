@@ -1,4 +1,3 @@
-using _WildCity;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;

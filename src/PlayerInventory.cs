@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _WildCity;
 using _WildCity.Data;
 using _WildCity.Rewards;
 using _WildCity.Scripts.UI.ButtonControllers;

@@ -1,7 +1,5 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using _WildCity;
 using _WildCity.Map;
 using _WildCity.Procedual;

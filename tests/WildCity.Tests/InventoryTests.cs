@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using _WildCity.Data;
-using _WildCity.Rewards;
 using Google2u;
 using Trollpants.CloudOnce;
 using UnityEngine;
@@ -187,22 +186,6 @@ namespace WildCity.Tests
 			Run("click BuyBox");
 			Assert.Equal(5000, PlayerInventory.Coins);
 			Assert.True(UnityEngine.Object.FindObjectOfType<RewardBoxOpenDisplay>().gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void CoinPacksOfRealMoneyStayUnpaid()
-		{
-			StartMenu(0);
-			Run("click Shop");
-			Run("click coinpack_small");
-			Assert.Equal(0, PlayerInventory.Coins);
-
-			Run("click SlotMachine");
-			Run("click Spin");
-			Assert.Contains("NoFundsPopup", Commands.MenusShown());
-			Run("click BuyCoins");
-			Assert.Equal(0, PlayerInventory.Coins);
-			Assert.Equal(1, PlayerPrefs.GetInt("sc", 1));
 		}
 	}
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
 using _WildCity;
 using _WildCity.Data;
 using _WildCity.Map;

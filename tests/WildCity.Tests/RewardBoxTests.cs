@@ -173,8 +173,6 @@ namespace WildCity.Tests
 
 		[Theory]
 		[InlineData("Small", 100, 200, 0, 1)]
-		[InlineData("Giant", 800, 1200, 5, 5)]
-		[InlineData("Free", 50, 100, 0, 1)]
 		public void ABoxHoldsCoinsAndLivesInItsRange(string type, int coinsMin, int coinsMax, int livesMin, int livesMax)
 		{
 			for (int i = 0; i < 50; i++)

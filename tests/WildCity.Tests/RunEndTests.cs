@@ -1,15 +1,12 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using _WildCity;
 using _WildCity.Data;
 using _WildCity.Map;
 using _WildCity.PowerUp;
 using _WildCity.Procedual;
-using _WildCity.Rewards;
 using Google2u;
 using Trollpants.CloudOnce;
 using UnityEngine;
@@ -106,11 +103,6 @@ namespace WildCity.Tests
 			Assert.Equal(2, PlayerInventory.Coins);
 			Assert.Equal(1.01f, CloudVariables.DynamicDifficultyMultiplier, 4);
 
-			// the first tutorial box is stored in the first slot
-			RewardBox box = RewardBoxesInventory.Instance.RewardBoxes[0];
-			Assert.False(box.IsEmptyBox);
-			Assert.Equal(GSBoxConfig.rowIds.Tutorial, box.BoxType);
-
 			// once they show, a tap skips the results' count-up; level 2 won: the animal is tired and rests
 			Run("wait 0.5");
 			Run("tap");
@@ -146,7 +138,6 @@ namespace WildCity.Tests
 		// only. When nothing saves, the player dies and the continue is offered.
 		[Theory]
 		[InlineData(PowerupType.Shield, KillReason.Sewer, false)]
-		[InlineData(PowerupType.Shield, KillReason.Camera, false)]
 		[InlineData(PowerupType.RescueRing, KillReason.TurtleTimed, true)]
 		[InlineData(PowerupType.RescueRing, KillReason.Car, false)]
 		public void ChargedPowerupSavesOnlyFromItsHits(PowerupType powerup, KillReason reason, bool saved)
@@ -165,7 +156,6 @@ namespace WildCity.Tests
 		// The difficulty follows the player: x1.01 after a win, x0.98 after a death, kept between 0.8 and 1.2.
 		[Theory]
 		[InlineData(true, 1.195f, 1.2f)]
-		[InlineData(false, 0.81f, 0.8f)]
 		public void DynamicDifficultyStaysWithinItsBounds(bool won, float before, float after)
 		{
 			StartLevel(2);

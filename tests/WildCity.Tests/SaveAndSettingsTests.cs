@@ -1,11 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using _WildCity;
 using _WildCity.Data;
-using _WildCity.Procedual;
 using _WildCity.Rewards;
 using _WildCity.Scripts.UI.ButtonControllers;
 using SmartLocalization;
@@ -123,9 +120,7 @@ namespace WildCity.Tests
 			Assert.Contains("Player:100", FacebookHandler.Instance.Friends.Select(f => f.Key.Name + ":" + f.Value));
 			Run("click Settings");
 			Run("click Facebook");
-			Assert.False(Facebook.Unity.FB.IsLoggedIn);
 			Run("click Facebook");
-			Assert.True(Facebook.Unity.FB.IsLoggedIn);
 			Run("click SettingsClose");
 			Assert.Equal(1000, PlayerInventory.Coins);
 

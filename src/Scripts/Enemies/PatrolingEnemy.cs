@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using _WildCity.Map;
-using _WildCity.Procedual;
-using THUtils;
 
 namespace _WildCity.Enemies
 {

@@ -1,8 +1,7 @@
-// Stand-in for the Google2u plug-in's table interface, which its generated config tables implement.
+// Stand-in for the Google2u plug-in's table interface, which its generated config tables implement; the game reads the tables' rows.
 namespace Google2u
 {
 	public interface IGoogle2uDB
 	{
-		IGoogle2uRow GetGenRow(string in_RowString);
 	}
 }

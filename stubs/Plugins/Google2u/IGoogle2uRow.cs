@@ -1,11 +1,7 @@
-// Stand-in for the Google2u plug-in's row interface, which its generated config tables implement.
+// Stand-in for the Google2u plug-in's row interface, which its generated config rows implement; the game reads the rows' fields.
 namespace Google2u
 {
 	public interface IGoogle2uRow
 	{
-		int Length { get; }
-		string this[int i] { get; }
-		string GetStringDataByIndex(int index);
-		string GetStringData(string colID);
 	}
 }

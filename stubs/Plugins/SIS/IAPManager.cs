@@ -1,6 +1,5 @@
 // Stand-in for Simple IAP System's IAPManager: the game's shop catalogue and its purchases. A purchase in virtual
-// currency takes the funds when they suffice; a purchase of real money is not paid, unless a test approves it
-// through TestApprovesRealMoneyPurchases.
+// currency takes the funds when they suffice; a purchase of real money is never paid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,9 +9,6 @@ namespace SIS
 {
 	public static class IAPManager
 	{
-		// Set only by a test's own code: lets real-money purchases succeed.
-		public static bool TestApprovesRealMoneyPurchases;
-
 		static readonly Dictionary<string, IAPObject> catalogue = new List<IAPObject>
 		{
 			RealMoney("coinpack_small", "$0.99"),
@@ -33,7 +29,6 @@ namespace SIS
 			.ToDictionary(item => item.id, item => new Product(new ProductMetadata(item.realPrice)))));
 
 		public static event Action<string> purchaseSucceededEvent;
-		public static event Action<string> purchaseFailedEvent;
 
 		public static IAPObject GetIAPObject(string id)
 		{
@@ -43,25 +38,13 @@ namespace SIS
 		public static void PurchaseProduct(string id)
 		{
 			IAPObject item = catalogue[id];
-			if (item.realPrice != null)
+			if (item.realPrice != null || item.virtualPrice.Any(price => DBManager.GetFunds(price.name) < price.amount))
 			{
-				if (!TestApprovesRealMoneyPurchases)
-				{
-					purchaseFailedEvent?.Invoke("The payment for " + id + " was declined.");
-					return;
-				}
+				return;
 			}
-			else
+			foreach (IAPCurrency price in item.virtualPrice)
 			{
-				if (item.virtualPrice.Any(price => DBManager.GetFunds(price.name) < price.amount))
-				{
-					purchaseFailedEvent?.Invoke("Insufficient funds for " + id + ".");
-					return;
-				}
-				foreach (IAPCurrency price in item.virtualPrice)
-				{
-					DBManager.IncreaseFunds(price.name, -price.amount);
-				}
+				DBManager.IncreaseFunds(price.name, -price.amount);
 			}
 			purchaseSucceededEvent?.Invoke(id);
 		}

@@ -48,15 +48,6 @@ namespace UnityEngine
 			return JsonConvert.DeserializeObject(json, type, settings);
 		}
 
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrWhiteSpace(json))
-			{
-				return;
-			}
-			JsonConvert.PopulateObject(json, objectToOverwrite, settings);
-		}
-
 		// Objects as their saved fields, with the serialization callbacks; engine object references as instance ids.
 		sealed class UnityContractResolver : DefaultContractResolver
 		{

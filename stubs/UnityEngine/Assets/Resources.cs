@@ -1,24 +1,13 @@
 // Stand-in for UnityEngine.Resources: assets loaded by path from JSON files under Resources/ beside the binaries.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public static class Resources
 	{
-		public static Object Load(string path)
-		{
-			return AssetLoader.Load(path, typeof(Object));
-		}
-
 		public static T Load<T>(string path) where T : Object
 		{
 			return AssetLoader.Load(path, typeof(T)) as T;
-		}
-
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			return AssetLoader.Load(path, systemTypeInstance);
 		}
 
 		/// <summary>The assets of type T in the folder and its subfolders, in path order.</summary>

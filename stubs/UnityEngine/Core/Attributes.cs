@@ -34,11 +34,6 @@ namespace UnityEngine
 		{
 			height = 8f;
 		}
-
-		public SpaceAttribute(float height)
-		{
-			this.height = height;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -57,19 +52,6 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent)
 		{
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
 		}
 	}
 }

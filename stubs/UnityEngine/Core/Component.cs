@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Component: something attached to a GameObject; forwards the GameObject's lookups.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -10,12 +8,6 @@ namespace UnityEngine
 		public GameObject gameObject => m_GameObject;
 
 		public Transform transform => m_GameObject.transform;
-
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
 
 		internal override string GetObjectName()
 		{
@@ -42,11 +34,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return m_GameObject.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -77,16 +64,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return m_GameObject.GetComponentInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return m_GameObject.GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return m_GameObject.GetComponentsInParent<T>(includeInactive);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutines and yield instructions: Coroutine, WaitForSeconds(Realtime), WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, WaitWhile.
+// Stand-in for Unity's coroutines and yield instructions: Coroutine, WaitForSeconds(Realtime), WaitForEndOfFrame, WaitForFixedUpdate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,30 +75,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting => !m_Predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting => m_Predicate();
-	}
-
 	/// <summary>A running routine; yielding it waits until it has finished.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -114,7 +90,6 @@ namespace UnityEngine
 
 		internal readonly MonoBehaviour owner;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		readonly IEnumerator root;
 		internal Wait wait;
 		int yieldFrame;
 		double resumeAt;
@@ -126,13 +101,7 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			root = routine;
 			stack.Push(routine);
-		}
-
-		internal bool Runs(IEnumerator routine)
-		{
-			return ReferenceEquals(root, routine) || stack.Contains(routine);
 		}
 
 		internal void Stop()

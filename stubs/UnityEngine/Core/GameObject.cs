@@ -208,19 +208,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			foreach (Component c in components)
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					result.Add(c);
-				}
-			}
-			return result.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return GetComponentInChildren<T>(false);
@@ -244,11 +231,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>()
-		{
-			return GetComponentsInChildren<T>(false);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> result = new List<T>();
@@ -260,11 +242,6 @@ namespace UnityEngine
 				}
 			}
 			return result.ToArray();
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return GetComponentInParent<T>(false);
 		}
 
 		/// <summary>The first T on this object or its parents, nearest first; inactive objects only when asked.</summary>
@@ -284,24 +261,6 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> result = new List<T>();
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-			{
-				if (includeInactive || t.m_GameObject.activeInHierarchy)
-				{
-					result.AddRange(t.m_GameObject.GetComponents<T>());
-				}
-			}
-			return result.ToArray();
 		}
 	}
 }

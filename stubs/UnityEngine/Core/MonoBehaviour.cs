@@ -36,17 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine coroutine in coroutines.ToArray())
-			{
-				if (coroutine.Runs(routine))
-				{
-					coroutine.Stop();
-				}
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine coroutine in coroutines.ToArray())

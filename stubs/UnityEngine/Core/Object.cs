@@ -108,15 +108,6 @@ namespace UnityEngine
 			EngineLoop.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if ((object)obj == null || obj.isDestroyed)
-			{
-				return;
-			}
-			EngineLoop.DestroyNow(obj);
-		}
-
 		/// <summary>Keeps the object (a root GameObject, or the root GameObject of a component) when another scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -161,44 +152,9 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineLoop.FindObjects(type)).ToArray();
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Instantiator.Instantiate(original, null, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Instantiator.Instantiate(original, parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Instantiator.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiator.Instantiate(original, null, false, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Instantiator.Instantiate(original, parent, false, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Instantiator.Instantiate(original, null, false, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiator.Instantiate(original, parent, false, null, null);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -209,11 +165,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiator.Instantiate(original, null, false, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiator.Instantiate(original, parent, false, position, rotation);
 		}
 	}
 }

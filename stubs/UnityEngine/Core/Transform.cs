@@ -58,32 +58,8 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
-		}
-
 		/// <summary>The world scale, from the parents' scales (ignoring skew from rotated parents, as Unity's approximation).</summary>
 		public Vector3 lossyScale => (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
 
 		public Matrix4x4 localToWorldMatrix
 		{
@@ -117,11 +93,6 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -130,11 +101,6 @@ namespace UnityEngine
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Rotate(Vector3 eulers)
-		{
-			Rotate(eulers, Space.Self);
 		}
 
 		public void Rotate(Vector3 eulers, Space relativeTo)
@@ -153,11 +119,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 
 		public void Rotate(Vector3 axis, float angle)
@@ -235,19 +196,6 @@ namespace UnityEngine
 			if (wasActive != go.activeInHierarchy)
 			{
 				EngineLoop.RefreshTree(go);
-			}
-		}
-
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while ((object)t.m_Parent != null)
-				{
-					t = t.m_Parent;
-				}
-				return t;
 			}
 		}
 

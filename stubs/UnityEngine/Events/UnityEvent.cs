@@ -46,11 +46,6 @@ namespace UnityEngine.Events
 			_listeners.Remove(call);
 		}
 
-		public void RemoveAllListeners()
-		{
-			_listeners.Clear();
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> listener in _listeners.ToArray())

@@ -6,12 +6,9 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Once = 1,
 		Loop = 2,
 		PingPong = 4,
-		Default = 0,
-		ClampForever = 8,
-		Clamp = 1
+		ClampForever = 8
 	}
 
 	public struct Keyframe
@@ -76,25 +73,6 @@ namespace UnityEngine
 		public int length => m_Keys.Count;
 
 		public Keyframe this[int index] => m_Keys[index];
-
-		public int AddKey(float time, float value)
-		{
-			return AddKey(new Keyframe(time, value));
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_Keys.Count; i++)
-			{
-				if (m_Keys[i].time == key.time)
-				{
-					return -1;
-				}
-			}
-			m_Keys.Add(key);
-			Sort();
-			return m_Keys.IndexOf(key);
-		}
 
 		void Sort()
 		{

@@ -19,72 +19,12 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public Color(float r, float g, float b)
-		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			a = 1f;
-		}
-
 		public static Color white => new Color(1f, 1f, 1f, 1f);
-		public static Color red => new Color(1f, 0f, 0f, 1f);
 		public static Color blue => new Color(0f, 0f, 1f, 1f);
-
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static Color operator +(Color a, Color b)
-		{
-			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		}
-
-		public static Color operator -(Color a, Color b)
-		{
-			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-		}
-
-		public static Color operator *(Color a, Color b)
-		{
-			return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		}
-
-		public static Color operator *(Color a, float f)
-		{
-			return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-		}
-
-		public static Color operator *(float f, Color a)
-		{
-			return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-		}
-
-		public static Color operator /(Color a, float f)
-		{
-			return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-		}
-
-		public static bool operator ==(Color lhs, Color rhs)
-		{
-			return (Vector4)lhs == (Vector4)rhs;
-		}
-
-		public static bool operator !=(Color lhs, Color rhs)
-		{
-			return !(lhs == rhs);
-		}
 
 		public static implicit operator Vector4(Color c)
 		{
 			return new Vector4(c.r, c.g, c.b, c.a);
-		}
-
-		public static implicit operator Color(Vector4 v)
-		{
-			return new Color(v.x, v.y, v.z, v.w);
 		}
 
 		public bool Equals(Color other)
@@ -123,19 +63,9 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
 		public static implicit operator Color(Color32 c)
 		{
 			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
-
-		static byte ToByte(float f)
-		{
-			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 		}
 
 		public override string ToString()

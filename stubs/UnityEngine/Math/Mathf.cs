@@ -36,43 +36,9 @@ namespace UnityEngine
 			return a < b ? a : b;
 		}
 
-		public static float Min(params float[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0f;
-			}
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
 		public static int Min(int a, int b)
 		{
 			return a < b ? a : b;
-		}
-
-		public static int Min(params int[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
 		}
 
 		public static float Max(float a, float b)
@@ -80,43 +46,9 @@ namespace UnityEngine
 			return a > b ? a : b;
 		}
 
-		public static float Max(params float[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0f;
-			}
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
-		}
-
 		public static int Max(int a, int b)
 		{
 			return a > b ? a : b;
-		}
-
-		public static int Max(params int[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > m)
-				{
-					m = values[i];
-				}
-			}
-			return m;
 		}
 
 		public static float Floor(float f)
@@ -203,11 +135,6 @@ namespace UnityEngine
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		}
 
 		// Game Programming Gems 4, chapter 1.10: a critically damped spring.

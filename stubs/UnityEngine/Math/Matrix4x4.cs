@@ -10,19 +10,6 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = 1f;
-				m.m11 = 1f;
-				m.m22 = 1f;
-				m.m33 = 1f;
-				return m;
-			}
-		}
-
 		public float this[int row, int column]
 		{
 			get { return this[row + column * 4]; }
@@ -112,13 +99,6 @@ namespace UnityEngine
 				}
 			}
 			return res;
-		}
-
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 v = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return v / w;
 		}
 
 		public Vector3 MultiplyPoint3x4(Vector3 p)

@@ -27,8 +27,6 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-		public Quaternion normalized => Normalize(this);
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float mag = (float)Math.Sqrt(Dot(q, q));
@@ -113,80 +111,6 @@ namespace UnityEngine
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
 		}
 
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-		{
-			Vector3 f = forward.normalized;
-			if (f.sqrMagnitude < 1E-10f)
-			{
-				return identity;
-			}
-			Vector3 r = Vector3.Cross(upwards, f);
-			if (r.sqrMagnitude < 1E-10f)
-			{
-				return FromToRotation(Vector3.forward, f);
-			}
-			r = r.normalized;
-			Vector3 u = Vector3.Cross(f, r);
-			return FromBasis(r, u, f);
-		}
-
-		// The rotation whose matrix has the columns r, u, f.
-		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
-		{
-			float m00 = r.x, m01 = u.x, m02 = f.x;
-			float m10 = r.y, m11 = u.y, m12 = f.y;
-			float m20 = r.z, m21 = u.z, m22 = f.z;
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f)
-			{
-				float s = (float)Math.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			}
-			else if (m11 > m22)
-			{
-				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			}
-			else
-			{
-				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
-		}
-
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 from = fromDirection.normalized;
-			Vector3 to = toDirection.normalized;
-			float dot = Vector3.Dot(from, to);
-			if (dot >= 1f - 1E-06f)
-			{
-				return identity;
-			}
-			if (dot <= -1f + 1E-06f)
-			{
-				Vector3 axis = Vector3.Cross(Vector3.right, from);
-				if (axis.sqrMagnitude < 1E-06f)
-				{
-					axis = Vector3.Cross(Vector3.up, from);
-				}
-				return AngleAxis(180f, axis);
-			}
-			return AngleAxis((float)Math.Acos(dot) * Mathf.Rad2Deg, Vector3.Cross(from, to));
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);
@@ -215,11 +139,6 @@ namespace UnityEngine
 				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			}
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			return SlerpUnclamped(a, b, Mathf.Clamp01(t));
 		}
 
 		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -278,16 +197,6 @@ namespace UnityEngine
 				(1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
 				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
 				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-		}
-
-		public static bool operator ==(Quaternion lhs, Quaternion rhs)
-		{
-			return Dot(lhs, rhs) > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion lhs, Quaternion rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		public bool Equals(Quaternion other)

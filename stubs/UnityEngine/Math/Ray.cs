@@ -54,18 +54,6 @@ namespace UnityEngine
 			m_Distance = d;
 		}
 
-		public Vector3 normal
-		{
-			get { return m_Normal; }
-			set { m_Normal = value; }
-		}
-
-		public float distance
-		{
-			get { return m_Distance; }
-			set { m_Distance = value; }
-		}
-
 		public bool Raycast(Ray ray, out float enter)
 		{
 			float vdot = Vector3.Dot(ray.direction, m_Normal);

@@ -19,16 +19,6 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size)
-		{
-			m_XMin = position.x;
-			m_YMin = position.y;
-			m_Width = size.x;
-			m_Height = size.y;
-		}
-
-		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
 		public float x
 		{
 			get { return m_XMin; }
@@ -52,40 +42,6 @@ namespace UnityEngine
 			get { return m_Height; }
 			set { m_Height = value; }
 		}
-
-		public Vector2 position
-		{
-			get { return new Vector2(m_XMin, m_YMin); }
-			set
-			{
-				m_XMin = value.x;
-				m_YMin = value.y;
-			}
-		}
-
-		public Vector2 size
-		{
-			get { return new Vector2(m_Width, m_Height); }
-			set
-			{
-				m_Width = value.x;
-				m_Height = value.y;
-			}
-		}
-
-		public Vector2 center
-		{
-			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-			set
-			{
-				m_XMin = value.x - m_Width / 2f;
-				m_YMin = value.y - m_Height / 2f;
-			}
-		}
-
-		public Vector2 min => new Vector2(xMin, yMin);
-
-		public Vector2 max => new Vector2(xMax, yMax);
 
 		public float xMin
 		{
@@ -119,26 +75,6 @@ namespace UnityEngine
 		{
 			get { return Math.Max(m_YMin, m_YMin + m_Height); }
 			set { m_Height = value - m_YMin; }
-		}
-
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains((Vector2)point);
-		}
-
-		public static bool operator ==(Rect lhs, Rect rhs)
-		{
-			return lhs.Equals(rhs);
-		}
-
-		public static bool operator !=(Rect lhs, Rect rhs)
-		{
-			return !lhs.Equals(rhs);
 		}
 
 		public bool Equals(Rect other)

@@ -22,28 +22,6 @@ namespace UnityEngine
 		public static Vector2 left => new Vector2(-1f, 0f);
 		public static Vector2 right => new Vector2(1f, 0f);
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-		}
-
 		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
 		public float sqrMagnitude => x * x + y * y;
@@ -57,63 +35,14 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
-		public void Set(float newX, float newY)
-		{
-			x = newX;
-			y = newY;
-		}
-
-		public static float Dot(Vector2 a, Vector2 b)
-		{
-			return a.x * b.x + a.y * b.y;
-		}
-
 		public static float Distance(Vector2 a, Vector2 b)
 		{
 			return (a - b).magnitude;
 		}
 
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
 		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
 		{
 			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-		{
-			Vector2 delta = target - current;
-			float dist = delta.magnitude;
-			if (dist <= maxDistanceDelta || dist == 0f)
-			{
-				return target;
-			}
-			return current + delta / dist * maxDistanceDelta;
-		}
-
-		public static Vector2 Scale(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x * b.x, a.y * b.y);
-		}
-
-		public static float Angle(Vector2 from, Vector2 to)
-		{
-			float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denominator < 1E-15f)
-			{
-				return 0f;
-			}
-			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
 		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b)
@@ -126,24 +55,9 @@ namespace UnityEngine
 			return new Vector2(a.x - b.x, a.y - b.y);
 		}
 
-		public static Vector2 operator -(Vector2 a)
-		{
-			return new Vector2(-a.x, -a.y);
-		}
-
 		public static Vector2 operator *(Vector2 a, float d)
 		{
 			return new Vector2(a.x * d, a.y * d);
-		}
-
-		public static Vector2 operator *(float d, Vector2 a)
-		{
-			return new Vector2(a.x * d, a.y * d);
-		}
-
-		public static Vector2 operator *(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x * b.x, a.y * b.y);
 		}
 
 		public static Vector2 operator /(Vector2 a, float d)

@@ -17,63 +17,19 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			z = 0f;
-		}
-
 		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 one => new Vector3(1f, 1f, 1f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
 		public static Vector3 down => new Vector3(0f, -1f, 0f);
-		public static Vector3 left => new Vector3(-1f, 0f, 0f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
 		public static Vector3 back => new Vector3(0f, 0f, -1f);
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-		}
 
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
 		public float sqrMagnitude => x * x + y * y + z * z;
 
 		public Vector3 normalized => Normalize(this);
-
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
-		public void Set(float newX, float newY, float newZ)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
 
 		public static Vector3 Normalize(Vector3 value)
 		{
@@ -88,11 +44,6 @@ namespace UnityEngine
 		public static float Dot(Vector3 a, Vector3 b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z;
-		}
-
-		public static Vector3 Cross(Vector3 a, Vector3 b)
-		{
-			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b)
@@ -132,27 +83,6 @@ namespace UnityEngine
 			return current + delta / dist * maxDistanceDelta;
 		}
 
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denominator < 1E-15f)
-			{
-				return 0f;
-			}
-			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-		}
-
-		public static Vector3 Min(Vector3 a, Vector3 b)
-		{
-			return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-		}
-
-		public static Vector3 Max(Vector3 a, Vector3 b)
-		{
-			return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
-		}
-
 		public static Vector3 operator +(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -161,11 +91,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		}
-
-		public static Vector3 operator -(Vector3 a)
-		{
-			return new Vector3(-a.x, -a.y, -a.z);
 		}
 
 		public static Vector3 operator *(Vector3 a, float d)

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum LightType
 	{
-		Spot = 0,
 		Directional = 1,
 		Point = 2
 	}
@@ -13,8 +12,7 @@ namespace UnityEngine
 	public enum LightShadows
 	{
 		None = 0,
-		Hard = 1,
-		Soft = 2
+		Hard = 1
 	}
 
 	public class Light : Behaviour

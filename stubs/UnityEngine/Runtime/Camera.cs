@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		float m_FieldOfView = 60f;
 		float m_NearClipPlane = 0.3f;
-		float m_FarClipPlane = 1000f;
 
 		/// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
 		public static Camera main
@@ -23,25 +22,6 @@ namespace UnityEngine
 				}
 				return null;
 			}
-		}
-
-		/// <summary>The vertical field of view in degrees.</summary>
-		public float fieldOfView
-		{
-			get { return m_FieldOfView; }
-			set { m_FieldOfView = value; }
-		}
-
-		public float nearClipPlane
-		{
-			get { return m_NearClipPlane; }
-			set { m_NearClipPlane = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return m_FarClipPlane; }
-			set { m_FarClipPlane = value; }
 		}
 
 		public float aspect => Screen.width / (float)Screen.height;
@@ -81,21 +61,11 @@ namespace UnityEngine
 			return t.position + t.rotation * local;
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-		}
-
 		/// <summary>The ray from the near plane through the viewport point.</summary>
 		public Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
 			return new Ray(origin, origin - transform.position);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(new Vector3(position.x / pixelWidth, position.y / pixelHeight, 0f));
 		}
 	}
 }

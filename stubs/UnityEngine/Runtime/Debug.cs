@@ -26,17 +26,7 @@ namespace UnityEngine
 			Write(string.Empty, string.Format(format, args));
 		}
 
-		public static void LogFormat(Object context, string format, params object[] args)
-		{
-			Write(string.Empty, string.Format(format, args));
-		}
-
 		public static void LogWarning(object message)
-		{
-			Write("Warning: ", message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			Write("Warning: ", message);
 		}

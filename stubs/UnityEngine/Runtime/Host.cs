@@ -16,7 +16,7 @@ namespace UnityEngine
 		const int FingerId = 0;
 
 		/// <summary>Registers the builder of a scene: it creates that scene's objects with new GameObject(...), AddComponent and field values.</summary>
-		/// <param name="name">The scene's name, as SceneManager.LoadScene is given it; scenes get build indices in order of registration.</param>
+		/// <param name="name">The scene's name, as SceneManager.LoadScene is given it.</param>
 		/// <param name="build">Creates the scene's objects; a behaviour added there is live at once (Awake, OnEnable).</param>
 		public static void RegisterScene(string name, Action build)
 		{
@@ -56,10 +56,10 @@ namespace UnityEngine
 			Vector2 p = screenPosition ?? Centre;
 			Play(new List<Touch>
 			{
-				Make(TouchPhase.Began, p, Vector2.zero),
-				Make(TouchPhase.Stationary, p, Vector2.zero),
-				Make(TouchPhase.Stationary, p, Vector2.zero),
-				Make(TouchPhase.Ended, p, Vector2.zero)
+				Make(TouchPhase.Began, p),
+				Make(TouchPhase.Stationary, p),
+				Make(TouchPhase.Stationary, p),
+				Make(TouchPhase.Ended, p)
 			}, null);
 		}
 
@@ -71,13 +71,13 @@ namespace UnityEngine
 		{
 			Vector2 start = uiObject == null ? Centre : (Vector2)uiObject.transform.position;
 			Vector2 offset = direction.normalized * 400f;
-			List<Touch> touches = new List<Touch> { Make(TouchPhase.Began, start, Vector2.zero) };
+			List<Touch> touches = new List<Touch> { Make(TouchPhase.Began, start) };
 			const int steps = 4;
 			for (int i = 1; i <= steps; i++)
 			{
-				touches.Add(Make(TouchPhase.Moved, start + offset * (i / (float)steps), offset / steps));
+				touches.Add(Make(TouchPhase.Moved, start + offset * (i / (float)steps)));
 			}
-			touches.Add(Make(TouchPhase.Ended, start + offset, Vector2.zero));
+			touches.Add(Make(TouchPhase.Ended, start + offset));
 			Play(touches, uiObject);
 		}
 
@@ -91,10 +91,10 @@ namespace UnityEngine
 			Vector2 p = new Vector2(world.x, world.y);
 			Play(new List<Touch>
 			{
-				Make(TouchPhase.Began, p, Vector2.zero),
-				Make(TouchPhase.Stationary, p, Vector2.zero),
-				Make(TouchPhase.Stationary, p, Vector2.zero),
-				Make(TouchPhase.Ended, p, Vector2.zero)
+				Make(TouchPhase.Began, p),
+				Make(TouchPhase.Stationary, p),
+				Make(TouchPhase.Stationary, p),
+				Make(TouchPhase.Ended, p)
 			}, uiObject);
 		}
 
@@ -170,9 +170,9 @@ namespace UnityEngine
 
 		static Vector2 Centre => new Vector2(Screen.width / 2f, Screen.height / 2f);
 
-		static Touch Make(TouchPhase phase, Vector2 position, Vector2 delta)
+		static Touch Make(TouchPhase phase, Vector2 position)
 		{
-			return new Touch { fingerId = FingerId, phase = phase, position = position, deltaPosition = delta };
+			return new Touch { fingerId = FingerId, phase = phase, position = position };
 		}
 
 		// Feeds the finger's touches to the coming frames and runs them.

@@ -66,11 +66,6 @@ namespace UnityEngine
 			Data.floats[key] = value;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			float value;
@@ -102,11 +97,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			Forget(key);
-		}
-
-		public static void DeleteAll()
-		{
-			store = new Store();
 		}
 
 		/// <summary>Writes the prefs to the data folder.</summary>

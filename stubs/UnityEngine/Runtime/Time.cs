@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		public static float unscaledTime => (float)unscaledClock;
 
-		public static float fixedTime => (float)fixedClock;
-
 		public static float realtimeSinceStartup => (float)unscaledClock;
 
 		public static float timeSinceLevelLoad => (float)(scaledClock - levelLoadClock);

@@ -6,21 +6,18 @@ namespace UnityEngine.SceneManagement
 {
 	public struct Scene
 	{
-		internal Scene(string name, int buildIndex)
+		internal Scene(string name)
 		{
 			this.name = name;
-			this.buildIndex = buildIndex;
 		}
 
 		public string name { get; }
-
-		public int buildIndex { get; }
 	}
 
 	public static class SceneManager
 	{
 		static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
-		static Scene active = new Scene(string.Empty, -1);
+		static Scene active = new Scene(string.Empty);
 		static string pending;
 		static AsyncOperation pendingOperation;
 
@@ -41,16 +38,6 @@ namespace UnityEngine.SceneManagement
 			pendingOperation = null;
 		}
 
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			if (sceneBuildIndex < 0 || sceneBuildIndex >= builders.Count)
-			{
-				Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-				return;
-			}
-			LoadScene(builders[sceneBuildIndex].Key);
-		}
-
 		/// <summary>Loads the scene at the start of the next frame; the operation is done from then on.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
@@ -62,16 +49,6 @@ namespace UnityEngine.SceneManagement
 			pending = sceneName;
 			pendingOperation = new AsyncOperation();
 			return pendingOperation;
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			if (sceneBuildIndex < 0 || sceneBuildIndex >= builders.Count)
-			{
-				Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-				return null;
-			}
-			return LoadSceneAsync(builders[sceneBuildIndex].Key);
 		}
 
 		static int Find(string sceneName)
@@ -122,7 +99,7 @@ namespace UnityEngine.SceneManagement
 		{
 			int index = Find(sceneName);
 			EngineLoop.DestroyRoots(go => !go.dontDestroyOnLoad);
-			active = new Scene(sceneName, index);
+			active = new Scene(sceneName);
 			Time.levelLoadClock = Time.scaledClock;
 			try
 			{
@@ -137,7 +114,7 @@ namespace UnityEngine.SceneManagement
 		internal static void Reset()
 		{
 			builders.Clear();
-			active = new Scene(string.Empty, -1);
+			active = new Scene(string.Empty);
 			pending = null;
 			pendingOperation = null;
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using _WildCity;
 using _WildCity.Rewards;
 
 public class RewardBoxAutoOpenChecker : MonoBehaviour

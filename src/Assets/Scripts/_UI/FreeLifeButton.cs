@@ -1,6 +1,5 @@
 using System;
 using Trollpants.CloudOnce;
-using _WildCity;
 using THUtils;
 using UnityEngine;
 using UnityEngine.UI;

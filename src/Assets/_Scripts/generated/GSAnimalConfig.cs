@@ -42,52 +42,6 @@ namespace Google2u
 			}
 		}
 		
-		public IGoogle2uRow GetGenRow ( string in_RowString )
-		{
-			IGoogle2uRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
-			}
-			catch ( ArgumentException e)
-			{
-				retVal = null;
-				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			
-			return retVal;
-		}
-		
-		public IGoogle2uRow GetGenRow ( rowIds in_RowID )
-		{
-			IGoogle2uRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)in_RowID ];
-			}
-			catch ( KeyNotFoundException e )
-			{
-				Debug.LogError(in_RowID + " not found: " + e.Message);
-			}
-			
-			return retVal;
-		}
-		
-		public GSAnimalConfigRow GetRow ( rowIds in_RowID )
-		{
-			GSAnimalConfigRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)in_RowID ];
-			}
-			catch ( KeyNotFoundException e )
-			{
-				Debug.LogError(in_RowID + " not found: " + e.Message);
-			}
-			
-			return retVal;
-		}
-		
 		public GSAnimalConfigRow GetRow ( string in_RowString )
 		{
 			GSAnimalConfigRow retVal = null;

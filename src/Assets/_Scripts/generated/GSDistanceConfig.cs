@@ -7,27 +7,11 @@ namespace Google2u
 {
 	public sealed class GSDistanceConfig : IGoogle2uDB
 	{
-		public enum rowIds
-		{
-			Distance1,
-			Distance2,
-			Distance3,
-			Distance4,
-			Distance5,
-		}
 		private class NestedGSDistanceConfig
 		{
 			static NestedGSDistanceConfig () { }
 			internal static readonly GSDistanceConfig instance = new GSDistanceConfig ();
 		}
-		
-		public string[] rowNames = {
-			"Distance1",
-			"Distance2",
-			"Distance3",
-			"Distance4",
-			"Distance5",
-		};
 		
 		public List<GSDistanceConfigRow> Rows = new List<GSDistanceConfigRow>();
 		
@@ -46,68 +30,6 @@ namespace Google2u
 			{
 				return NestedGSDistanceConfig.instance;
 			}
-		}
-		
-		public IGoogle2uRow GetGenRow ( string in_RowString )
-		{
-			IGoogle2uRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
-			}
-			catch ( ArgumentException e)
-			{
-				retVal = null;
-				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			
-			return retVal;
-		}
-		
-		public IGoogle2uRow GetGenRow ( rowIds in_RowID )
-		{
-			IGoogle2uRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)in_RowID ];
-			}
-			catch ( KeyNotFoundException e )
-			{
-				Debug.LogError(in_RowID + " not found: " + e.Message);
-			}
-			
-			return retVal;
-		}
-		
-		public GSDistanceConfigRow GetRow ( rowIds in_RowID )
-		{
-			GSDistanceConfigRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)in_RowID ];
-			}
-			catch ( KeyNotFoundException e )
-			{
-				Debug.LogError(in_RowID + " not found: " + e.Message);
-			}
-			
-			return retVal;
-		}
-		
-		public GSDistanceConfigRow GetRow ( string in_RowString )
-		{
-			GSDistanceConfigRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
-			}
-			catch ( ArgumentException e)
-			{
-				retVal = null;
-				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			
-			return retVal;
 		}
 		
 	}

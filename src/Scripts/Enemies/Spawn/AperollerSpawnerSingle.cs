@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using _WildCity.Map;
-using _WildCity.Procedual;
 
 namespace _WildCity.Enemies.Spawn
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using _WildCity.Map;
-using _WildCity.Procedual;
 
 namespace _WildCity.Enemies.Spawn
 {

@@ -19,12 +19,6 @@ namespace Google2u
 			internal static readonly GSAchievementConfig instance = new GSAchievementConfig ();
 		}
 		
-		public string[] rowNames = {
-			"EscapeTheZoo",
-			"ReachTheCity",
-			"ReachThePark",
-		};
-		
 		public List<GSAchievementConfigRow> Rows = new List<GSAchievementConfigRow>();
 		
 		private GSAchievementConfig()
@@ -42,37 +36,6 @@ namespace Google2u
 			}
 		}
 		
-		public IGoogle2uRow GetGenRow ( string in_RowString )
-		{
-			IGoogle2uRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
-			}
-			catch ( ArgumentException e)
-			{
-				retVal = null;
-				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
-			}
-			
-			return retVal;
-		}
-		
-		public IGoogle2uRow GetGenRow ( rowIds in_RowID )
-		{
-			IGoogle2uRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)in_RowID ];
-			}
-			catch ( KeyNotFoundException e )
-			{
-				Debug.LogError(in_RowID + " not found: " + e.Message);
-			}
-			
-			return retVal;
-		}
-		
 		public GSAchievementConfigRow GetRow ( rowIds in_RowID )
 		{
 			GSAchievementConfigRow retVal = null;
@@ -83,22 +46,6 @@ namespace Google2u
 			catch ( KeyNotFoundException e )
 			{
 				Debug.LogError(in_RowID + " not found: " + e.Message);
-			}
-			
-			return retVal;
-		}
-		
-		public GSAchievementConfigRow GetRow ( string in_RowString )
-		{
-			GSAchievementConfigRow retVal = null;
-			try
-			{
-				retVal = Rows[ (int)Enum.Parse(typeof(rowIds), in_RowString) ];
-			}
-			catch ( ArgumentException e)
-			{
-				retVal = null;
-				Debug.LogError (in_RowString + " is not a member of the rowIds enumeration.");
 			}
 			
 			return retVal;

@@ -25,34 +25,6 @@ namespace Google2u
 			}
 		}
 
-		public int Length { get { return 1; } }
-
-		public string this[int i] { get { return GetStringDataByIndex ( i ); } }
-
-		public string GetStringDataByIndex( int index)
-		{
-			string retVal = string.Empty;
-			switch ( index )
-			{
-				case 0:
-					retVal = _GoldForAchivemente.ToString();
-					break;
-			}
-			return retVal;
-		}
-
-		public string GetStringData(string colID)
-		{
-			string retVal = string.Empty;
-			switch ( colID )
-			{
-				case "GoldForAchivemente":
-					retVal = _GoldForAchivemente.ToString();
-					break;
-			}
-			return retVal;
-		}
-
 		public override string ToString ()
 		{
 			string retVal = string.Empty;

@@ -28,40 +28,6 @@ namespace Google2u
 			}
 		}
 
-		public int Length { get { return 2; } }
-
-		public string this[int i] { get { return GetStringDataByIndex ( i ); } }
-
-		public string GetStringDataByIndex( int index)
-		{
-			string retVal = string.Empty;
-			switch ( index )
-			{
-				case 0:
-					retVal = _Name.ToString();
-					break;
-				case 1:
-					retVal = _Score.ToString();
-					break;
-			}
-			return retVal;
-		}
-
-		public string GetStringData(string colID)
-		{
-			string retVal = string.Empty;
-			switch ( colID )
-			{
-				case "Name":
-					retVal = _Name.ToString();
-					break;
-				case "Score":
-					retVal = _Score.ToString();
-					break;
-			}
-			return retVal;
-		}
-
 		public override string ToString ()
 		{
 			string retVal = string.Empty;

@@ -8,43 +8,6 @@ namespace Google2u
 	[System.Serializable]
 	public class GSLevelUpConfigRow : IGoogle2uRow
 	{
-		public int Length { get { return 2; } }
-		public string this[ int i ] { get { return GetStringDataByIndex( i ); } }
-		
-		public string GetStringDataByIndex( int index ) 
-		{ 
-			string returnVal = string.Empty;
-			
-		    switch( index )
-		    {
-		    	case 0:
-					returnVal = _CardsRequired.ToString();
-					break;
-		    	case 1:
-					returnVal = _Cost.ToString();
-					break;
-		    }
-			
-			return returnVal;
-		}
-			
-		public string GetStringData( string colID ) 
-		{ 
-			string returnVal = string.Empty;
-			
-		    switch( colID )
-		    {
-		    	case "CardsRequired":
-					returnVal = _CardsRequired.ToString();
-					break;
-		    	case "Cost":
-					returnVal = _Cost.ToString();
-					break;
-		    }
-			
-			return returnVal;
-		}
-
 		public List<int> _CardsRequired = new List<int>();
 		public List<int> _Cost = new List<int>();
 		
@@ -55,7 +18,6 @@ namespace Google2u
 ,
  string __Cost
 		) {
-
 			int TempParsedInt = 0;	
 
 			string[] tempArray = __CardsRequired.Split( ",".ToCharArray() , StringSplitOptions.RemoveEmptyEntries );

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using _WildCity.Data;
-using _WildCity;
 using Google2u;
 using THUtils.Scripts;
 using THUtils;

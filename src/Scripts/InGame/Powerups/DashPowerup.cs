@@ -1,6 +1,5 @@
 using THUtils;
 using _WildCity.Data;
-using _WildCity;
 using UnityEngine;
 
 namespace _WildCity.PowerUp

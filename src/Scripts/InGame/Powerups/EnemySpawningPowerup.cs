@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using _WildCity.Enemies;
 using _WildCity.Enemies.Spawn;
-using _WildCity;
 using THUtils;
 using AdvancedInspector;
 using UnityEngine;

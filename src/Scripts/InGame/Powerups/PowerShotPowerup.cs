@@ -5,7 +5,6 @@ using THUtils;
 using _WildCity.Enemies;
 using _WildCity.Enemies.Spawn;
 using _WildCity.Map;
-using _WildCity;
 using _WildCity.Procedual;
 using AdvancedInspector;
 using UnityEngine;

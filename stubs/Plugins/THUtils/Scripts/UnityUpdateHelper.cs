@@ -1,6 +1,5 @@
 // Stand-in for THUtils' UnityUpdateHelper: lets plain classes run on the frame loop through its Update and FixedUpdate events.
 using System;
-using UnityEngine;
 
 namespace THUtils.Scripts
 {
