@@ -76,6 +76,23 @@ namespace WildCity.Tests
 			Commands.Run(command, out message);
 		}
 
+		/// <summary>Plays these steps and returns the lines that the game logged meanwhile.</summary>
+		protected static string Logged(Action play)
+		{
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				play();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return log.ToString();
+		}
+
 		public void Dispose()
 		{
 			Host.Reset();

@@ -82,11 +82,15 @@ namespace WildCity.Tests
 			StartWithSave(2, 0, Tutorial.Tap, Tutorial.Swipe, Tutorial.BoxesSlots, Tutorial.Lives, Tutorial.RewardBoxIntro);
 			Run("click Leaderboard");
 			Assert.Equal(4, MainMenuController.Instance.CurrentTabIndex);
+			int switches = 0;
+			MainMenuController.Instance.SwitchToTab += tab => switches++;
 			Run("swipe left");
 			Assert.Equal(4, MainMenuController.Instance.CurrentTabIndex);
 			Run("swipe right");
 			Run("swipe right");
 			Assert.Equal(2, MainMenuController.Instance.CurrentTabIndex);
+			// each swipe switches once
+			Assert.Equal(2, switches);
 
 			// the shop introduces itself the first time only
 			Assert.False(TutorialManager.Instance.IsDone(Tutorial.ShopFirstOpen));
@@ -166,6 +170,50 @@ namespace WildCity.Tests
 				Run("click " + steps[i]);
 			}
 			Assert.True(TutorialManager.Instance.IsDone(Tutorial.AnimalsUnlockComplete));
+		}
+
+		[Fact]
+		public void BoxesOpenedAllAtOnceLeadTheHandToTheFirstSlot()
+		{
+			StartWithSave(2, 0, Tutorial.Tap, Tutorial.Swipe, Tutorial.BoxesSlots, Tutorial.Lives);
+			for (int i = 0; i < 3; i++)
+			{
+				RewardBoxesInventory.Instance.AddBoxToInventory(RewardBoxFactory.CreateGenericRewardBox("Small"));
+			}
+			PlayerInventory.AddCoins(5000, false);
+			ReloadMenu();
+			string log = Logged(() =>
+			{
+				Run("click OpenAll");
+				Assert.Contains("Hand:Slot0", Commands.TutorialShown());
+				Run("click Slot0");
+			});
+			Assert.DoesNotContain("Exception", log);
+			Assert.True(TutorialManager.Instance.IsDone(Tutorial.RewardBoxIntro));
+		}
+
+		[Fact]
+		public void HandLeadsThroughTheFirstLevelUpWhenAnotherTutorialIsDoneInTheSameCheck()
+		{
+			StartWithSave(3, 0, Tutorial.Tap, Tutorial.Swipe, Tutorial.BoxesSlots, Tutorial.Lives, Tutorial.RewardBoxIntro,
+				Tutorial.AnimalsUnlockStarted, Tutorial.AnimalsUnlockComplete, Tutorial.PowerupLevelup);
+			PlayerInventory.AddAnimal(AnimalType.Panda, 5);
+			PlayerInventory.AddCoins(1000, false);
+			// back from level 4: the second animal and stamina intros are done in the same menu check that starts the level-up tutorial
+			MapManager.LastPlayedLevel = 3;
+			ReloadMenu();
+
+			string log = Logged(() =>
+			{
+				foreach (string step in new[] { "Inventory", "Panda", "AnimalLevelUp" })
+				{
+					Assert.Contains("Hand:" + step, Commands.TutorialShown());
+					Run("click " + step);
+				}
+			});
+			Assert.DoesNotContain("Exception", log);
+			Assert.True(TutorialManager.Instance.IsDone(Tutorial.AnimalLevelup));
+			Assert.True(TutorialManager.Instance.IsDone(Tutorial.StaminaIntro));
 		}
 
 		[Fact]

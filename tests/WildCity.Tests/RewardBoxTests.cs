@@ -147,6 +147,28 @@ namespace WildCity.Tests
 		}
 
 		[Fact]
+		public void OpeningTheLastLockedBoxHidesOpenAllAfterEarlierSaves()
+		{
+			Save("\"LevelReached\":4");
+			StartGame();
+			for (int i = 0; i < 3; i++)
+			{
+				RewardBoxesInventory.Instance.AddBoxToInventory(RewardBoxFactory.CreateGenericRewardBox("Small"));
+				RewardBoxesInventory.Instance.RewardBoxes[i].IsUnlocked = i < 2;
+			}
+			RewardBoxesInventory.Instance.SelectBox(2);
+			SceneManager.LoadScene("Menu");
+			Run("wait 0.5");
+			Assert.True(Commands.FindPressable("OpenAll") != null);
+
+			// the last box's time runs out; each save since the menu opened keeps the button listening
+			RewardBoxesInventory.Instance.RewardBoxes[2].BeganOpening = DateTime.UtcNow.AddDays(-1);
+			Run("click Slot2");
+			TapThroughDisplay();
+			Assert.True(Commands.FindPressable("OpenAll") == null);
+		}
+
+		[Fact]
 		public void AfterTheTutorialBoxesAreaAndDistanceBoxesAreEarned()
 		{
 			Save("\"LevelReached\":4,\"TutorialBoxIndex\":4");
@@ -184,6 +206,8 @@ namespace WildCity.Tests
 			RewardBox least = RewardBoxFactory.CreateGenericRewardBox(type, 30, true, true);
 			Assert.Equal(new[] { coinsMin, livesMin }, new[] { least.Coins, least.Lives });
 			Assert.Equal(30f, least.TotalOpenTime);
+			// a type with no configuration: the first row's box
+			Assert.Equal(GSBoxConfig.rowIds.Tutorial, RewardBoxFactory.CreateGenericRewardBox(type + "Box").BoxType);
 		}
 
 		[Fact]
@@ -207,6 +231,22 @@ namespace WildCity.Tests
 				Assert.DoesNotContain("CoinMagnet", giant);
 				// the items not unlocked yet come with no more cards than the first level needs
 				Assert.True(giant.Where(c => c == "Penguin" || c == "Invincibility").GroupBy(c => c).All(g => g.Count() <= newCardsCap));
+			}
+		}
+
+		[Fact]
+		public void ABoxOfOnlyNewItemsEndsWhenEachReachedTheCapOfNewItems()
+		{
+			Save("\"LevelReached\":4");
+			StartGame();
+			// the only unlocked animal is at its top level: each item a Big box picks is new
+			PlayerInventory.GetAnimalInfo(AnimalType.Tiger).Level = PlayerInventory.AnimalsMaxLevel;
+
+			for (int i = 0; i < 10; i++)
+			{
+				List<string> big = Cards("Big");
+				Assert.InRange(big.Count, 4, 35);
+				Assert.DoesNotContain("Tiger", big);
 			}
 		}
 

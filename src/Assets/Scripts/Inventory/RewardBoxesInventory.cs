@@ -75,7 +75,7 @@ public class RewardBoxesInventory
 
         CloudManager.Instance.Save();
 
-        LoadInstance();
+        _instance = this;
     }
 
     public void AddBoxToInventory(RewardBox newBox)
@@ -104,7 +104,6 @@ public class RewardBoxesInventory
     {
         var box = RewardBoxes[slotId];
         OpenBox(box, forceOpen, slotId);
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent("box:open:" + box.BoxType);
     }
 
     public void OpenBox(RewardBox box, bool forceOpen, int slotId = -1, Action onFinishedOpening = null)

@@ -288,11 +288,8 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
                 next = true;
             }
 
-            if (_buttons.Last.Value.anchoredPosition.y - 150 > viewPortTop) {
+            if (_buttons.Last.Value.anchoredPosition.y - 150 > viewPortTop && _buttons.Last.Value.GetComponent<LevelSelectionButton>().LevelNumber != 0) {
                 LevelSelectionButton value = _buttons.Last.Value.GetComponent<LevelSelectionButton>();
-                if (value.LevelNumber == 0) {
-                    return;
-                }
 
                 Single x = -_buttons.Last.Value.anchoredPosition.x;
                 Single y = _buttons.Last.Value.anchoredPosition.y - 300;
@@ -330,7 +327,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
             if (_footsteps.Count == 0) {
                 Int32 desiredLevel = Mathf.CeilToInt((viewPortTop - 250) / 300);
-                if (desiredLevel <= CloudVariables.LevelReached + 1 && desiredLevel >= 0) {
+                if (desiredLevel <= CloudVariables.LevelReached + 1 && desiredLevel > 0) {
                     Single y = desiredLevel * 300 + 100;
                     Single x = desiredLevel % 2 == 0 ? -300 : 300;
 

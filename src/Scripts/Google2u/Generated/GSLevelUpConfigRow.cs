@@ -47,8 +47,8 @@ namespace Google2u
 
 		public override string ToString() {
 			string returnString = string.Empty;
-			returnString += "{CardsRequired : " + _CardsRequired.ToString() + "} ";
-			returnString += "{Cost : " + _Cost.ToString() + "} ";
+			returnString += "{CardsRequired : " + string.Join(",", _CardsRequired) + "} ";
+			returnString += "{Cost : " + string.Join(",", _Cost) + "} ";
 			return returnString;
 		}
 	}

@@ -26,10 +26,10 @@ namespace Google2u
 					returnVal = _MinLevelReached.ToString();
 					break;
 		    	case 2:
-					returnVal = _DurationPerLevel.ToString();
+					returnVal = string.Join(",", _DurationPerLevel);
 					break;
 		    	case 3:
-					returnVal = _LevelupValue1.ToString();
+					returnVal = string.Join(",", _LevelupValue1);
 					break;
 		    }
 			
@@ -49,10 +49,10 @@ namespace Google2u
 					returnVal = _MinLevelReached.ToString();
 					break;
 		    	case "DurationPerLevel":
-					returnVal = _DurationPerLevel.ToString();
+					returnVal = string.Join(",", _DurationPerLevel);
 					break;
 		    	case "LevelupValue1":
-					returnVal = _LevelupValue1.ToString();
+					returnVal = string.Join(",", _LevelupValue1);
 					break;
 		    }
 			
@@ -119,8 +119,8 @@ namespace Google2u
 			string returnString = string.Empty;
 			returnString += "{Rarity : " + _Rarity.ToString() + "} ";
 			returnString += "{MinLevelReached : " + _MinLevelReached.ToString() + "} ";
-			returnString += "{DurationPerLevel : " + _DurationPerLevel.ToString() + "} ";
-			returnString += "{LevelupValue1 : " + _LevelupValue1.ToString() + "} ";
+			returnString += "{DurationPerLevel : " + string.Join(",", _DurationPerLevel) + "} ";
+			returnString += "{LevelupValue1 : " + string.Join(",", _LevelupValue1) + "} ";
 			return returnString;
 		}
 	}

@@ -20,7 +20,7 @@ namespace Google2u
 		    switch( index )
 		    {
 		    	case 0:
-					returnVal = _Probabilities.ToString();
+					returnVal = string.Join(",", _Probabilities);
 					break;
 		    }
 			
@@ -34,7 +34,7 @@ namespace Google2u
 		    switch( colID )
 		    {
 		    	case "Probabilities":
-					returnVal = _Probabilities.ToString();
+					returnVal = string.Join(",", _Probabilities);
 					break;
 		    }
 			
@@ -66,7 +66,7 @@ namespace Google2u
 
 		public override string ToString() {
 			string returnString = string.Empty;
-			returnString += "{Probabilities : " + _Probabilities.ToString() + "} ";
+			returnString += "{Probabilities : " + string.Join(",", _Probabilities) + "} ";
 			return returnString;
 		}
 	}

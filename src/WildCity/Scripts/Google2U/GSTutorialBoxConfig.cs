@@ -120,10 +120,10 @@ namespace Google2u
 				returnval = _Lifes.ToString();
 				break;
 			case 4:
-				returnval = _Powerups.ToString();
+				returnval = string.Join(",", _Powerups);
 				break;
 			case 5:
-				returnval = _Animals.ToString();
+				returnval = string.Join(",", _Animals);
 				break;
 			}
 			return returnval;
@@ -145,10 +145,10 @@ namespace Google2u
 				returnval = _Lifes.ToString();
 				break;
 			case "Powerups":
-				returnval = _Powerups.ToString();
+				returnval = string.Join(",", _Powerups);
 				break;
 			case "Animals":
-				returnval = _Animals.ToString();
+				returnval = string.Join(",", _Animals);
 				break;
 			}
 			return returnval;
@@ -160,8 +160,8 @@ namespace Google2u
 			returnVal += "{OpenTimeSeconds : " + _OpenTimeSeconds.ToString() + "} ";
 			returnVal += "{Coins : " + _Coins.ToString() + "} ";
 			returnVal += "{Lifes : " + _Lifes.ToString() + "} ";
-			returnVal += "{Powerups : " + _Powerups.ToString() + "} ";
-			returnVal += "{Animals : " + _Animals.ToString() + "} ";
+			returnVal += "{Powerups : " + string.Join(",", _Powerups) + "} ";
+			returnVal += "{Animals : " + string.Join(",", _Animals) + "} ";
 			return returnVal;
 		}
 	}

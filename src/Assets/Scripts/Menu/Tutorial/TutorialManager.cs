@@ -1008,8 +1008,11 @@ public class TutorialManager : Singleton<TutorialManager>
         if (buttonButton != null)
         {
             var entry = new UnityAction(() => HandButtonOnClick(finishedAction, buttonButton));
-            _activeShowHandButtonCallbacks.Add(buttonButton, entry);
-            buttonButton.onClick.AddListener(entry);
+            if (!_activeShowHandButtonCallbacks.ContainsKey(buttonButton))
+            {
+                _activeShowHandButtonCallbacks.Add(buttonButton, entry);
+                buttonButton.onClick.AddListener(entry);
+            }
         }
 
         var buttonToogle = button as UnityEngine.UI.Toggle;
@@ -1021,8 +1024,10 @@ public class TutorialManager : Singleton<TutorialManager>
                         HandButtonOnClick(finishedAction, null, buttonToogle);
                 });
             if (!_activeShowHandToggleCallbacks.ContainsKey(buttonToogle))
+            {
                 _activeShowHandToggleCallbacks.Add(buttonToogle, entry);
-            buttonToogle.onValueChanged.AddListener(entry);
+                buttonToogle.onValueChanged.AddListener(entry);
+            }
         }
     }
 

@@ -119,11 +119,13 @@ public class MainMenuController : Singleton<MainMenuController>
     private void DeviceChangeOnOnResolutionChange(Vector2 vector2)
     {
         ResizeMenuTabs();
+        _targetX = _tabWidths[CurrentTabIndex];
     }
 
     private void DeviceChangeOnOnOrientationChange(DeviceOrientation deviceOrientation)
     {
         ResizeMenuTabs();
+        _targetX = _tabWidths[CurrentTabIndex];
     }
 
     private void InstanceOnPointerUp(PointerEventData pointerEventData)
@@ -371,6 +373,8 @@ public class MainMenuController : Singleton<MainMenuController>
         var newMenu = _menuTabButton[newTabIndex];
         var oldMenu = _menuTabButton[CurrentTabIndex];
 
+        // the new index first: the toggle's listener then finds the tab switched and does not switch it again
+        CurrentTabIndex = newTabIndex;
         newMenu.Toggle.isOn = true;
 
         newMenu.IconRectTransform.DOAnchorPosY(26, duration);

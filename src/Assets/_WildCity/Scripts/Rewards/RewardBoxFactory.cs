@@ -18,6 +18,7 @@ namespace _WildCity.Rewards
                 Debug.LogError("Could not find a box configuration called " + boxType);
                 Debug.LogError("returning first box instead");
                 boxDefenition = Google2u.GSBoxConfig.Instance.Rows[0];
+                boxType = Google2u.GSBoxConfig.Instance.rowNames[0];
             }
 
             var lifes = CalculateAmount(boxDefenition._LifesMin, onlyMinValue ? boxDefenition._LifesMin : boxDefenition._LifesMax);
@@ -138,7 +139,7 @@ namespace _WildCity.Rewards
             var maxPowerupCards = Google2u.GSLevelUpConfig.Instance.GetRow(Google2u.GSLevelUpConfig.rowIds.ConfigPowerups)._CardsRequired[1] - 1;
 
             itemTotalCount -= selectedItems.Count;
-            for (int i = 0; i < itemTotalCount; i++)
+            for (int i = 0; i < itemTotalCount && selectedItems.Count > 0; i++)
             {
                 var itemTypeHolder = ProceduralToolkit.RandomE.GetRandom(selectedItems);
                 if (itemTypeHolder.IsAnimal)
