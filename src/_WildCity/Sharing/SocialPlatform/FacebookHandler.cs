@@ -89,7 +89,7 @@ public class FacebookHandler : Singleton<FacebookHandler>
     private void OnGetName(IResult result)
     {
         var dict = result.ResultDictionary as Dictionary<string, object>;
-        if (dict.ContainsKey("name"))
+        if (dict != null && dict.ContainsKey("name"))
         {
             _myName = dict["name"].ToString();
         }
