@@ -114,6 +114,12 @@ namespace WildCity.Tests
 			// As a run leaves it when its stamina is spent.
 			tiger.Level = 2;
 			tiger.Stamina = 0;
+			// a cooldown that ends leaves the offer of a rested animal unpressable; the next cooldown offers it again
+			tiger.StaminaCooldownFinishTime = DateTime.Now.AddSeconds(1);
+			PlayerInventory.SelectedAnimalType = AnimalType.Tiger;
+			Run("wait 1.5");
+			Assert.False(Pressable("NextFreeAnimal").interactable);
+			PlayerInventory.SelectedAnimalType = AnimalType.Panda;
 			tiger.StaminaCooldownFinishTime = DateTime.Now.AddMinutes(180);
 			PlayerInventory.SelectedAnimalType = AnimalType.Tiger;
 
@@ -134,8 +140,14 @@ namespace WildCity.Tests
 		public void FreeLivesAdButtonGivesTwoLivesThenWaits()
 		{
 			StartMenu(0);
+			// the top bar's count, hidden while the lives change, shows them when it shows again
+			GameObject lives = Host.SceneObjects().First(go => go.name == "Lives");
+			lives.SetActive(false);
 			Run("click FreeLives");
 			Assert.Equal(2, PlayerInventory.Lifes);
+			lives.SetActive(true);
+			Run("wait 1");
+			Assert.Equal("2", lives.GetComponent<Text>().text);
 			DateTime next = CloudVariables.FreeLifesAvailable;
 			Assert.InRange((next - DateTime.Now).TotalMinutes, 479, 480);
 			Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.Id == 10 && n.Time == next);

@@ -68,10 +68,14 @@ namespace WildCity.Tests
 
 			// the next death ends the run: declined, or no life to continue with
 			Assert.True(Player.Die(KillReason.Car));
-			if (declineWithALifeLeft)
+			string log = Logged(() =>
 			{
-				Run("click " + IngameScene.DeclineButton);
-			}
+				if (declineWithALifeLeft)
+				{
+					Run("click " + IngameScene.DeclineButton);
+				}
+			});
+			Assert.DoesNotContain("Exception", log);
 			Assert.Equal("DeathMenu,ResultsMenu", Menus());
 			Assert.Equal(declineWithALifeLeft ? 1 : 0, PlayerInventory.Lifes);
 			Assert.Equal(0, CloudVariables.LevelReached);

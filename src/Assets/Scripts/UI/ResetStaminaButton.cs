@@ -27,6 +27,7 @@ public class ResetStaminaButton : MonoBehaviour
 
 	public void OnDestroy()
 	{
+		PlayerInventory.Loaded -= OnEnable;
 		PlayerInventory.SelectedanimalChanged -= OnEnable;
 	}
 

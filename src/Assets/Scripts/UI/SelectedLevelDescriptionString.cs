@@ -10,7 +10,7 @@ public class SelectedLevelDescriptionString : MonoBehaviour
 	void Start()
 	{
 		if (!PlayerInventory.HasLoaded)
-			PlayerInventory.Loaded += delegate { this.DelayExec(0, () => { UpdateLevel(); }); };
+			PlayerInventory.Loaded += PlayerInventoryOnLoaded;
 		else
 			UpdateLevel();
 
@@ -18,8 +18,14 @@ public class SelectedLevelDescriptionString : MonoBehaviour
 		LevelSelectionMenu.SelectedLevelChanged += UpdateLevel;
 	}
 
+	void PlayerInventoryOnLoaded()
+	{
+		this.DelayExec(0, () => { UpdateLevel(); });
+	}
+
 	public void OnDestroy()
 	{
+		PlayerInventory.Loaded -= PlayerInventoryOnLoaded;
 		if (LanguageManager.Instance != null)
 		{
 			LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;

@@ -23,7 +23,7 @@ public class FreeLifeButton : MonoBehaviour
 
 	public void OnButtonClick()
 	{
-		if (TutorialManager.Instance.IsDone(TutorialManager.TutorialType.Lives))
+		if (!TutorialManager.Instance.IsDone(TutorialManager.TutorialType.Lives))
 		{
 			TutorialManager.Instance.SetDone(TutorialManager.TutorialType.Lives, true);
 		}

@@ -28,6 +28,16 @@ public class LifeDisplay : MonoBehaviour
         UpdateLifes();
     }
 
+    public void OnEnable()
+    {
+        // enabled again after Start: listen again and show what changed meanwhile
+        if (_text == null)
+            return;
+
+        UpdateLifes();
+        PlayerInventory.LifeAmountChanged += OnLifesAmountChanged;
+    }
+
     public void OnDisable()
     {
         PlayerInventory.LifeAmountChanged -= OnLifesAmountChanged;

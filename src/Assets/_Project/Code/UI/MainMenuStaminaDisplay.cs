@@ -41,6 +41,7 @@ public class MainMenuStaminaDisplay : MonoBehaviour
 
     public void OnDestroy()
     {
+        PlayerInventory.Loaded -= OnEnable;
         PlayerInventory.SelectedanimalChanged -= OnEnable;
     }
 }

@@ -31,6 +31,9 @@ public class NewAvailableDisplay : MonoBehaviour
 
     public void OnDestroy()
     {
+        if (MainMenuController.Instance != null)
+            MainMenuController.Instance.SwitchToTab -= InstanceOnSwitchToTab;
+        PlayerInventory.Loaded -= DoUpdate;
         PlayerInventory.NewItemAquired -= PlayerInventoryOnNewItemAquired;
     }
 

@@ -40,6 +40,9 @@ public class NewUpgradeAvailableCombinedDisplay : MonoBehaviour
     
     public void OnDestroy()
     {
+        if (MainMenuController.Instance != null)
+            MainMenuController.Instance.SwitchToTab -= InstanceOnSwitchToTab;
+        PlayerInventory.Loaded -= DoUpdate;
         PlayerInventory.NewItemAquired -= PlayerInventoryOnNewItemAquired;
         PlayerInventory.AnimalLevelUp -= PlayerInventoryOnAnimalLevelUp;
         PlayerInventory.PowerupLevelUp -= PlayerInventoryOnPowerupLevelUp;

@@ -32,6 +32,7 @@ public class NextFreeAnimalButton : MonoBehaviour
 
     public void OnDestroy()
     {
+        PlayerInventory.Loaded -= OnEnable;
         PlayerInventory.SelectedanimalChanged -= OnEnable;
         PlayerInventory.AnimalLevelUp -= PlayerInventoryOnAnimalLevelUp;
     }
@@ -58,6 +59,7 @@ public class NextFreeAnimalButton : MonoBehaviour
                 {
                     _highlight.SetActive(true);
                     _button.gameObject.SetActive(true);
+                    _button.interactable = true;
 
                     if (isActiveAndEnabled)
                     {

@@ -68,8 +68,10 @@ public class ResultsMenu : MenuBase<ResultsMenu>
     private Button _rewardBoxButton;
     private EventSystem _eventSystem;
     private bool _doubleCoinsAnim;
+    private bool _hasFinishedLevel;
     public void Show(bool hasFinishedLevel, int coinCount, int diamondCount, bool doDelay = true)
     {        
+        _hasFinishedLevel = hasFinishedLevel;
         if (_rewardBoxButton == null)
         {
             _rewardBoxButton = _rewardBoxImage.GetComponent<Button>();
@@ -144,7 +146,7 @@ public class ResultsMenu : MenuBase<ResultsMenu>
         PlayerInventory.MenuCountCoins += coinCount;
         _coinLoot = coinCount;
         
-        Trollpants.CloudOnce.CloudVariables.TotalPlayerDistance += distaceLastTime;
+        Trollpants.CloudOnce.CloudVariables.TotalPlayerDistance += playerDistanceDiff;
         int starCount = 1;
         if (hasFinishedLevel)
         {
@@ -225,7 +227,7 @@ public class ResultsMenu : MenuBase<ResultsMenu>
         _timeText.text = "0:00";
         _coinsText.text = "0";
         _scoreText.text = "0/" + MapManager.Instance.LevelLength;
-        _showAdButton.SetActive(ScoreManager.Instance.CoinCount > 0);
+        _showAdButton.SetActive(ScoreManager.Instance.CoinCount > 0 && THUtils.Singleton<MapManager>.Instance.Parameters.LevelNumber > 1);
         if (THUtils.Singleton<MapManager>.Instance.Parameters.LevelNumber > 1) // 19.09 Don't show ad on first 2 levels
         {
             Singleton<AdManager>.Instance.SetAdData(DoublePoints, AdFailed, LanguageManager.Instance.GetTextValue("Ad.DoubleCoins"), "DoubleCoins");
@@ -369,7 +371,8 @@ public class ResultsMenu : MenuBase<ResultsMenu>
     {
         while (_checkAnyKey)
         {
-            if ( Input.anyKey || Input.touchCount > 0)
+            // the first results of a level have no sequence yet when the check starts
+            if ((Input.anyKey || Input.touchCount > 0) && _sequence != null)
             {
                 _sequence.Complete(true);
             }
@@ -422,6 +425,8 @@ public class ResultsMenu : MenuBase<ResultsMenu>
     {
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins", _coinLoot, "Level", "Level");
         GAProgressionStatus gaStatus = GAProgressionStatus.Fail;
-        GameAnalytics.NewProgressionEvent(gaStatus, "Level." + MapManager.Instance.Parameters.LevelNumber, "Distance." + ScoreManager.Instance.ScoreLevel, ScoreManager.Instance.ScoreTotal);
+        // a finished level sent its Complete event when the results showed
+        if (!_hasFinishedLevel)
+            GameAnalytics.NewProgressionEvent(gaStatus, "Level." + MapManager.Instance.Parameters.LevelNumber, "Distance." + ScoreManager.Instance.ScoreLevel, ScoreManager.Instance.ScoreTotal);
     }
 }

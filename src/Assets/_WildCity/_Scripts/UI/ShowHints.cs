@@ -31,6 +31,8 @@ public class ShowHints : MonoBehaviour
             else
             {
                 _availableHints = _usedHints;
+                _usedHints = new List<string>();
+                SetText();
             }
         }
         else

@@ -83,7 +83,7 @@ public class OpenAllBoxesButton : Singleton<OpenAllBoxesButton>
         }
 
         // open for coins
-        if (!PlayerInventory.UseCoins(5000, OnOpenAll))
+        if (!PlayerInventory.UseCoins(_openAllCost, OnOpenAll))
         {
             return false;
         }
@@ -98,7 +98,7 @@ public class OpenAllBoxesButton : Singleton<OpenAllBoxesButton>
         RewardBoxesInventory.Instance.Save();
         _buttonParent.SetActive(false);
         _lines.SetActive(false);
-        GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Coins", 5000f, "Timer", "Timer");
+        GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Coins", _openAllCost, "Timer", "Timer");
         return true;
     }
 

@@ -67,6 +67,7 @@ public class PlayAnywayPopup : Singleton<PlayAnywayPopup>
         }
         else
         {
+            _bgButton.onClick.RemoveAllListeners();
             _secondButton.gameObject.SetActive(false);
             _openAllButton.SetActive(true);
 

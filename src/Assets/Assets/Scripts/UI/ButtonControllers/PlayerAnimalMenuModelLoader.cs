@@ -20,6 +20,7 @@ public class PlayerAnimalMenuModelLoader : MonoBehaviour
 
     public void OnDestroy()
     {
+        PlayerInventory.Loaded -= OnEnable;
         PlayerInventory.SelectedanimalChanged -= OnEnable;
     }
 

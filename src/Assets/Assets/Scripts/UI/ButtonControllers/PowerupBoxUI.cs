@@ -79,7 +79,6 @@ namespace _WildCity.Scripts.UI.ButtonControllers
             {
                 yield return null;
             }
-            _button.interactable = true;
             yield return null;
             while (true)
             {

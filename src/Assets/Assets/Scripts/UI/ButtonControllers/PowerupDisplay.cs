@@ -74,6 +74,7 @@ namespace _WildCity.Scripts.UI.ButtonControllers
 
         public void OnDestroy()
         {
+            PlayerInventory.Loaded -= PlayerInventoryOnLoaded;
             PlayerInventory.SelectedanimalChanged -= PlayerInventoryOnSelectedanimalChanged;
         }
 
