@@ -6,6 +6,7 @@ public class Bird : Singleton<Bird>
 {
 	private bool _fixToPlayer;
 	private Tweener _endTween;
+	private Tweener _approachTween;
 
 	public void StartFlight()
 	{
@@ -17,7 +18,7 @@ public class Bird : Singleton<Bird>
 
 		this.DelayExec(0f, () =>
 		{
-			transform.DOMove(THUtils.Singleton<_WildCity.Player>.Instance.transform.position, 10)
+			_approachTween = transform.DOMove(THUtils.Singleton<_WildCity.Player>.Instance.transform.position, 10)
                     .SetSpeedBased()
                     .SetEase(Ease.Linear)
 					.OnComplete(() =>{
@@ -35,6 +36,11 @@ public class Bird : Singleton<Bird>
 
 	public void EndFlight()
 	{
+		// still on its way to the player: it turns away from where it is
+		if (_approachTween != null && _approachTween.IsActive()) {
+			_approachTween.Kill();
+			_fixToPlayer = true;
+		}
 		if (_fixToPlayer) {
 			_fixToPlayer = false;
 

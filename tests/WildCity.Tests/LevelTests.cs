@@ -9,6 +9,7 @@ using _WildCity.Procedual;
 using _WildCity.Procedual.GraphicsSections;
 using _WildCity.Procedual.Sections;
 using UnityEngine;
+using WildCity.Play;
 using Xunit;
 
 namespace WildCity.Tests
@@ -247,6 +248,17 @@ namespace WildCity.Tests
 			Map.CollisionManualEnter(Player.Instance, tile);
 			Assert.True(Player.Instance.IsDead);
 			Assert.True(RescueRingMarker.Instance.WaterSplashParticles.isPlaying);
+
+			// once the view's bottom edge has passed them by five rows, the sewer's lids and the first timed blocker's
+			// objects (on a row before it) go back to the pool
+			MapElementBlockerTimed blocker = Map.GameplayLayout.GetElements().OrderBy(t => t.Key.X).Select(t => t.Value.TopMost as MapElementBlockerTimed).First(b => b != null);
+			GameObject[] pooled =
+			{
+				(GameObject)SceneParts.Get(sewer, "_dangerousObject"), (GameObject)SceneParts.Get(sewer, "_safeObject"),
+				(GameObject)SceneParts.Get(blocker, "_blockObject"), (GameObject)SceneParts.Get(blocker, "_safeObject")
+			};
+			Map.GameplayLayout.BottomMoved(Map.CurveMap.GetLogicalPositionForStreetWorlPos(tile) + 5);
+			Assert.All(pooled, go => Assert.False(go.activeSelf));
 		}
 
 		[Fact]

@@ -1223,12 +1223,17 @@ namespace _WildCity
 					for (int i = 0; i < targetElement.CollisionObjectsOnMe.Count; i++)
 					{
 						ICollisionObject obj = targetElement.CollisionObjectsOnMe[i];
-						if (obj.CollisionObjectType == CollisionObjectType.Water ||
-						    obj.CollisionObjectType == CollisionObjectType.Coin ||
-						    obj.CollisionObjectType == CollisionObjectType.Trigger)
+						if (obj.CollisionObjectType == CollisionObjectType.Water)
 						{
 							//tried to jump into water without a threat - don't explode
 							return true;
+						}
+
+						// a coin or a trigger is no threat, but another object on the tile may be
+						if (obj.CollisionObjectType == CollisionObjectType.Coin ||
+						    obj.CollisionObjectType == CollisionObjectType.Trigger)
+						{
+							continue;
 						}
 
 						if (threat == null)

@@ -58,6 +58,21 @@ namespace DG.Tweening
 			_tweens.Add(tween);
 		}
 
+		/// <summary>Kills the live tweens that play on this target; complete puts each at its end first, with its callbacks.</summary>
+		internal static int Kill(Object target, bool complete)
+		{
+			int count = 0;
+			foreach (Tween tween in _tweens.ToArray())
+			{
+				if (!tween.killed && !tween.isSequenced && ReferenceEquals(tween.target, target))
+				{
+					tween.Kill(complete);
+					count++;
+				}
+			}
+			return count;
+		}
+
 		internal static void Update()
 		{
 			foreach (Tween tween in _tweens.ToArray())

@@ -6,6 +6,11 @@ namespace DG.Tweening
 {
 	public static class ShortcutExtensions
 	{
+		public static int DOKill(this Component target, bool complete = false)
+		{
+			return DOTween.Kill(target, complete);
+		}
+
 		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
 		{
 			return DOTween.Make(target, () => target.position, v => target.position = v, endValue, duration, Vector3.LerpUnclamped, Vector3.Distance);

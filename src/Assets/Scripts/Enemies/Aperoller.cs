@@ -30,6 +30,8 @@ namespace _WildCity.Enemies
 
         private Vector3 _distanceAxisOriginal;
 
+        private Sequence _pauseSequence;
+
         [SerializeField]
         private float _pushAnimationOffset = -0.2f;
 
@@ -65,19 +67,24 @@ namespace _WildCity.Enemies
         protected override void OnDisable()
         {
             base.OnDisable();
+            if (_pauseSequence != null)
+            {
+                _pauseSequence.Kill();
+            }
             OnDeactivated();
         }
 
         public override void SetStartDirection(float dir, Vector3 offset = default(Vector3))
         {
-            base.SetStartDirection(dir);
+            base.SetStartDirection(dir, offset);
             _distanceAxisOriginal = _distanceAxis;
         }
 
         public override void SetSpeedMultiplier(float newSpeed)
         {
             _speed = newSpeed;
-            SpeedMultiplier = newSpeed * Mathf.Sign(SpeedMultiplier);
+            // paused at a path end (no speed) it stays paused
+            SpeedMultiplier = MonoBehaviourExtensions.Nearly(SpeedMultiplier, 0, float.Epsilon) ? 0 : newSpeed * Mathf.Sign(SpeedMultiplier);
         }
 
         #endregion
@@ -137,7 +144,7 @@ namespace _WildCity.Enemies
             SpeedMultiplier = 0;
             DoJump();
 
-            DOTween.Sequence()
+            _pauseSequence = DOTween.Sequence()
                 .AppendInterval(_parameters.PauseDuration + _pushAnimationOffset)
                 .AppendCallback(() => OnStartMovement(start))
                 .AppendInterval(-_pushAnimationOffset)

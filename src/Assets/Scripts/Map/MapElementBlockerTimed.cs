@@ -51,6 +51,8 @@ namespace _WildCity.Map
         private void Deactivate()
         {
             UnityUpdateHelper.Instance.OnUpdate -= Update;
+            PathologicalGames.PoolManager.Pools["Objects"].Despawn(_blockObject.transform);
+            PathologicalGames.PoolManager.Pools["Objects"].Despawn(_safeObject.transform);
         }
 
         private void Activate()

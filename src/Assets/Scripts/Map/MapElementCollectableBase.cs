@@ -1,3 +1,4 @@
+using DG.Tweening;
 using PathologicalGames;
 using MiveRix;
 using UnityEngine;
@@ -41,6 +42,8 @@ namespace _WildCity.Map
         {
             if (_spawned != null)
             {
+                // a jump from a burst box still playing ends here, not on the pooled object's next use
+                _spawned.transform.DOKill(true);
                 PoolManager.Pools["Objects"].Despawn(_spawned.transform);
                 _spawned = null;
             }

@@ -93,6 +93,8 @@ namespace _WildCity.Map
         private void Deactivate()
         {
             UnityUpdateHelper.Instance.OnUpdate -= Update;
+            PathologicalGames.PoolManager.Pools["Objects"].Despawn(_dangerousObject.transform);
+            PathologicalGames.PoolManager.Pools["Objects"].Despawn(_safeObject.transform);
         }
 
         private void Activate()
@@ -127,7 +129,7 @@ namespace _WildCity.Map
                 _switchTimeLeft = _dangerous ? _dangerousTime : _safeTime;
                 _shake = false;
                 _shakeObject.transform.position = _worldPosition;
-                if (_dangerous && _playerOnMe) MiveRix.Singleton<Player>.Instance.Die(KillReason.Other, DeathAnims.Generic);
+                if (_dangerous && _playerOnMe) MiveRix.Singleton<Player>.Instance.Die(_killReason, DeathAnims.Generic);
             }
             if (_shake)
             {

@@ -15,7 +15,7 @@ namespace _WildCity.Enemies.Spawn
             for (var i = 0; i < _possibleEnemies.Length; i++)
             {
                 var item = _possibleEnemies[i];
-                if (item.NoDoubleSpawn && _possibleEnemies.Length > 1 && item.EnemyPrefab.gameObject == lastItem)
+                if (item.NoDoubleSpawn && _possibleEnemies.Length > 1 && item.EnemyPrefab != null && item.EnemyPrefab.gameObject == lastItem)
                     continue;
                 maxProbability += item.Probability;
             }
@@ -24,7 +24,7 @@ namespace _WildCity.Enemies.Spawn
             for (var i = 0; i < _possibleEnemies.Length; i++)
             {
                 var item = _possibleEnemies[i];
-                if (item.NoDoubleSpawn && _possibleEnemies.Length > 1 && item.EnemyPrefab.gameObject == lastItem)
+                if (item.NoDoubleSpawn && _possibleEnemies.Length > 1 && item.EnemyPrefab != null && item.EnemyPrefab.gameObject == lastItem)
                     continue;
                 probabilityAccumulator += item.Probability; 
                 if (probabilityThreshold <= probabilityAccumulator)

@@ -123,7 +123,10 @@ namespace _WildCity.Enemies.Spawn
 
             if (_spawnTimeRemaining <= 0)
             {
-                CheckSpawn(out _spawnTimeRemaining);
+                // the time past the spawn stays in the field while CheckSpawn spawns, then the next interval is added
+                float timeTilNextSpawn;
+                CheckSpawn(out timeTilNextSpawn);
+                _spawnTimeRemaining += timeTilNextSpawn;
             }
         }
 
@@ -147,9 +150,7 @@ namespace _WildCity.Enemies.Spawn
                 {
                     e.SimulateTime(timeTilNextSpawn);
                 }
-
-                OnSpawned(enemy);               
-            } while (spawned[0].TimeToDespawnPoint > timeTilNextSpawn);            
+            } while (_active && (spawned.Count == 0 || spawned[0].TimeToDespawnPoint > timeTilNextSpawn));            
         }
 
         private MovingEnemyBase CheckSpawn(out float timeTilNextSpawn)

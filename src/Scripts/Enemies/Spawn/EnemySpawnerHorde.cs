@@ -45,7 +45,7 @@ namespace _WildCity.Enemies.Spawn
         {
             base.SetPositions(worldPos, logicalPos);
             float offsetToLeftEdge = _lanes / 2f;
-            Vector3 offsetBetweenLanes = new Vector3(offsetToLeftEdge, 0, 0);
+            Vector3 offsetBetweenLanes = Vector3.zero;
 
             if (_sectionDirection == Procedual.SectionDirection.Horizontal)
                 offsetBetweenLanes.x = offsetToLeftEdge;

@@ -142,9 +142,12 @@ namespace _WildCity.PowerUp
 
 			_powerupMaterial.SetFloat("_colorMultiplier", 0);
 			float blinkDuration = _blinkCurve[_blinkCurve.length - 1].time;
+			PowerupBase launched = ActivePowerup;
 			this.DelayExec(Mathf.Max(ActivePowerup.TimeLeft - blinkDuration, 0f), () =>
 				{
-					_materialTween = _powerupMaterial.DOFloat(1, "_colorMultiplier", blinkDuration).SetEase(_blinkCurve);
+					// a powerup that ended early (cancelled) does not blink
+					if (ActivePowerup == launched)
+						_materialTween = _powerupMaterial.DOFloat(1, "_colorMultiplier", blinkDuration).SetEase(_blinkCurve);
 				});
 
 			return ActivePowerup;
@@ -226,6 +229,8 @@ namespace _WildCity.PowerUp
 			_stepsToNextPowerup = nextPowerupLevels[PlayerInventory.SelectedAnimalInfo.Level - 1];
 			_stepsWhenPowerupFinished = Singleton<ScoreManager>.Instance.ScoreLevel;
 
+			if (_materialTween != null)
+				_materialTween.Kill();
 			_powerupMaterial.SetFloat("_colorMultiplier", 0);
 		}
 

@@ -45,7 +45,7 @@ public class AudioManager : Singleton<AudioManager>
 
 		source.Play ();
 
-		Destroy ( source, clip.length + 0.1f );
+		Destroy ( source, clip.length / source.pitch + 0.1f );
 	}
 
 	private void Update ()

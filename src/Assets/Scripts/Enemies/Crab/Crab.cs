@@ -44,7 +44,7 @@ namespace _WildCity.Enemies
 
         public override void SetStartDirection(float dir, Vector3 offset = default(Vector3))
         {
-            base.SetStartDirection(dir);
+            base.SetStartDirection(dir, offset);
             _distanceAxisOriginal = _distanceAxis;
         }
 
@@ -70,7 +70,8 @@ namespace _WildCity.Enemies
         public override void SetSpeedMultiplier(float newSpeed)
         {
             _speed = newSpeed;
-            SpeedMultiplier = newSpeed*Mathf.Sign(SpeedMultiplier);
+            // paused at a path end (no speed) it stays paused
+            SpeedMultiplier = MonoBehaviourExtensions.Nearly(SpeedMultiplier, 0, float.Epsilon) ? 0 : newSpeed*Mathf.Sign(SpeedMultiplier);
             CheckAnimState();
         }
 

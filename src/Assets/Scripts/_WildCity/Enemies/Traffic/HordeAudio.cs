@@ -15,6 +15,8 @@ namespace _WildCity.Enemies
 		AudioSource _audioSource;
 		
 		float _volume;
+
+		bool _fadingOut;
 		
 		
 		void Awake()
@@ -32,6 +34,7 @@ namespace _WildCity.Enemies
 			base.Init(distanceToMove);
 			
 			_audioSource.volume = _volume;
+			_fadingOut = false;
 			
 		}
 		
@@ -39,6 +42,11 @@ namespace _WildCity.Enemies
 		public override void DestroyObject()
 		{
 			
+			// asked each frame past the travel distance: one fade, then one destruction
+			if (_fadingOut)
+				return;
+
+			_fadingOut = true;
 			_audioSource.DOFade(0, 1f).OnComplete(base.DestroyObject);
 			
 		}

@@ -589,6 +589,7 @@ namespace _WildCity.Enemies
 			{
 				
 				_jumpTime -= _startTimeOffset;
+				_startTimeOffset = 0;
 			
 			}
 			else
