@@ -260,7 +260,7 @@ namespace _WildCity.Procedual
         {
             int curIndex = Curves.IndexOf(curve);
 
-            for (int i = curIndex + 1; i < Curves.Count - 1; i++)
+            for (int i = curIndex + 1; i < Curves.Count; i++)
             {
                 if (onlyChangingDirection && !Curves[i].IsChangingDirection)
                 {
@@ -345,6 +345,7 @@ namespace _WildCity.Procedual
 
         public Vector3 GetRelativePosition(Vector3 worldPos)
         {
+            worldPos -= Origin.AsVector3;
             Vector3 pos = worldPos;
 
             if (IsRightDirection)
@@ -352,8 +353,6 @@ namespace _WildCity.Procedual
                 pos.x = worldPos.z;
                 pos.z = worldPos.x;
             }
-
-            pos -= Origin.AsVector3;
 
             pos.z += LogicalStartPosition;
 

@@ -22,7 +22,7 @@ namespace _WildCity.Procedual
             for (int i = 0; i < length; i++)
             {
                 //Special ground filler
-                bool hasLeftCrossingStreet = lastYPosition == position.Y - 1;
+                bool hasLeftCrossingStreet = lastYPosition == position.Y + i - 1;
 
                 //Clean up crossing stipes
                 for (int j = Section.SurroundingWidth.min; j <= Section.SurroundingWidth.max; j++)
@@ -42,8 +42,8 @@ namespace _WildCity.Procedual
                     new Point(Section.SurroundingWidth.min, i + position.Y),
                     ScriptableSingleton<StreetGraphicsManager>.Instance.CarTrailsMesh.GetMesh(20), Direction.D180);
 
-                sectionPlacement.MarkHorizontalStreetPosition(position.Y);
-                lastYPosition = position.Y;
+                sectionPlacement.MarkHorizontalStreetPosition(position.Y + i);
+                lastYPosition = position.Y + i;
                 SectionMapGenerator.RegisterHorizontalLane(position.Y + i + sectionPlacement.SectionStartPosition, true);
             }
 

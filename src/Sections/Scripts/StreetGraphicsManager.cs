@@ -198,7 +198,8 @@ namespace _WildCity.Procedual
         /// </summary>
         private void PlaceCenterStripes(GenericGraphicsLayout layout, SectionMap map, int startPosition)
         {
-            for (int i = startPosition; i < _logicalEndPosition;)
+            // i is moved on before its row is read: the last row it may reach is the last registered one
+            for (int i = startPosition; i < _logicalEndPosition - 1;)
             {
                 i += 1;
                 if (map.HorizontalStreetLanes.Contains(i))

@@ -132,7 +132,7 @@ namespace _WildCity.Procedual.GraphicsSections
         private List<Point> GetAreaPositions(int length, int width, Point meshSize)
         {
             var possibleAreas = new List<Point>();
-            for (var i = 0; i <= length - meshSize.X + 1; i++)
+            for (var i = 0; i < length - meshSize.X + 1; i++)
             {
                 for (var j = 0; j < width - meshSize.Y + 1; j++)
                 {

@@ -175,14 +175,15 @@ namespace _WildCity.Procedual.Sections.Gameplay
                                 break;    
                     }
                     spawnDirection = sectionPlacement.ConvertRelativeToAbsoluteDirection(spawnDirection);
-                    initialSpeedMultiplier = DGetValue(_easy.ElephantSpeed, _hard.ElephantSpeed);
+                    // the elephant's own speed: the next same-direction lane follows this lane's cars
+                    float elephantSpeed = DGetValue(_easy.ElephantSpeed, _hard.ElephantSpeed);
 
                     EnemySpawnerSingle enemySpawner = new EnemySpawnerSingle();
                     enemySpawner.Group = _spawnGroupElephant;
                     enemySpawner.Init(spawnDirection, sectionPlacement.SectionDirection, DGetRange(_easy.ElephantSpawnTime, _hard.ElephantSpawnTime),
                         _streetLayout.StreetWidth + _spawnDistanceFromStreet * 2,
                         DGetRandom(_easy.ElephantInitialSpawnDelay, _hard.ElephantInitialSpawnDelay),
-                        false, initialSpeedMultiplier, _spawnDistance);
+                        false, elephantSpeed, _spawnDistance);
                     enemySpawner.SetFixedPrespawnDistance(0, 0, 0);
                     sectionPlacement.AddGameplayElement(spawnPoint, enemySpawner);
                 }               
