@@ -1,5 +1,5 @@
 using System;
-using MiveRix;
+using THUtils;
 using SmartLocalization;
 using UTNotifications;
 using Google2u;
