@@ -82,7 +82,7 @@ public static class PlayerInventory
 	public static void AddLifes(int amount, string itemID, bool ingame=false)
 	{
 		DBManager.IncreaseFunds("lifes", amount);
-		OnLifeAmounyChanged();
+		OnLifeAmountChanged();
 		GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Lifes", amount, "Box", itemID);
 	}
 
@@ -91,7 +91,7 @@ public static class PlayerInventory
 		int current = DBManager.GetFunds("lifes");
 		var newValue = current - amount;
 		DBManager.SetFunds("lifes", newValue);
-		OnLifeAmounyChanged();
+		OnLifeAmountChanged();
 	}
 
 	public static bool UseCoins(int amount, Action OnPurchased)
@@ -574,7 +574,7 @@ public static class PlayerInventory
 		}
 	}
 
-	private static void OnLifeAmounyChanged()
+	private static void OnLifeAmountChanged()
 	{
 		if (LifeAmountChanged != null)
 		{
