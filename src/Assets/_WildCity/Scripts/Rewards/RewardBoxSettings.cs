@@ -12,9 +12,9 @@ namespace _WildCity.Rewards
     public class RewardBoxSettings : ScriptableSingleton<RewardBoxSettings>
     {
 		[System.Serializable]
-        private class RewadBoxSpriteDictionary : UDictionary<GSBoxConfig.rowIds, Sprite> { }
+        private class RewardBoxSpriteDictionary : UDictionary<GSBoxConfig.rowIds, Sprite> { }
 		[Inspect]
-        [SerializeField] private RewadBoxSpriteDictionary _rewardBoxSprites = new RewadBoxSpriteDictionary();
+        [SerializeField] private RewardBoxSpriteDictionary _rewardBoxSprites = new RewardBoxSpriteDictionary();
 
 
         public Sprite GetRewardBoxSprite(GSBoxConfig.rowIds type)
