@@ -71,7 +71,7 @@ namespace _WildCity.Rewards
 				var boxConfig = GSBoxConfig.Instance.GetRow(BoxType);
 				var newItemRareness = (Rareness)Enum.Parse(typeof(Rareness), boxConfig._ForceRarity);
 				int forcedNewItemRareness = boxConfig._MaxNewItems;
-				RewardBoxFactory.CalulateRandomItems(boxConfig._ItemAmount, boxConfig._ItemTotalCount, 
+				RewardBoxFactory.CalculateRandomItems(boxConfig._ItemAmount, boxConfig._ItemTotalCount, 
 					newItemRareness, forcedNewItemRareness, ObeyLevelRestrictions, out powerups, out animals);
 				Animals = animals;
 				Powerups = powerups;

@@ -85,7 +85,7 @@ namespace _WildCity.Rewards
             return box;
         }
 
-        public static void CalulateRandomItems(int itemAmount, int itemTotalCount, Rareness forceRare, int maxNewItems, bool obeyLevelRestrictions, out List<PowerupType> powerups, out List<AnimalType> animals)
+        public static void CalculateRandomItems(int itemAmount, int itemTotalCount, Rareness forceRare, int maxNewItems, bool obeyLevelRestrictions, out List<PowerupType> powerups, out List<AnimalType> animals)
         {
             powerups = new List<PowerupType>();
             animals = new List<AnimalType>();
