@@ -32,7 +32,7 @@ public static class PlayerInventory
 		{
 			get
 			{
-				return Level==5;
+				return Level==PowerupsMaxLevel;
 			}
 		}
 	}

@@ -185,7 +185,7 @@ namespace _WildCity.Rewards
                 _allItems = new List<ItemHolder>();
 
 
-                if (PlayerInventory.AllPowerupTypes.Select(t => PlayerInventory.GetPowerupInfo(t).Level).Any(l => l < 5))
+                if (PlayerInventory.AllPowerupTypes.Select(t => PlayerInventory.GetPowerupInfo(t).Level).Any(l => l < PlayerInventory.PowerupsMaxLevel))
                 {
                     for (int i = 0; i < Google2u.GSPowerupConfig.Instance.Rows.Count; i++)
                     {
@@ -195,7 +195,7 @@ namespace _WildCity.Rewards
                         if (!Enum.IsDefined(typeof(PowerupType), itemName)) continue;
                         var powerupType = (PowerupType)Enum.Parse(typeof(PowerupType), itemName);
                         var inv = PlayerInventory.GetPowerupInfo(powerupType);
-                        if (inv.Level == 5) continue;
+                        if (inv.Level == PlayerInventory.PowerupsMaxLevel) continue;
 
                         switch (rarity)
                         {
@@ -219,7 +219,7 @@ namespace _WildCity.Rewards
                 }
 
 
-                if (PlayerInventory.AllAnimalTypes.Select(t => PlayerInventory.GetAnimalInfo(t).Level).Any(l => l < 10))
+                if (PlayerInventory.AllAnimalTypes.Select(t => PlayerInventory.GetAnimalInfo(t).Level).Any(l => l < PlayerInventory.AnimalsMaxLevel))
                 {
 
 
@@ -233,7 +233,7 @@ namespace _WildCity.Rewards
                         var animalType = (AnimalType) Enum.Parse(typeof (AnimalType), itemName);
 
                         var inv = PlayerInventory.GetAnimalInfo(animalType);
-                        if( inv.Level == 10 ) continue;
+                        if( inv.Level == PlayerInventory.AnimalsMaxLevel ) continue;
 
                         switch (rarity)
                         {
