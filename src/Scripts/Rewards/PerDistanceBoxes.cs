@@ -74,11 +74,11 @@ namespace _WildCity.Rewards
 			}
 
 			//Distance based rewards
-            GSDistanceConfigRow row2 = GSDistanceConfig.Instance.Rows[CloudVariables.RewardBoxIndex];
-			if (CloudVariables.DistanceSinceLastRewardBox > row2._UnlockAfterDistance)
+            GSDistanceConfigRow distanceRow = GSDistanceConfig.Instance.Rows[CloudVariables.RewardBoxIndex];
+			if (CloudVariables.DistanceSinceLastRewardBox > distanceRow._UnlockAfterDistance)
 			{
-				RewardBox box = RewardBoxFactory.CreateGenericRewardBox(row2._BoxType,
-					CloudVariables.RewardBoxListFinished? 0 : row2._OverrideUnlockTime, true);
+				RewardBox box = RewardBoxFactory.CreateGenericRewardBox(distanceRow._BoxType,
+					CloudVariables.RewardBoxListFinished? 0 : distanceRow._OverrideUnlockTime, true);
 
 				CloudVariables.RewardBoxIndex++;
 				if (CloudVariables.RewardBoxIndex >= GSDistanceConfig.Instance.Rows.Count)

@@ -69,10 +69,10 @@ namespace _WildCity.Rewards
 				List<AnimalType> animals;
 				List<PowerupType> powerups;
 				var boxConfig = GSBoxConfig.Instance.GetRow(BoxType);
-				var newItemRareness = (Rareness)Enum.Parse(typeof(Rareness), boxConfig._ForceRarity);
-				int forcedNewItemRareness = boxConfig._MaxNewItems;
+				var forcedRareness = (Rareness)Enum.Parse(typeof(Rareness), boxConfig._ForceRarity);
+				int maxNewItems = boxConfig._MaxNewItems;
 				RewardBoxFactory.CalculateRandomItems(boxConfig._ItemAmount, boxConfig._ItemTotalCount, 
-					newItemRareness, forcedNewItemRareness, ObeyLevelRestrictions, out powerups, out animals);
+					forcedRareness, maxNewItems, ObeyLevelRestrictions, out powerups, out animals);
 				Animals = animals;
 				Powerups = powerups;
 			}
