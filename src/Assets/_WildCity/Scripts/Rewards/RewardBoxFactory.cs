@@ -60,15 +60,15 @@ namespace _WildCity.Rewards
             var animals = new List<AnimalType>();
             var powerups = new List<PowerupType>();
 
-            foreach (var a in boxDefenition._Animals)
+            foreach (var animalName in boxDefenition._Animals)
             {
-                if (Enum.IsDefined(typeof (AnimalType), a))
-                    animals.Add((AnimalType) Enum.Parse(typeof (AnimalType), a));
+                if (Enum.IsDefined(typeof (AnimalType), animalName))
+                    animals.Add((AnimalType) Enum.Parse(typeof (AnimalType), animalName));
             }
-            foreach (var p in boxDefenition._Powerups)
+            foreach (var powerupName in boxDefenition._Powerups)
             {
-                if (Enum.IsDefined(typeof (PowerupType), p))
-                    powerups.Add((PowerupType) Enum.Parse(typeof (PowerupType), p));
+                if (Enum.IsDefined(typeof (PowerupType), powerupName))
+                    powerups.Add((PowerupType) Enum.Parse(typeof (PowerupType), powerupName));
             }
 
             RewardBox box = new RewardBox
@@ -264,21 +264,21 @@ namespace _WildCity.Rewards
             public ItemHolder GetItem(Rareness rareness, List<ItemHolder> alreadySelectedItems)
             {
                 // Exclude already selected Items
-                var i = _items[rareness].Where(s => !alreadySelectedItems.Contains(s, ItemHolder.AnimalPowerupComparer));
+                var candidates = _items[rareness].Where(s => !alreadySelectedItems.Contains(s, ItemHolder.AnimalPowerupComparer));
                 // No new items left: only unlocked items
-                if (_maxNewItems == 0) i = i.Where(PlayerInventory.IsUnlockedItem);
+                if (_maxNewItems == 0) candidates = candidates.Where(PlayerInventory.IsUnlockedItem);
 
-                var selectedItem = i.ToList().GetRandomOrNull();
+                var selectedItem = candidates.ToList().GetRandomOrNull();
 
                 if (selectedItem == null)
                 {
                     // Check all Items;
-                    i = _allItems.Where(s => !alreadySelectedItems.Contains(s, ItemHolder.AnimalPowerupComparer));
-                    if (_maxNewItems == 0) i = i.Where(PlayerInventory.IsUnlockedItem);
+                    candidates = _allItems.Where(s => !alreadySelectedItems.Contains(s, ItemHolder.AnimalPowerupComparer));
+                    if (_maxNewItems == 0) candidates = candidates.Where(PlayerInventory.IsUnlockedItem);
 
-                    var l = i.ToList();
-                    if (l.Count == 0) l = new List<ItemHolder>(_allItems);
-                    selectedItem = l.GetRandom();
+                    var candidateList = candidates.ToList();
+                    if (candidateList.Count == 0) candidateList = new List<ItemHolder>(_allItems);
+                    selectedItem = candidateList.GetRandom();
                 }
 
                 if (!PlayerInventory.IsUnlockedItem(selectedItem))
