@@ -224,16 +224,16 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
 
                     yield return null;
 
-                    var sequence2 = DOTween.Sequence();
-                    DoBoxOpenAnimation(sequence2);
-                    sequence2.Append(_itemImageGroup.DOFade(1.0f, fadeTime));
-                    sequence2.AppendInterval(halfFadeTime);
-                    sequence2.Append(_rightSideCanvasGroup.DOFade(1.0f, fadeTime));
-                    sequence2.AppendInterval(halfFadeTime);
-                    sequence2.Append(_amountText.DOFade(1.0f, fadeTime));
-                    sequence2.AppendInterval(halfFadeTime);
+                    var livesSequence = DOTween.Sequence();
+                    DoBoxOpenAnimation(livesSequence);
+                    livesSequence.Append(_itemImageGroup.DOFade(1.0f, fadeTime));
+                    livesSequence.AppendInterval(halfFadeTime);
+                    livesSequence.Append(_rightSideCanvasGroup.DOFade(1.0f, fadeTime));
+                    livesSequence.AppendInterval(halfFadeTime);
+                    livesSequence.Append(_amountText.DOFade(1.0f, fadeTime));
+                    livesSequence.AppendInterval(halfFadeTime);
                     int addedLives = 0;
-                    sequence2.Append(
+                    livesSequence.Append(
                         DOTween.To(() => addedLives, (x) =>
                         {
                             addedLives = x;
@@ -241,9 +241,9 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
                         }, current.Amount, fadeTime * 2.0f)
                     );
 
-                    while (sequence2.IsPlaying()) {
+                    while (livesSequence.IsPlaying()) {
                         if(Input.anyKeyDown)
-                            sequence2.Complete();
+                            livesSequence.Complete();
                         yield return null;
                     }
 
@@ -296,26 +296,26 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
 
                     yield return null;
 
-                    var sequence3 = DOTween.Sequence();
-                    DoBoxOpenAnimation(sequence3);
-                    sequence3.Append(_itemImageGroup.DOFade(1.0f, fadeTime));
+                    var itemSequence = DOTween.Sequence();
+                    DoBoxOpenAnimation(itemSequence);
+                    itemSequence.Append(_itemImageGroup.DOFade(1.0f, fadeTime));
 
                     var wouldBeMaxLevel = !info.IsMaxLevel && info.Amount + current.Amount >= requiredAmount;
                     if (info.Amount == 0 && info.Level == 0)
                     {
-                        sequence3.Insert(0, _unlockText.DOFade(1.0f, fadeTime));
+                        itemSequence.Insert(0, _unlockText.DOFade(1.0f, fadeTime));
                     } else if (wouldBeMaxLevel)
                     {
                         _upgradeInfoText.text = current.Type == ItemType.Animal ? LanguageManager.Instance.GetTextValue("Tutorial.AnimalUpgrade") : LanguageManager.Instance.GetTextValue("Tutorial.PowerupUpgrade");
-                        sequence3.Insert(0, _upgradeAvailableText.DOFade(1.0f, fadeTime));
+                        itemSequence.Insert(0, _upgradeAvailableText.DOFade(1.0f, fadeTime));
                     }
-                    sequence3.AppendInterval(halfFadeTime);
-                    sequence3.Append(_rightSideCanvasGroup.DOFade(1.0f, fadeTime));
-                    sequence3.AppendInterval(halfFadeTime);
-                    sequence3.Append(_amountText.DOFade(1.0f, fadeTime));
-                    sequence3.AppendInterval(halfFadeTime);
+                    itemSequence.AppendInterval(halfFadeTime);
+                    itemSequence.Append(_rightSideCanvasGroup.DOFade(1.0f, fadeTime));
+                    itemSequence.AppendInterval(halfFadeTime);
+                    itemSequence.Append(_amountText.DOFade(1.0f, fadeTime));
+                    itemSequence.AppendInterval(halfFadeTime);
                     float currentAmount = 0;
-                    sequence3.Append(
+                    itemSequence.Append(
                         DOTween.To(() => currentAmount, (x) =>
                         {
                             currentAmount = x;
@@ -328,18 +328,18 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
 
                     if (info.Amount == 0 && info.Level == 0)
                     {
-                        sequence3.AppendInterval(halfFadeTime);
+                        itemSequence.AppendInterval(halfFadeTime);
                         _powerupUnlockedGameObject.SetActive(current.Type == ItemType.Powerup);
-                        sequence3.Append(_unlockCanvasGroup.DOFade(1.0f, fadeTime));
+                        itemSequence.Append(_unlockCanvasGroup.DOFade(1.0f, fadeTime));
                     } else if (wouldBeMaxLevel)
                     {
-                        sequence3.AppendInterval(halfFadeTime);
-                        sequence3.Append(_upgradeAvailableCanvasGroup.DOFade(1.0f, fadeTime));
+                        itemSequence.AppendInterval(halfFadeTime);
+                        itemSequence.Append(_upgradeAvailableCanvasGroup.DOFade(1.0f, fadeTime));
                     }
 
-                    while (sequence3.IsPlaying()) {
+                    while (itemSequence.IsPlaying()) {
                         if(Input.anyKeyDown)
-                            sequence3.Complete();
+                            itemSequence.Complete();
                         yield return null;
                     }
 
