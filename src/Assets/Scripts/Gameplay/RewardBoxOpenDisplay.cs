@@ -300,11 +300,11 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
                     DoBoxOpenAnimation(itemSequence);
                     itemSequence.Append(_itemImageGroup.DOFade(1.0f, fadeTime));
 
-                    var wouldBeMaxLevel = !info.IsMaxLevel && info.Amount + current.Amount >= requiredAmount;
+                    var upgradeBecomesAvailable = !info.IsMaxLevel && info.Amount + current.Amount >= requiredAmount;
                     if (info.Amount == 0 && info.Level == 0)
                     {
                         itemSequence.Insert(0, _unlockText.DOFade(1.0f, fadeTime));
-                    } else if (wouldBeMaxLevel)
+                    } else if (upgradeBecomesAvailable)
                     {
                         _upgradeInfoText.text = current.Type == ItemType.Animal ? LanguageManager.Instance.GetTextValue("Tutorial.AnimalUpgrade") : LanguageManager.Instance.GetTextValue("Tutorial.PowerupUpgrade");
                         itemSequence.Insert(0, _upgradeAvailableText.DOFade(1.0f, fadeTime));
@@ -331,7 +331,7 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
                         itemSequence.AppendInterval(halfFadeTime);
                         _powerupUnlockedGameObject.SetActive(current.Type == ItemType.Powerup);
                         itemSequence.Append(_unlockCanvasGroup.DOFade(1.0f, fadeTime));
-                    } else if (wouldBeMaxLevel)
+                    } else if (upgradeBecomesAvailable)
                     {
                         itemSequence.AppendInterval(halfFadeTime);
                         itemSequence.Append(_upgradeAvailableCanvasGroup.DOFade(1.0f, fadeTime));
