@@ -314,15 +314,15 @@ public class RewardBoxOpenDisplay : Singleton<RewardBoxOpenDisplay>
                     itemSequence.AppendInterval(halfFadeTime);
                     itemSequence.Append(_amountText.DOFade(1.0f, fadeTime));
                     itemSequence.AppendInterval(halfFadeTime);
-                    float currentAmount = 0;
+                    float addedAmount = 0;
                     itemSequence.Append(
-                        DOTween.To(() => currentAmount, (x) =>
+                        DOTween.To(() => addedAmount, (x) =>
                         {
-                            currentAmount = x;
-                            float val = info.Amount + currentAmount;
-                            _itemCurrentTotalAmountText.text = (int)val + " / " + requiredAmount;
-                            _itemUpgradeSlider.value = Mathf.Min(val, requiredAmount);
-                            EnableUpgradeObjects(val >= requiredAmount);
+                            addedAmount = x;
+                            float totalAmount = info.Amount + addedAmount;
+                            _itemCurrentTotalAmountText.text = (int)totalAmount + " / " + requiredAmount;
+                            _itemUpgradeSlider.value = Mathf.Min(totalAmount, requiredAmount);
+                            EnableUpgradeObjects(totalAmount >= requiredAmount);
                         }, current.Amount, fadeTime * 2.0f)
                     );
 
