@@ -69,9 +69,7 @@ public class RewardBoxesInventory
     // Save and Load
     public void Save()
     {
-        var temp = JsonUtility.ToJson(this);
-
-        CloudVariables.RewardBoxInventory = CloudOnceUtils.ToBase64String(temp);
+        CloudVariables.RewardBoxInventory = CloudOnceUtils.ToBase64String(JsonUtility.ToJson(this));
 
         CloudManager.Instance.Save();
 
@@ -154,10 +152,9 @@ public class RewardBoxesInventory
         {
             var newUnlockDisplay = RewardBoxes[newBoxIndex];
             newUnlockDisplay.BeganOpening = DateTime.UtcNow;
-            var data = newUnlockDisplay;
             newUnlockDisplay.IsUnlocking = true;
             SingletonAutoInstance<LocalNotificationsManager>.Instance.NormalChestOpen(
-                DateTime.Now.AddSeconds(data.TotalOpenTime));
+                DateTime.Now.AddSeconds(newUnlockDisplay.TotalOpenTime));
         }
 
 
@@ -214,8 +211,7 @@ public class RewardBoxesInventory
     {
         if (!string.IsNullOrEmpty(CloudVariables.RewardBoxInventory))
         {
-            var dataTemp = CloudOnceUtils.FromBase64StringToString(CloudVariables.RewardBoxInventory);
-            _instance = JsonUtility.FromJson<RewardBoxesInventory>(dataTemp);
+            _instance = JsonUtility.FromJson<RewardBoxesInventory>(CloudOnceUtils.FromBase64StringToString(CloudVariables.RewardBoxInventory));
 
             
         }
