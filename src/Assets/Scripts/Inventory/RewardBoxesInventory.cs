@@ -141,20 +141,20 @@ public class RewardBoxesInventory
         if (SelectedBoxIndex >= 0 && SelectedBoxIndex < RewardBoxes.Count)
         {
             // Mark the Selected box as unlocked if its time has elapsed
-            var oldUnlockDisplay = RewardBoxes[SelectedBoxIndex];
-            if (oldUnlockDisplay.TimeRemaining <= 0)
-                oldUnlockDisplay.IsUnlocked = true;
+            var oldSelectedBox = RewardBoxes[SelectedBoxIndex];
+            if (oldSelectedBox.TimeRemaining <= 0)
+                oldSelectedBox.IsUnlocked = true;
 
-            oldUnlockDisplay.IsUnlocking = false;
+            oldSelectedBox.IsUnlocking = false;
         }
 
         if (newBoxIndex >= 0)
         {
-            var newUnlockDisplay = RewardBoxes[newBoxIndex];
-            newUnlockDisplay.BeganOpening = DateTime.UtcNow;
-            newUnlockDisplay.IsUnlocking = true;
+            var newSelectedBox = RewardBoxes[newBoxIndex];
+            newSelectedBox.BeganOpening = DateTime.UtcNow;
+            newSelectedBox.IsUnlocking = true;
             SingletonAutoInstance<LocalNotificationsManager>.Instance.NormalChestOpen(
-                DateTime.Now.AddSeconds(newUnlockDisplay.TotalOpenTime));
+                DateTime.Now.AddSeconds(newSelectedBox.TotalOpenTime));
         }
 
 
