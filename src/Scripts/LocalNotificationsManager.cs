@@ -96,9 +96,9 @@ public class LocalNotificationsManager : SingletonAutoInstance<LocalNotification
             ApplicationQuitPowerupChestAvailable(DateTime.Now.AddMinutes(120.0));
         }
         DateTime? animalsCooldownFirstFinished = PlayerInventory.GetAnimalsCooldownFirstFinished();
-        if ((animalsCooldownFirstFinished).HasValue && (animalsCooldownFirstFinished).Value > DateTime.Now)
+        if (animalsCooldownFirstFinished.HasValue && animalsCooldownFirstFinished.Value > DateTime.Now)
         {
-            ApplicationQuitAnimalPowerupColdownFinished((animalsCooldownFirstFinished).Value);
+            ApplicationQuitAnimalPowerupColdownFinished(animalsCooldownFirstFinished.Value);
         }
         if (!_WildCity.Rewards.RewardBoxesInventory.Instance.IsUnlockInProgress && !_WildCity.Rewards.RewardBoxesInventory.Instance.IsEmpty)
         {
