@@ -28,7 +28,7 @@ namespace _WildCity.Rewards
                 openTime = overrideUnlockTime;
 
             var boxRowType = (Google2u.GSBoxConfig.rowIds) Enum.Parse(typeof (Google2u.GSBoxConfig.rowIds), boxType);
-            RewardBox box = new RewardBox
+            return new RewardBox
             {
                 IsEmptyBox = false,
                 Coins = coins,
@@ -40,7 +40,6 @@ namespace _WildCity.Rewards
                 NameKey = boxDefenition._NameKey,
                 ObeyLevelRestrictions = obeyLevelRestrictions
             };
-            return box;
         }
 
         public static RewardBox CreateTutorialBox(string boxName)
@@ -71,7 +70,7 @@ namespace _WildCity.Rewards
                     powerups.Add((PowerupType) Enum.Parse(typeof (PowerupType), powerupName));
             }
 
-            RewardBox box = new RewardBox
+            return new RewardBox
             {
                 IsEmptyBox = false,
                 Lives = lifes,
@@ -82,7 +81,6 @@ namespace _WildCity.Rewards
                 BoxType = Google2u.GSBoxConfig.rowIds.Tutorial,
                 NameKey = Google2u.GSBoxConfig.Instance.GetRow("Tutorial")._NameKey
             };
-            return box;
         }
 
         public static void CalculateRandomItems(int itemAmount, int itemTotalCount, Rareness forceRare, int maxNewItems, bool obeyLevelRestrictions, out List<PowerupType> powerups, out List<AnimalType> animals)
