@@ -51,10 +51,10 @@ namespace _WildCity.Rewards
 			{
 				for (int i = 0; i < GSAreaBoxConfig.Instance.Rows.Count; i++)
 				{
-					List<GSAreaBoxConfigRow> tmpRow = GSAreaBoxConfig.Instance.Rows;
-					GSAreaBoxConfigRow row = tmpRow[i];
+					List<GSAreaBoxConfigRow> areaRows = GSAreaBoxConfig.Instance.Rows;
+					GSAreaBoxConfigRow row = areaRows[i];
 					//Hardcoded rewards based on levels
-					int tmpModLevel = levelIndex % (tmpRow[tmpRow.Count - 1]._UnlockAfterLevel + 1); //loops from 0 to UnlockAfterLevel -1
+					int tmpModLevel = levelIndex % (areaRows[areaRows.Count - 1]._UnlockAfterLevel + 1); //loops from 0 to UnlockAfterLevel -1
 					if (tmpModLevel == row._UnlockAfterLevel - 1
 					    && CloudVariables.LastAreaRewadBoxLevel < levelIndex)
 					{
