@@ -296,8 +296,8 @@ public static class PlayerInventory
 					continue;
 				}
 
-				bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
-				if(amount)
+				bool hasEnoughCards = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
+				if(hasEnoughCards)
 					return true;
 			}
 			return false;
@@ -315,8 +315,8 @@ public static class PlayerInventory
 					continue;
 				}
 
-				bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
-				if(amount)
+				bool hasEnoughCards = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
+				if(hasEnoughCards)
 					return true;
 			}
 			return false;
@@ -401,9 +401,9 @@ public static class PlayerInventory
 					continue;
 				}
 
-				bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
-				bool coins = amount && (Coins >= LevelUpCostsAnimals[keyValuePair.Value.Level - 1]);
-				if (amount && coins)
+				bool hasEnoughCards = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
+				bool hasEnoughCoins = hasEnoughCards && (Coins >= LevelUpCostsAnimals[keyValuePair.Value.Level - 1]);
+				if (hasEnoughCards && hasEnoughCoins)
 				{
 					return true;
 				}
@@ -425,9 +425,9 @@ public static class PlayerInventory
 					continue;
 				}
 
-				bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
-				bool coins = amount && (Coins >= LevelUpCostsPowerups[keyValuePair.Value.Level - 1]);
-				if (amount && coins)
+				bool hasEnoughCards = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
+				bool hasEnoughCoins = hasEnoughCards && (Coins >= LevelUpCostsPowerups[keyValuePair.Value.Level - 1]);
+				if (hasEnoughCards && hasEnoughCoins)
 				{
 					return true;
 				}
@@ -593,8 +593,8 @@ public static class PlayerInventory
 				continue;
 			}
 
-			bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
-			if(amount)
+			bool hasEnoughCards = keyValuePair.Value.Amount >= LevelUpCardsRequiredAnimals[keyValuePair.Value.Level];
+			if(hasEnoughCards)
 				levelAnimals++;
 		}
 
@@ -606,8 +606,8 @@ public static class PlayerInventory
 				continue;
 			}
 
-			bool amount = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
-			if(amount)
+			bool hasEnoughCards = keyValuePair.Value.Amount >= LevelUpCardsRequiredPowerups[keyValuePair.Value.Level];
+			if(hasEnoughCards)
 				levelPowerups++;
 		}
 
