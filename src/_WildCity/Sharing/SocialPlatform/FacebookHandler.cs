@@ -31,7 +31,7 @@ public class FacebookHandler : Singleton<FacebookHandler>
     private Dictionary<Friend, uint> _friends;
     private string _myName;
     private int _friendInviteValue = 200;
-    private int _fbContectValue = 500;
+    private int _fbConnectValue = 500;
 
     public static event Action OnScoresReceived;
 

@@ -246,10 +246,10 @@ namespace _WildCity
 			}, 1f, 1f).SetEase(SelectedCameraSettings.RotationEasingCurve);
 		}
 
-		public float GetLogicalPositionForCurve(Curve curve, bool topBosition)
+		public float GetLogicalPositionForCurve(Curve curve, bool topPosition)
 		{
 			Vector2 screenPointPosition;
-            if (topBosition)
+            if (topPosition)
 			{
 				screenPointPosition = curve.IsRightDirection ? Vector2.one : Vector2.up;
 			}

@@ -9,9 +9,9 @@ namespace _WildCity.Data
     public class MeshSizeHolder : THUtils.ScriptableSingleton<MeshSizeHolder>
     {
         [Serializable]
-        private class SizeDIctionary : UDictionary<string, Map.Point> { }
+        private class SizeDictionary : UDictionary<string, Map.Point> { }
         [SerializeField]
-        private SizeDIctionary _sizeDictionary = new SizeDIctionary();
+        private SizeDictionary _sizeDictionary = new SizeDictionary();
 
         public Map.Point GetSize(Mesh mesh)
         {

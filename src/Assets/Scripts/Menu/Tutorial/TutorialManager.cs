@@ -1015,18 +1015,18 @@ public class TutorialManager : Singleton<TutorialManager>
             }
         }
 
-        var buttonToogle = button as UnityEngine.UI.Toggle;
-        if (buttonToogle != null)
+        var buttonToggle = button as UnityEngine.UI.Toggle;
+        if (buttonToggle != null)
         {
             var entry = new UnityAction<bool>((o) =>
                 {
                     if (o)
-                        HandButtonOnClick(finishedAction, null, buttonToogle);
+                        HandButtonOnClick(finishedAction, null, buttonToggle);
                 });
-            if (!_activeShowHandToggleCallbacks.ContainsKey(buttonToogle))
+            if (!_activeShowHandToggleCallbacks.ContainsKey(buttonToggle))
             {
-                _activeShowHandToggleCallbacks.Add(buttonToogle, entry);
-                buttonToogle.onValueChanged.AddListener(entry);
+                _activeShowHandToggleCallbacks.Add(buttonToggle, entry);
+                buttonToggle.onValueChanged.AddListener(entry);
             }
         }
     }
@@ -1047,16 +1047,16 @@ public class TutorialManager : Singleton<TutorialManager>
             buttonButton.onClick.AddListener(entry);
         }
 
-        var buttonToogle = button as UnityEngine.UI.Toggle;
-        if (buttonToogle != null)
+        var buttonToggle = button as UnityEngine.UI.Toggle;
+        if (buttonToggle != null)
         {
             var entry = new UnityAction<bool>((o) =>
                 {
                     if (o)
-                        HighlightButtonOnClick(mask, finishedAction, null, buttonToogle);
+                        HighlightButtonOnClick(mask, finishedAction, null, buttonToggle);
                 });
-            _activeShowHandToggleCallbacks.Add(buttonToogle, entry);
-            buttonToogle.onValueChanged.AddListener(entry);
+            _activeShowHandToggleCallbacks.Add(buttonToggle, entry);
+            buttonToggle.onValueChanged.AddListener(entry);
         }
     }
 
