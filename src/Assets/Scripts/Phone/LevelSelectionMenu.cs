@@ -289,7 +289,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
             }
 
             if (_buttons.Last.Value.anchoredPosition.y - 150 > viewPortTop && _buttons.Last.Value.GetComponent<LevelSelectionButton>().LevelNumber != 0) {
-                LevelSelectionButton value = _buttons.Last.Value.GetComponent<LevelSelectionButton>();
+                LevelSelectionButton lastButton = _buttons.Last.Value.GetComponent<LevelSelectionButton>();
 
                 Single x = -_buttons.Last.Value.anchoredPosition.x;
                 Single y = _buttons.Last.Value.anchoredPosition.y - 300;
@@ -299,7 +299,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
                 levelSelectionButton.RectTransfrom.anchoredPosition = new Vector2(x, y);
                 levelSelectionButton.RectTransfrom.localScale = Vector3.one;
                 levelSelectionButton.RectTransfrom.localPosition = levelSelectionButton.RectTransfrom.localPosition.SetZ(0);
-                levelSelectionButton.LevelNumber = value.LevelNumber - 1;
+                levelSelectionButton.LevelNumber = lastButton.LevelNumber - 1;
                 levelSelectionButton.SetPosition(x > 0);
                 levelSelectionButton.ClearFriends();
                 if (_levelFriendPictures.ContainsKey(levelSelectionButton.LevelNumber)) {
@@ -421,7 +421,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
                 if (friend.Value <= levelLengths[0]) {
                     if (friend.Key.Avatar == null) {
-                        friend.Key.AvatarUpdated += a => { AddFriendSprite(0, a); };
+                        friend.Key.AvatarUpdated += avatar => { AddFriendSprite(0, avatar); };
                     }
                     else {
                         AddFriendSprite(0, friend.Key.Avatar);
@@ -432,7 +432,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
                 if (friend.Value > levelLengths[i] && friend.Value <= levelLengths[i + 1]) {
                     if (friend.Key.Avatar == null) {
-                        friend.Key.AvatarUpdated += a => { AddFriendSprite(i + 1, a); };
+                        friend.Key.AvatarUpdated += avatar => { AddFriendSprite(i + 1, avatar); };
                     }
                     else {
                         AddFriendSprite(i + 1, friend.Key.Avatar);

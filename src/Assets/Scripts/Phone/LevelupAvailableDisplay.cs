@@ -30,18 +30,18 @@ public class LevelupAvailableDisplay : MonoBehaviour {
         PlayerInventory.PowerupItemsAdded -= DoUpdate;
     }
 
-    private void PlayerInventoryOnPowerupLevelUp(PowerupType powerupType, int i) {
+    private void PlayerInventoryOnPowerupLevelUp(PowerupType powerupType, int level) {
         DoUpdate();
     }
 
-    private void PlayerInventoryOnAnimalLevelUp(AnimalType animalType, int i) {
+    private void PlayerInventoryOnAnimalLevelUp(AnimalType animalType, int level) {
         DoUpdate();
     }
 
     private void DoUpdate() {
-        Int32 num = PlayerInventory.GetLevelupsAvailable();
-        _text.text = num.ToString();
-        gameObject.SetActive(num > 0 
+        Int32 levelupsAvailable = PlayerInventory.GetLevelupsAvailable();
+        _text.text = levelupsAvailable.ToString();
+        gameObject.SetActive(levelupsAvailable > 0 
             && Singleton<TutorialManager>.Instance.IsDone(TutorialManager.TutorialType.AnimalsUnlockComplete));
     }
 

@@ -224,24 +224,24 @@ public class FacebookHandler : Singleton<FacebookHandler>
 
         //Add NPCs up to Leaderboard size
         int npcsNeeded = 20 - numFriends;
-        int npcName = 0;
+        int npcIndex = 0;
         if(npcsNeeded > 0)
         {
             for (int i = 0; i < npcsNeeded; i++)
             {
-                if(npcName >= 9)
+                if(npcIndex >= 9)
                 {
                     break;
                 }
                 Sprite avatar = null;
                 string npcNameString = Google2u.GSLeaderboardNPCs.Instance.Rows[i]._Name;
                 uint npcScore = Convert.ToUInt32(Google2u.GSLeaderboardNPCs.Instance.Rows[i]._Score);
-                avatar = _npcSprites[npcName];
+                avatar = _npcSprites[npcIndex];
                 var npcFriend = new Friend(avatar, npcNameString, npcScore);
                 npcFriend.NPC = true;
                 _friends.Add(npcFriend, npcScore);
                 numFriends++;
-                npcName++;
+                npcIndex++;
             }
         }
 

@@ -48,9 +48,9 @@ public class Friend
         Pic.sprite = Sprite.Create(result.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
     }
 
-    protected virtual void OnAvatarUpdated(Sprite obj)
+    protected virtual void OnAvatarUpdated(Sprite avatar)
     {
         var handler = AvatarUpdated;
-        if (handler != null) handler(obj);
+        if (handler != null) handler(avatar);
     }
 }

@@ -82,15 +82,15 @@ namespace _WildCity
 
 		#endregion
 
-		private void SpawnRows(int newSpawnPosition, Curve orientation)
+		private void SpawnRows(int newSpawnPosition, Curve curve)
 		{
-			_spawnCurve = orientation;
+			_spawnCurve = curve;
 			while (_logicalSpawnPosition < newSpawnPosition + 3)
 			{
 				_logicalSpawnPosition++;
 				if (TrySpawnRow != null)
 				{
-					TrySpawnRow(_logicalSpawnPosition, orientation);
+					TrySpawnRow(_logicalSpawnPosition, curve);
 				}
 			}
 		}

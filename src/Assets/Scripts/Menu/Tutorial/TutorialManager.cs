@@ -1108,10 +1108,10 @@ public class TutorialManager : Singleton<TutorialManager>
 
     private void SpawnTutorialPrefab(GameObject spawnPrefab, Func<bool> doneFunction, System.Action finishedAction = null)
     {
-        var tapTutorial = Instantiate(spawnPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var tutorialInstance = Instantiate(spawnPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         this.DelayUntil(() => doneFunction(), () =>
             {
-                Destroy(tapTutorial);
+                Destroy(tutorialInstance);
                 if (finishedAction != null)
                     finishedAction();
             });
