@@ -77,13 +77,11 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
         _spawnPool.CreatePrefabPool(new PrefabPool(_footstepsPrefab.transform));
 
         for (Int32 i = 0; i < _prespawnedButtons.Length; i++) {
-            Transform tr = _prespawnedButtons[i];
-            _spawnPool.Add(tr, _buttonPrefab.name, true);
+            _spawnPool.Add(_prespawnedButtons[i], _buttonPrefab.name, true);
         }
 
         for (Int32 i = 0; i < _prespawnedFootsteps.Length; i++) {
-            Transform tr = _prespawnedFootsteps[i];
-            _spawnPool.Add(tr, _footstepsPrefab.name, true);
+            _spawnPool.Add(_prespawnedFootsteps[i], _footstepsPrefab.name, true);
         }
 
         RectTransform contentRectTransform = GetComponent<RectTransform>();
@@ -267,8 +265,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
                 levelSelectionButton.ClearFriends();
                 if (_levelFriendPictures.ContainsKey(levelSelectionButton.LevelNumber)) {
                     for (Int32 i = 0; i < _levelFriendPictures[levelSelectionButton.LevelNumber].Count; i++) {
-                        Sprite sprite = _levelFriendPictures[levelSelectionButton.LevelNumber][i];
-                        levelSelectionButton.AddFriend(sprite);
+                        levelSelectionButton.AddFriend(_levelFriendPictures[levelSelectionButton.LevelNumber][i]);
                     }
                 }
 
@@ -304,8 +301,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
                 levelSelectionButton.ClearFriends();
                 if (_levelFriendPictures.ContainsKey(levelSelectionButton.LevelNumber)) {
                     for (Int32 i = 0; i < _levelFriendPictures[levelSelectionButton.LevelNumber].Count; i++) {
-                        Sprite sprite = _levelFriendPictures[levelSelectionButton.LevelNumber][i];
-                        levelSelectionButton.AddFriend(sprite);
+                        levelSelectionButton.AddFriend(_levelFriendPictures[levelSelectionButton.LevelNumber][i]);
                     }
                 }
 
@@ -462,8 +458,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
             foreach (KeyValuePair<Int32, List<Sprite>> keyValuePair in _levelFriendPictures) {
                 if (levelSelectionButton.LevelNumber == keyValuePair.Key) {
                     for (Int32 i = 0; i < keyValuePair.Value.Count; i++) {
-                        Sprite sprite = keyValuePair.Value[i];
-                        levelSelectionButton.AddFriend(sprite);
+                        levelSelectionButton.AddFriend(keyValuePair.Value[i]);
                     }
                 }
             }

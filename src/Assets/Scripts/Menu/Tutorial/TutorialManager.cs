@@ -628,8 +628,7 @@ public class TutorialManager : Singleton<TutorialManager>
             return null;
         }
 
-        var section = _powerupSectionMapping[_powerupTutorialActive.Value];
-        return section;
+        return _powerupSectionMapping[_powerupTutorialActive.Value];
     }
 
     private IEnumerator CheckShowPowerupTutorial(int startSectionLength, PowerupType powerup)
@@ -658,7 +657,6 @@ public class TutorialManager : Singleton<TutorialManager>
                 _durnigTutorialSnapshot.TransitionTo(0.3f);
                 yield return new WaitForSeconds(1f);
 
-                var oldTutorialType = ActiveTutorial;
                 PowerupManager.Instance.OverrideStepsToNextPowerup(0);
 
                 var shieldText = LanguageManager.Instance.GetTextValue("Description.Powerups." + powerup + ".Short") + "\n\n" + LanguageManager.Instance.GetTextValue("Tutorial.Powerup.CTA.Passive");
@@ -679,7 +677,6 @@ public class TutorialManager : Singleton<TutorialManager>
             }
             case PowerupType.RescueRing:
             {
-                var oldTutorialType = ActiveTutorial;
                 PowerupManager.Instance.OverrideStepsToNextPowerup(0);
 
                 var rrText = LanguageManager.Instance.GetTextValue("Description.Powerups." + powerup + ".Short") + "\n\n" + LanguageManager.Instance.GetTextValue("Tutorial.Powerup.CTA.Passive");
@@ -1108,7 +1105,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
     private void SpawnTutorialPrefab(GameObject spawnPrefab, Func<bool> doneFunction, System.Action finishedAction = null)
     {
-        var tutorialInstance = Instantiate(spawnPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var tutorialInstance = Instantiate(spawnPrefab, Vector3.zero, Quaternion.identity);
         this.DelayUntil(() => doneFunction(), () =>
             {
                 Destroy(tutorialInstance);

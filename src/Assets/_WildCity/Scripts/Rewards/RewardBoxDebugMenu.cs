@@ -49,8 +49,7 @@ namespace _WildCity.Rewards
 
         private static RewardBox CreateRandomBox()
         {
-            var name = string.Format("Normal");
-            return RewardBoxFactory.CreateGenericRewardBox(name);
+            return RewardBoxFactory.CreateGenericRewardBox(string.Format("Normal"));
         }
 
 
