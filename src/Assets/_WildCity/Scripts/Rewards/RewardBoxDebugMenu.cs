@@ -70,7 +70,7 @@ namespace _WildCity.Rewards
         }
 
         [Inspect, Tab(TabEnum.Slots)]
-        private void Safe()
+        private void Save()
         {
             RewardBoxesInventory.Instance.Save();
         }
