@@ -74,11 +74,11 @@ public class CloudManager : Singleton<CloudManager>
 	{
 		Debug.LogFormat("Achievement Unlocked! ID: {0}", internalId);
 		// give the player coins
-		foreach (GSAchievementConfig.rowIds rowIds in (GSAchievementConfig.rowIds[]) Enum.GetValues(typeof(GSAchievementConfig.rowIds)))
+		foreach (GSAchievementConfig.rowIds rowId in (GSAchievementConfig.rowIds[]) Enum.GetValues(typeof(GSAchievementConfig.rowIds)))
 		{
-			if (rowIds.ToString() == internalId)
+			if (rowId.ToString() == internalId)
 			{
-				PlayerInventory.AddCoins(GSAchievementConfig.Instance.GetRow(rowIds)._GoldForAchivemente, false, string.Empty);
+				PlayerInventory.AddCoins(GSAchievementConfig.Instance.GetRow(rowId)._GoldForAchivemente, false, string.Empty);
 				break;
 			}
 		}

@@ -1015,9 +1015,9 @@ public class TutorialManager : Singleton<TutorialManager>
         var buttonToggle = button as UnityEngine.UI.Toggle;
         if (buttonToggle != null)
         {
-            var entry = new UnityAction<bool>((o) =>
+            var entry = new UnityAction<bool>((isOn) =>
                 {
-                    if (o)
+                    if (isOn)
                         HandButtonOnClick(finishedAction, null, buttonToggle);
                 });
             if (!_activeShowHandToggleCallbacks.ContainsKey(buttonToggle))
@@ -1047,9 +1047,9 @@ public class TutorialManager : Singleton<TutorialManager>
         var buttonToggle = button as UnityEngine.UI.Toggle;
         if (buttonToggle != null)
         {
-            var entry = new UnityAction<bool>((o) =>
+            var entry = new UnityAction<bool>((isOn) =>
                 {
-                    if (o)
+                    if (isOn)
                         HighlightButtonOnClick(mask, finishedAction, null, buttonToggle);
                 });
             _activeShowHandToggleCallbacks.Add(buttonToggle, entry);
@@ -1057,18 +1057,18 @@ public class TutorialManager : Singleton<TutorialManager>
         }
     }
 
-    private void HighlightButtonOnClick(GameObject mask, System.Action finishedAction, UnityEngine.UI.Button b = null, UnityEngine.UI.Toggle t = null)
+    private void HighlightButtonOnClick(GameObject mask, System.Action finishedAction, UnityEngine.UI.Button button = null, UnityEngine.UI.Toggle toggle = null)
     {
-        if (b != null)
+        if (button != null)
         {
-            b.onClick.RemoveListener(_activeShowHandButtonCallbacks[b]);
-            _activeShowHandButtonCallbacks.Remove(b);
+            button.onClick.RemoveListener(_activeShowHandButtonCallbacks[button]);
+            _activeShowHandButtonCallbacks.Remove(button);
         }
 
-        if (t != null)
+        if (toggle != null)
         {
-            t.onValueChanged.RemoveListener(_activeShowHandToggleCallbacks[t]);
-            _activeShowHandToggleCallbacks.Remove(t);
+            toggle.onValueChanged.RemoveListener(_activeShowHandToggleCallbacks[toggle]);
+            _activeShowHandToggleCallbacks.Remove(toggle);
         }
 
         mask.SetActive(false);
@@ -1076,7 +1076,7 @@ public class TutorialManager : Singleton<TutorialManager>
             finishedAction();
     }
 
-    private void HandButtonOnClick(System.Action finishedAction, UnityEngine.UI.Button b = null, UnityEngine.UI.Toggle t = null)
+    private void HandButtonOnClick(System.Action finishedAction, UnityEngine.UI.Button button = null, UnityEngine.UI.Toggle toggle = null)
     {
         _hand.gameObject.SetActive(false);
         _hand.SetParent(null);
@@ -1087,16 +1087,16 @@ public class TutorialManager : Singleton<TutorialManager>
             _handBottom.SetParent(null);
         }
 
-        if (b != null)
+        if (button != null)
         {
-            b.onClick.RemoveListener(_activeShowHandButtonCallbacks[b]);
-            _activeShowHandButtonCallbacks.Remove(b);
+            button.onClick.RemoveListener(_activeShowHandButtonCallbacks[button]);
+            _activeShowHandButtonCallbacks.Remove(button);
         }
 
-        if (t != null)
+        if (toggle != null)
         {
-            t.onValueChanged.RemoveListener(_activeShowHandToggleCallbacks[t]);
-            _activeShowHandToggleCallbacks.Remove(t);
+            toggle.onValueChanged.RemoveListener(_activeShowHandToggleCallbacks[toggle]);
+            _activeShowHandToggleCallbacks.Remove(toggle);
         }
 
         if (finishedAction != null)
