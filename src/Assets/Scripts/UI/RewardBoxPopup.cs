@@ -1,6 +1,5 @@
 using System;
 using SIS;
-using Smart.Logging;
 using SmartLocalization;
 using THUtils;
 using UnityEngine;
