@@ -1,6 +1,6 @@
 using _WildCity;
 using DG.Tweening;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

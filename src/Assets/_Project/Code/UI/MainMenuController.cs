@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.Core;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,5 +1,5 @@
 using _WildCity;
-using MiveRix;
+using THUtils;
 using Trollpants.CloudOnce;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using MiveRix;
+using THUtils;
 using UnityEngine.UI;
 
 public class MenuTabButton : MonoBehaviour

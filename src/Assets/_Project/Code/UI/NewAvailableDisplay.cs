@@ -1,4 +1,4 @@
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

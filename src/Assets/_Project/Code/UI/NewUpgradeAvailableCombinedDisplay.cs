@@ -1,5 +1,5 @@
 using _WildCity.Data;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

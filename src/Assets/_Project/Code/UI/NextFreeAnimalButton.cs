@@ -1,6 +1,6 @@
 using System;
 using _WildCity.Data;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using UnityEngine.UI;
 
