@@ -35,7 +35,7 @@ public class MainMenuController : Singleton<MainMenuController>
 
     private bool _swipeInProgress;
     private bool _couldBeSwipe;
-    private Vector2 _worlLastPos;
+    private Vector2 _lastLocalPos;
     private Vector2 _touchStartPos;
     private float _swipeStartTime;
     private RectTransform _canvasRect;
@@ -235,7 +235,7 @@ public class MainMenuController : Singleton<MainMenuController>
                     RectTransformUtility.ScreenPointToLocalPointInRectangle(
                         _canvasRect,
                         pointerEventData.position, Camera.main, out lp);
-                    _worlLastPos = lp;
+                    _lastLocalPos = lp;
                     _swipeInProgress = true;
                     pointerEventData.Use();
                     _couldBeSwipe = false;
@@ -249,12 +249,12 @@ public class MainMenuController : Singleton<MainMenuController>
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(_canvasRect,
                     pointerEventData.position, Camera.main, out lp);
 
-                _targetX += lp.x - _worlLastPos.x;
+                _targetX += lp.x - _lastLocalPos.x;
 
                 var delta = _width * 2 + _width / 3;
                 _targetX = Mathf.Clamp(_targetX, -delta, delta);
 
-                _worlLastPos = lp;
+                _lastLocalPos = lp;
             }
         }
     }
