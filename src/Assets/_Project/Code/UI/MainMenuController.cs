@@ -40,7 +40,7 @@ public class MainMenuController : Singleton<MainMenuController>
     private float _swipeStartTime;
     private RectTransform _canvasRect;
     private float _width;
-    private float[] _tabWidths;
+    private float[] _tabPositions;
     private float _menuStartPos;
 
 
@@ -113,19 +113,19 @@ public class MainMenuController : Singleton<MainMenuController>
                 tab.RectTransform.anchoredPosition.WithX((i - 2) * _width);
         }
 
-        _tabWidths = new[] {_width * 2, _width, 0, -_width, -_width * 2};
+        _tabPositions = new[] {_width * 2, _width, 0, -_width, -_width * 2};
     }
 
     private void DeviceChangeOnOnResolutionChange(Vector2 vector2)
     {
         ResizeMenuTabs();
-        _targetX = _tabWidths[CurrentTabIndex];
+        _targetX = _tabPositions[CurrentTabIndex];
     }
 
     private void DeviceChangeOnOnOrientationChange(DeviceOrientation deviceOrientation)
     {
         ResizeMenuTabs();
-        _targetX = _tabWidths[CurrentTabIndex];
+        _targetX = _tabPositions[CurrentTabIndex];
     }
 
     private void InstanceOnPointerUp(PointerEventData pointerEventData)
@@ -141,7 +141,7 @@ public class MainMenuController : Singleton<MainMenuController>
             if (_swipeInProgress)
             {
                 int newIndex;
-                _targetX = CheckNewPosition(_tabWidths, _menuStartPos, _targetX, out newIndex);
+                _targetX = CheckNewPosition(_tabPositions, _menuStartPos, _targetX, out newIndex);
 
                 if (newIndex != CurrentTabIndex)
                 {
@@ -170,14 +170,14 @@ public class MainMenuController : Singleton<MainMenuController>
         }
     }
 
-    private float CheckNewPosition(float[] tabWidths, float menuStartPos, float targetX, out int newTabIndex)
+    private float CheckNewPosition(float[] tabPositions, float menuStartPos, float targetX, out int newTabIndex)
     {
         newTabIndex = CurrentTabIndex;
 
         var delta = Mathf.Abs(menuStartPos - targetX);
         if (delta > 100)
         {
-            if (targetX < menuStartPos && CurrentTabIndex < tabWidths.Length - 1)
+            if (targetX < menuStartPos && CurrentTabIndex < tabPositions.Length - 1)
             {
                 newTabIndex = CurrentTabIndex + 1;
             }
@@ -188,7 +188,7 @@ public class MainMenuController : Singleton<MainMenuController>
             }
         }
 
-        return tabWidths[newTabIndex];
+        return tabPositions[newTabIndex];
     }
 
     private void InstanceOnPointerDown(PointerEventData pointerEventData)
