@@ -73,12 +73,12 @@ public class MainMenuController : Singleton<MainMenuController>
             var layoutElement = menu.GetComponent<LayoutElement>();
             _tabLayoutElements.Add(layoutElement);
 
-            var i1 = index;
-            menu.Toggle.onValueChanged.AddListener(o =>
+            var tabIndex = index;
+            menu.Toggle.onValueChanged.AddListener(isOn =>
             {
-                if (o)
+                if (isOn)
                 {
-                    GoToTab(i1);
+                    GoToTab(tabIndex);
                 }
             });
 
