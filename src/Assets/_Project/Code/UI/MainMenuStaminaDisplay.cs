@@ -4,11 +4,11 @@ using UnityEngine;
 
 public class MainMenuStaminaDisplay : MonoBehaviour
 {
-    private GameObject _gameObject;
+    private GameObject _cooldownDisplay;
 
     private void Awake()
     {
-        _gameObject = transform.GetChild(0).gameObject;
+        _cooldownDisplay = transform.GetChild(0).gameObject;
         PlayerInventory.SelectedanimalChanged += OnEnable;
 
         if (!PlayerInventory.HasLoaded)
@@ -33,7 +33,7 @@ public class MainMenuStaminaDisplay : MonoBehaviour
         {
             if (PlayerInventory.HasLoaded)
             {
-                _gameObject.SetActive(PlayerInventory.SelectedAnimalInfo.StaminaCooldownFinishTime > DateTime.Now);
+                _cooldownDisplay.SetActive(PlayerInventory.SelectedAnimalInfo.StaminaCooldownFinishTime > DateTime.Now);
             }
             yield return new WaitForSeconds(1f);
         }
