@@ -71,10 +71,10 @@ public class NewUpgradeAvailableCombinedDisplay : MonoBehaviour
 
     void DoUpdate()
     {
-        var newLevel = PlayerInventory.GetNewAvailable();
-        var levelup = PlayerInventory.GetLevelupsAvailable();
+        var newAvailable = PlayerInventory.GetNewAvailable();
+        var levelupsAvailable = PlayerInventory.GetLevelupsAvailable();
 
-        var combinedVal = newLevel + levelup;
+        var combinedVal = newAvailable + levelupsAvailable;
         _text.text = combinedVal.ToString();
         gameObject.SetActive(combinedVal > 0 && TutorialManager.Instance.IsDone(TutorialManager.TutorialType.AnimalsUnlockComplete));
     }
