@@ -62,7 +62,7 @@ public class ResultsMenu : MenuBase<ResultsMenu>
     private bool _checkAnyKey;
     private Sequence _sequence;
 
-    int distaceLastTime = 0;
+    int distanceLastTime = 0;
     private int _coinLoot;
 
     private Button _rewardBoxButton;
@@ -129,8 +129,8 @@ public class ResultsMenu : MenuBase<ResultsMenu>
 
         int playerDistance = ScoreManager.Instance.ScoreLevel;
         Debug.Log("TotalPlayerDistance: " + playerDistance);
-        int playerDistanceDiff = playerDistance - distaceLastTime;
-        distaceLastTime += playerDistanceDiff;
+        int playerDistanceDiff = playerDistance - distanceLastTime;
+        distanceLastTime += playerDistanceDiff;
         GSBoxConfig.rowIds? boxId = PerDistanceBoxes.CheckRewardBox(MapManager.Instance.Parameters.LevelNumber, playerDistanceDiff, hasFinishedLevel);
         Sprite rewardBoxSprite = null;
         if (boxId.HasValue)
