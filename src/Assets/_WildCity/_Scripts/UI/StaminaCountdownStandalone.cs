@@ -20,10 +20,10 @@ public class StaminaCountdownStandalone : MonoBehaviour
         while (true)
         {
             while(!PlayerInventory.HasLoaded) { yield return null;}
-            PlayerInventory.AnimalLevelInfo II = PlayerInventory.SelectedAnimalInfo;
-            if (II.StaminaCooldownFinishTime > DateTime.Now)
+            PlayerInventory.AnimalLevelInfo animalInfo = PlayerInventory.SelectedAnimalInfo;
+            if (animalInfo.StaminaCooldownFinishTime > DateTime.Now)
             {
-                _text.text = THUtils.UnityUtils.ToReadable(II.StaminaCooldownFinishTime.Subtract(DateTime.Now), true, true);
+                _text.text = THUtils.UnityUtils.ToReadable(animalInfo.StaminaCooldownFinishTime.Subtract(DateTime.Now), true, true);
             }
             else
             {
