@@ -97,7 +97,7 @@ namespace _WildCity.Scripts.UI.ButtonControllers
                 + "\n" + LanguageManager.Instance.GetTextValue("Info.Powerups." + powerup + ".upgrade");
 
             var currentLevel = powerupInfo.Level;
-            var nexLevel = powerupInfo.Level + 1;
+            var nextLevel = powerupInfo.Level + 1;
 
             
             _currentLevelInfo.text = LanguageManager.Instance.GetTextValue("Menu.Label.Level") + " " + currentLevel;
@@ -107,8 +107,8 @@ namespace _WildCity.Scripts.UI.ButtonControllers
             {
                 _nextLevelPanel.gameObject.SetActive(true);
                 _levelUpButton.gameObject.SetActive(true);
-                _nextLevelInfo.text = LanguageManager.Instance.GetTextValue("Menu.Label.Level") + " " + nexLevel;
-                _nextSecsInfo.text =  getLevelInfo(nexLevel-1, powerup, powerupInfo, powerupConfig);
+                _nextLevelInfo.text = LanguageManager.Instance.GetTextValue("Menu.Label.Level") + " " + nextLevel;
+                _nextSecsInfo.text =  getLevelInfo(nextLevel-1, powerup, powerupInfo, powerupConfig);
                 
 
                 _levelUpCostText.text = PlayerInventory.LevelUpCostsPowerups[powerupInfo.Level - 1].ToString();
