@@ -103,7 +103,7 @@ namespace _WildCity.Scripts.UI.ButtonControllers
             _currentLevelInfo.text = LanguageManager.Instance.GetTextValue("Menu.Label.Level") + " " + currentLevel;
             _currentSecsInfo.text = getLevelInfo(currentLevel-1, powerup, powerupInfo, powerupConfig);
 
-            if (powerupInfo.Level < 5)
+            if (powerupInfo.Level < PlayerInventory.PowerupsMaxLevel)
             {
                 _nextLevelPanel.gameObject.SetActive(true);
                 _levelUpButton.gameObject.SetActive(true);
