@@ -102,7 +102,7 @@ public class StartGameButton : Singleton<StartGameButton>
 				PlayAnywayPopup.Instance.Show(LanguageManager.Instance.GetTextValue("Menu.Popup.PlayAnyway.OpenBoxPossible"), null, string.Empty, false, null);
 				return;
 			}
-			if (PowerupBoxUI.Instance.PowerupBoxAvaiable && CheckPopupAllowed(6))
+			if (PowerupBoxUI.Instance.PowerupBoxAvailable && CheckPopupAllowed(6))
 			{
 				PlayerPrefs.SetString("pan_6", DateTime.Now.ToString("o"));
 				if (!TutorialManager.Instance.IsDone(TutorialManager.TutorialType.PowerupBoxPointer))

@@ -41,7 +41,7 @@ namespace _WildCity.Scripts.UI.ButtonControllers
         private bool _init;
         private int _powerupsNeeded;
 
-        public bool PowerupBoxAvaiable
+        public bool PowerupBoxAvailable
         {
             get { return _button.interactable; }
         }
