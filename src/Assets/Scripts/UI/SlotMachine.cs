@@ -34,7 +34,7 @@ public class SlotMachine : Singleton<SlotMachine>
 	[SerializeField]  AudioSource _winAudio;
 
 	bool _active;
-	int _curentSlot;
+	int _currentSlot;
 	float _slotSpinTime;
 	int _nextIsSnap;
 	bool _snap;
@@ -101,7 +101,7 @@ public class SlotMachine : Singleton<SlotMachine>
 		_spinButtonAd.interactable = false;
 		_backButton.interactable = false;
 		_winGoldParent.SetActive(false);
-		_curentSlot = 0;
+		_currentSlot = 0;
 		_slotSpinTime = -1;
 		_selectedSlotSprites.Clear();
 		float rand = UnityEngine.Random.value*100;
@@ -218,13 +218,13 @@ public class SlotMachine : Singleton<SlotMachine>
 		{
 			_slotSpinTime += Time.deltaTime;
 
-			for (int i = _curentSlot; i < _slotParents.Length; i++)
+			for (int i = _currentSlot; i < _slotParents.Length; i++)
 			{
 				List<SlotImage> cylinder = _slotList[i];
 
-				bool stop = _slotSpinTime >= _slotStopSpeed && i == _curentSlot;
-				bool snap = _snap && i == _curentSlot;
-				int separatorIndex = i != _curentSlot ? 0 : _nextIsSnap;
+				bool stop = _slotSpinTime >= _slotStopSpeed && i == _currentSlot;
+				bool snap = _snap && i == _currentSlot;
+				int separatorIndex = i != _currentSlot ? 0 : _nextIsSnap;
 
 				bool hasToMoveNext = false;
 				float overshoot = 0;
@@ -270,13 +270,13 @@ public class SlotMachine : Singleton<SlotMachine>
 					{
 						cylinder[pp].MoveBack(overshoot);
 					}
-					_curentSlot++;
+					_currentSlot++;
 					_snap = false;
 					_slotSpinTime = 0;
 				}
 			}
 
-			if (_curentSlot == _slotParents.Length)
+			if (_currentSlot == _slotParents.Length)
 			{
 				_active = false;
 				RewardBox box = RewardBoxFactory.CreateGenericRewardBox("Slotmachine_" + _same);
