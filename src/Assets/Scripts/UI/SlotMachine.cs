@@ -109,11 +109,11 @@ public class SlotMachine : Singleton<SlotMachine>
 		string persistent = ad ? "ad" : "paid";
 		_same = 0;
 
-		var list = GSSlotmachineConfig.Instance.GetRow(GSSlotmachineConfig.rowIds.Setting)._Probabilities;
+		var probabilities = GSSlotmachineConfig.Instance.GetRow(GSSlotmachineConfig.rowIds.Setting)._Probabilities;
 		float totalProbability = 0;
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < probabilities.Count; i++)
 		{
-			totalProbability += list[i];
+			totalProbability += probabilities[i];
 			if (rand <= totalProbability)
 			{
 				_same = i + 1;
