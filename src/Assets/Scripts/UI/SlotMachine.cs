@@ -106,7 +106,7 @@ public class SlotMachine : Singleton<SlotMachine>
 		_selectedSlotSprites.Clear();
 		float rand = UnityEngine.Random.value*100;
 
-		string persistent = ad ? "ad" : "paid";
+		string spinType = ad ? "ad" : "paid";
 		_same = 0;
 
 		var probabilities = GSSlotmachineConfig.Instance.GetRow(GSSlotmachineConfig.rowIds.Setting)._Probabilities;
@@ -132,12 +132,12 @@ public class SlotMachine : Singleton<SlotMachine>
 		if (staged == totalSlots && _same < 4)
 		{
 			_same = 4;
-			GameAnalytics.NewDesignEvent("slot:staged4:" + persistent);
-			Debug.Log("<color=red>Analytics</color>" + "slot:staged4:" + persistent);
+			GameAnalytics.NewDesignEvent("slot:staged4:" + spinType);
+			Debug.Log("<color=red>Analytics</color>" + "slot:staged4:" + spinType);
 		}
 		else
 		{
-			GameAnalytics.NewDesignEvent("slot:" + _same + ":" + persistent);
+			GameAnalytics.NewDesignEvent("slot:" + _same + ":" + spinType);
 		}
 		totalSlots++;
 		PlayerPrefs.SetInt("sc", totalSlots);
