@@ -57,29 +57,29 @@ public class NotificationsManager : Singleton<NotificationsManager>
 			}, false, true);
 		}
 		_textAnimator.gameObject.SetActive(value: true);
-		Transform transform = PoolManager.Pools["Objects"].Spawn(_textAnimator.gameObject, base.transform);
+		Transform notification = PoolManager.Pools["Objects"].Spawn(_textAnimator.gameObject, base.transform);
 		_textAnimator.gameObject.SetActive(value: false);
-		transform.localScale = Vector3.one;
-		transform.localPosition = Vector3.zero;
-		Animator component = transform.GetComponent<Animator>();
+		notification.localScale = Vector3.one;
+		notification.localPosition = Vector3.zero;
+		Animator animator = notification.GetComponent<Animator>();
 		string textValue = LanguageManager.Instance.GetTextValue(key);
-		component.GetComponentInChildren<Text>().text = textValue;
-		float num = (float)textValue.Length * 0.1f + _showAnimLength;
-		component.SetBool("show", value: true);
-		_activeAnimator = component;
+		animator.GetComponentInChildren<Text>().text = textValue;
+		float showDuration = (float)textValue.Length * 0.1f + _showAnimLength;
+		animator.SetBool("show", value: true);
+		_activeAnimator = animator;
 		int currentIndex = _index;
-		component.SetInteger("index", _index++);
-		this.DelayExec(num, delegate
+		animator.SetInteger("index", _index++);
+		this.DelayExec(showDuration, delegate
 		{
 			if (!(_activeAnimator == null) && _activeAnimator.GetInteger("index") == currentIndex)
 			{
-				component.SetBool("show", value: false);
+				animator.SetBool("show", value: false);
 				this.DelayExec(_hideAnimLength, delegate
 				{
 					if (_activeAnimator != null && _activeAnimator.GetInteger("index") == currentIndex)
 					{
 						_activeAnimator = null;
-						PoolManager.Pools["Objects"].Despawn(transform);
+						PoolManager.Pools["Objects"].Despawn(notification);
 					}
 				}, false, true);
 			}
