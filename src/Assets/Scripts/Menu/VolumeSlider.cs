@@ -6,9 +6,9 @@ public class VolumeSlider : MonoBehaviour
 {
 	private void Awake()
 	{
-		Slider component = GetComponent<Slider>();
-		component.value = Singleton<GameSettings>.Instance.Volume;
-		component.onValueChanged.AddListener(VolumeChanged);
+		Slider slider = GetComponent<Slider>();
+		slider.value = Singleton<GameSettings>.Instance.Volume;
+		slider.onValueChanged.AddListener(VolumeChanged);
 	}
 
 	private void VolumeChanged(float volume)
