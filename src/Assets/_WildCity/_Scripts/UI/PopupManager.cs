@@ -46,10 +46,10 @@ namespace _WildCity.UI
 				};
 			}
 			_popupWindowObject.SetActive(value: true);
-			Animator componentInChildren = _popupWindowObject.GetComponentInChildren<Animator>(includeInactive: true);
-			if (componentInChildren != null)
+			Animator animator = _popupWindowObject.GetComponentInChildren<Animator>(includeInactive: true);
+			if (animator != null)
 			{
-				componentInChildren.SetTrigger("show");
+				animator.SetTrigger("show");
 			}
 			_popupText.text = text;
 			for (int i = 0; i < _icons.Length; i++)
@@ -69,10 +69,10 @@ namespace _WildCity.UI
 		public void DoPassiveWindow(string text, Func<bool> closeFunction, Action onFinished = null)
 		{
 			_passiveWindowObject.SetActive(value: true);
-			Animator componentInChildren = _passiveWindowObject.GetComponentInChildren<Animator>(includeInactive: true);
-			if (componentInChildren != null)
+			Animator animator = _passiveWindowObject.GetComponentInChildren<Animator>(includeInactive: true);
+			if (animator != null)
 			{
-				componentInChildren.SetTrigger("show");
+				animator.SetTrigger("show");
 			}
 			_passiveWindowText.text = text;
 			this.DelayUntil(closeFunction, delegate
