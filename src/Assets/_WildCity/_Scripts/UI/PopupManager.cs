@@ -21,7 +21,7 @@ namespace _WildCity.UI
 
 		private Action _onFinished;
 
-		private float _lastOpendTime;
+		private float _lastOpenedTime;
 
 		[SerializeField]
 		private GameObject _passiveWindowObject;
@@ -63,7 +63,7 @@ namespace _WildCity.UI
 					_icons[i].sprite = null;
 				}
 			}
-			_lastOpendTime = Time.unscaledTime;
+			_lastOpenedTime = Time.unscaledTime;
 		}
 
 		public void DoPassiveWindow(string text, Func<bool> closeFunction, Action onFinished = null)
@@ -84,7 +84,7 @@ namespace _WildCity.UI
 
 		private void OnButton()
 		{
-			if (!(Time.unscaledTime - _lastOpendTime < 0.4f))
+			if (!(Time.unscaledTime - _lastOpenedTime < 0.4f))
 			{
 				_popupWindowObject.SetActive(value: false);
 				_onFinished?.Invoke();
