@@ -19,8 +19,8 @@ namespace _WildCity.Menu
 			{
 				_pause = true;
 				Time.timeScale = 0f;
-				bool flag = CloudVariables.LevelReached >= 0 || MapManager.Instance.Parameters.LevelNumber != 0;
-				_menuButton.SetActive(flag);
+				bool showMenuButton = CloudVariables.LevelReached >= 0 || MapManager.Instance.Parameters.LevelNumber != 0;
+				_menuButton.SetActive(showMenuButton);
 				ChangeCanvasState(show: true);
 			}
 		}
