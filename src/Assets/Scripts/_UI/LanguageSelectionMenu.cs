@@ -12,15 +12,15 @@ public class LanguageSelectionMenu : MonoBehaviour
 		for (var i = 0; i < languages.Count; i++)
 		{
 			SmartCultureInfo language = languages[i];
-			Transform c = Instantiate(first);
-			c.SetParent(transform);
-			c.localScale = Vector3.one;
-			c.GetComponentInChildren<Text>().text = UppercaseFirst(language.nativeName);
-			var t = c.GetComponent<Toggle>();
-			t.isOn = LanguageManager.Instance.CurrentlyLoadedCulture == language;
-			t.onValueChanged.AddListener((o =>
+			Transform entry = Instantiate(first);
+			entry.SetParent(transform);
+			entry.localScale = Vector3.one;
+			entry.GetComponentInChildren<Text>().text = UppercaseFirst(language.nativeName);
+			var toggle = entry.GetComponent<Toggle>();
+			toggle.isOn = LanguageManager.Instance.CurrentlyLoadedCulture == language;
+			toggle.onValueChanged.AddListener((isOn =>
 			{
-				if(o == true) LanguageSelect(language);
+				if(isOn == true) LanguageSelect(language);
 			}));
 		}
 		
