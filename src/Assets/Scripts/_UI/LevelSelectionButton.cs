@@ -111,13 +111,13 @@ public class LevelSelectionButton : MonoBehaviour
 		_facebookFriendIndex = 0;
 		for (int i = 0; i < _facebookFriends.Length; i++)
 		{
-			var r = _facebookFriends[i];
-			if (r == null)
+			var friendImage = _facebookFriends[i];
+			if (friendImage == null)
 			{
 				Debug.LogError("EMPTY!!!!!",this);
 				continue;
 			}
-			r.gameObject.SetActive(false);
+			friendImage.gameObject.SetActive(false);
 		}
 	}
 
