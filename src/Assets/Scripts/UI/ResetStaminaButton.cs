@@ -34,8 +34,8 @@ public class ResetStaminaButton : MonoBehaviour
 	void OnClick()
 	{
 
-		List<int> list = GSPowerupSystemConfig.Instance.GetRow(GSPowerupSystemConfig.rowIds.StaminaResetCost)._PerLevel;
-		int price = list[PlayerInventory.SelectedAnimalInfo.Level - 1];
+		List<int> resetCosts = GSPowerupSystemConfig.Instance.GetRow(GSPowerupSystemConfig.rowIds.StaminaResetCost)._PerLevel;
+		int price = resetCosts[PlayerInventory.SelectedAnimalInfo.Level - 1];
 
 		if (!PlayerInventory.UseCoins(price, OnClick))
 			return;
@@ -63,8 +63,8 @@ public class ResetStaminaButton : MonoBehaviour
 
 		if (info.StaminaCooldownFinishTime > DateTime.Now)
 		{
-			List<int> list = GSPowerupSystemConfig.Instance.GetRow(GSPowerupSystemConfig.rowIds.StaminaResetCost)._PerLevel;
-			int reset_cost = list[PlayerInventory.SelectedAnimalInfo.Level - 1];
+			List<int> resetCosts = GSPowerupSystemConfig.Instance.GetRow(GSPowerupSystemConfig.rowIds.StaminaResetCost)._PerLevel;
+			int reset_cost = resetCosts[PlayerInventory.SelectedAnimalInfo.Level - 1];
 			_costText.text = reset_cost.ToString();
 			_costText.transform.parent.gameObject.SetActive(true);
 			_button.interactable = true;
