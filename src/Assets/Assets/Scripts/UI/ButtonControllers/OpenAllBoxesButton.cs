@@ -89,10 +89,10 @@ public class OpenAllBoxesButton : Singleton<OpenAllBoxesButton>
         }
         for (var i = 0; i < RewardBoxesInventory.Instance.RewardBoxes.Count; i++)
         {
-            var b = RewardBoxesInventory.Instance.RewardBoxes[i];
-            if (!b.IsEmptyBox)
+            var box = RewardBoxesInventory.Instance.RewardBoxes[i];
+            if (!box.IsEmptyBox)
             {
-                b.IsUnlocked = true;
+                box.IsUnlocked = true;
             }
         }
         RewardBoxesInventory.Instance.Save();
@@ -106,10 +106,10 @@ public class OpenAllBoxesButton : Singleton<OpenAllBoxesButton>
     {
         for (var i = 0; i < RewardBoxesInventory.Instance.RewardBoxes.Count; i++)
         {
-            var b = RewardBoxesInventory.Instance.RewardBoxes[i];
-            if (!b.IsEmptyBox)
+            var box = RewardBoxesInventory.Instance.RewardBoxes[i];
+            if (!box.IsEmptyBox)
             {
-                b.IsUnlocked = true;
+                box.IsUnlocked = true;
             }
         }
         RewardBoxesInventory.Instance.Save();
