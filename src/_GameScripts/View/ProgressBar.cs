@@ -24,13 +24,13 @@ public class ProgressBar : MonoBehaviour
 
 			if (!THUtils.MonoBehaviourExtensions.Nearly(lastlogicalPosition, logicalPosition, float.Epsilon))
 			{
-				float remainingPart = ((logicalPosition / THUtils.Singleton<_WildCity.Map.MapManager>.Instance.LevelLength) + 0.05f);
+				float reachedPart = ((logicalPosition / THUtils.Singleton<_WildCity.Map.MapManager>.Instance.LevelLength) + 0.05f);
 
 				float segments = _distanceIndicators.Length;
 
 				for (int i = 0; i < segments; i++)
 				{
-					bool newValue = remainingPart >= ((i + 1) / segments);
+					bool newValue = reachedPart >= ((i + 1) / segments);
 
 					if (newValue && !_distanceIndicators[i].activeSelf && _soundEffect != null)
 					{
