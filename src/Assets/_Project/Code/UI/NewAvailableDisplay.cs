@@ -47,8 +47,8 @@ public class NewAvailableDisplay : MonoBehaviour
 
     void DoUpdate()
     {
-        var combinedVal = PlayerInventory.GetNewAvailable();
-        _text.text = combinedVal.ToString();
-        gameObject.SetActive(combinedVal > 0 && TutorialManager.Instance.IsDone(TutorialManager.TutorialType.AnimalsUnlockComplete ));
+        var newAvailable = PlayerInventory.GetNewAvailable();
+        _text.text = newAvailable.ToString();
+        gameObject.SetActive(newAvailable > 0 && TutorialManager.Instance.IsDone(TutorialManager.TutorialType.AnimalsUnlockComplete ));
     }
 }
