@@ -126,10 +126,10 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
             }
 
             LevelSelectionButton levelSelectionButton = _spawnPool.Spawn(_buttonPrefab.transform).GetComponent<LevelSelectionButton>();
-            levelSelectionButton.RectTransfrom.SetParent(transform);
-            levelSelectionButton.RectTransfrom.anchoredPosition = new Vector2(direction, posY);
-            levelSelectionButton.RectTransfrom.localScale = Vector3.one;
-            levelSelectionButton.RectTransfrom.localPosition = levelSelectionButton.RectTransfrom.localPosition
+            levelSelectionButton.RectTransform.SetParent(transform);
+            levelSelectionButton.RectTransform.anchoredPosition = new Vector2(direction, posY);
+            levelSelectionButton.RectTransform.localScale = Vector3.one;
+            levelSelectionButton.RectTransform.localPosition = levelSelectionButton.RectTransform.localPosition
                 .SetZ(0);
 
             posY += 300;
@@ -138,7 +138,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
             levelSelectionButton.SetStars(_stars[i]);
             levelSelectionButton.SetPosition(direction > 0);
             levelSelectionButton.ClearFriends();
-            _buttons.AddFirst(levelSelectionButton.RectTransfrom);
+            _buttons.AddFirst(levelSelectionButton.RectTransform);
 
             if (i == CloudVariables.LevelReached + 1 && WonLastLevel) {
                 levelSelectionButton.Disable();
@@ -157,10 +157,10 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
             direction = i % 2 == 0 ? -300 : 300;
 
             LevelSelectionButton levelSelectionButton = _spawnPool.Spawn(_buttonPrefab.transform).GetComponent<LevelSelectionButton>();
-            levelSelectionButton.RectTransfrom.SetParent(transform);
-            levelSelectionButton.RectTransfrom.anchoredPosition = new Vector2(direction, posY);
-            levelSelectionButton.RectTransfrom.localScale = Vector3.one;
-            levelSelectionButton.RectTransfrom.localPosition = levelSelectionButton.RectTransfrom.localPosition
+            levelSelectionButton.RectTransform.SetParent(transform);
+            levelSelectionButton.RectTransform.anchoredPosition = new Vector2(direction, posY);
+            levelSelectionButton.RectTransform.localScale = Vector3.one;
+            levelSelectionButton.RectTransform.localPosition = levelSelectionButton.RectTransform.localPosition
                 .SetZ(0);
 
             posY += 300;
@@ -169,13 +169,13 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
             levelSelectionButton.SetStars(0);
             levelSelectionButton.SetPosition(direction > 0);
             levelSelectionButton.ClearFriends();
-            _buttons.AddFirst(levelSelectionButton.RectTransfrom);
+            _buttons.AddFirst(levelSelectionButton.RectTransform);
             levelSelectionButton.Disable();
         }
 
         contentRectTransform.sizeDelta = new Vector2(0, posY + 6600);
 
-        this.DelayExec(0, () => { UnityUtils.ForceScrollTo(_scrollView, LevelSelectionButton.HighlightedButton.RectTransfrom, 700); });
+        this.DelayExec(0, () => { UnityUtils.ForceScrollTo(_scrollView, LevelSelectionButton.HighlightedButton.RectTransform, 700); });
 
         if (WonLastLevel) {
             _loadingOverlay.SetActive(true);
@@ -194,7 +194,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
                         sequence.AppendCallback(() => { _lastUnlockedLevelButton.Enable(); });
                         sequence.AppendCallback(() => { _lastUnlockedLevelButton.SetHighlight(true); });
-                        sequence.AppendCallback(() => { UnityUtils.ForceScrollTo(_scrollView, _lastUnlockedLevelButton.RectTransfrom, 700, 0.5f); });
+                        sequence.AppendCallback(() => { UnityUtils.ForceScrollTo(_scrollView, _lastUnlockedLevelButton.RectTransform, 700, 0.5f); });
                         sequence.OnComplete(() => {
                             _sequence = null;
                             if (RewardBoxesInventory.Instance.AutoOpenRewardBoxInMenu != null && !RewardBoxesInventory.Instance.AutoOpenRewardBoxInMenu.IsEmptyBox) {
@@ -256,10 +256,10 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
                 Single y = _buttons.First.Value.anchoredPosition.y + 300;
 
                 LevelSelectionButton levelSelectionButton = _spawnPool.Spawn(_buttonPrefab.transform).GetComponent<LevelSelectionButton>();
-                levelSelectionButton.RectTransfrom.SetParent(transform);
-                levelSelectionButton.RectTransfrom.anchoredPosition = new Vector2(x, y);
-                levelSelectionButton.RectTransfrom.localScale = Vector3.one;
-                levelSelectionButton.RectTransfrom.localPosition = levelSelectionButton.RectTransfrom.localPosition.SetZ(0);
+                levelSelectionButton.RectTransform.SetParent(transform);
+                levelSelectionButton.RectTransform.anchoredPosition = new Vector2(x, y);
+                levelSelectionButton.RectTransform.localScale = Vector3.one;
+                levelSelectionButton.RectTransform.localPosition = levelSelectionButton.RectTransform.localPosition.SetZ(0);
                 levelSelectionButton.LevelNumber = _buttons.First.Value.GetComponent<LevelSelectionButton>().LevelNumber + 1;
                 levelSelectionButton.SetPosition(x > 0);
                 levelSelectionButton.ClearFriends();
@@ -280,7 +280,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
                 levelSelectionButton.SetHighlight(_levelNumber == levelSelectionButton.LevelNumber);
 
-                _buttons.AddFirst(levelSelectionButton.RectTransfrom);
+                _buttons.AddFirst(levelSelectionButton.RectTransform);
 
                 next = true;
             }
@@ -292,10 +292,10 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
                 Single y = _buttons.Last.Value.anchoredPosition.y - 300;
 
                 LevelSelectionButton levelSelectionButton = _spawnPool.Spawn(_buttonPrefab.transform).GetComponent<LevelSelectionButton>();
-                levelSelectionButton.RectTransfrom.SetParent(transform);
-                levelSelectionButton.RectTransfrom.anchoredPosition = new Vector2(x, y);
-                levelSelectionButton.RectTransfrom.localScale = Vector3.one;
-                levelSelectionButton.RectTransfrom.localPosition = levelSelectionButton.RectTransfrom.localPosition.SetZ(0);
+                levelSelectionButton.RectTransform.SetParent(transform);
+                levelSelectionButton.RectTransform.anchoredPosition = new Vector2(x, y);
+                levelSelectionButton.RectTransform.localScale = Vector3.one;
+                levelSelectionButton.RectTransform.localPosition = levelSelectionButton.RectTransform.localPosition.SetZ(0);
                 levelSelectionButton.LevelNumber = lastButton.LevelNumber - 1;
                 levelSelectionButton.SetPosition(x > 0);
                 levelSelectionButton.ClearFriends();
@@ -316,7 +316,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
                 levelSelectionButton.SetHighlight(_levelNumber == levelSelectionButton.LevelNumber);
 
-                _buttons.AddLast(levelSelectionButton.RectTransfrom);
+                _buttons.AddLast(levelSelectionButton.RectTransform);
 
                 next = true;
             }
@@ -482,7 +482,7 @@ public class LevelSelectionMenu : Singleton<LevelSelectionMenu> {
 
     private void OnEnable() {
         if (!_init) {
-            UnityUtils.ForceScrollTo(_scrollView, LevelSelectionButton.HighlightedButton.RectTransfrom, 700);
+            UnityUtils.ForceScrollTo(_scrollView, LevelSelectionButton.HighlightedButton.RectTransform, 700);
         }
 
         _init = false;

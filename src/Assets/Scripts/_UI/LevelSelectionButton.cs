@@ -34,11 +34,11 @@ public class LevelSelectionButton : MonoBehaviour
 
 	int _length;
 
-	private RectTransform _rectTransfrom;
+	private RectTransform _rectTransform;
 
-	public RectTransform RectTransfrom
+	public RectTransform RectTransform
 	{
-		get { return _rectTransfrom; }
+		get { return _rectTransform; }
 	}
 
 	private static LevelSelectionButton _highlightedButton;
@@ -50,7 +50,7 @@ public class LevelSelectionButton : MonoBehaviour
 
 	void Awake()
 	{
-		_rectTransfrom = GetComponent<RectTransform>();
+		_rectTransform = GetComponent<RectTransform>();
 		_button = GetComponent<Button>();
 		_button.onClick.AddListener(ButtonClicked);
 	}
