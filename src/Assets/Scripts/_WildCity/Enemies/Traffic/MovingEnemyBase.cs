@@ -5,13 +5,13 @@ using System.Linq;
 using AdvancedInspector;
 using DG.Tweening;
 using PathologicalGames;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using _WildCity.Map;
 using _WildCity.PowerUp;
 using _WildCity.Procedual;
 using Random = UnityEngine.Random;
-using UnityUtils = MiveRix.UnityUtils;
+using UnityUtils = THUtils.UnityUtils;
 
 namespace _WildCity.Enemies
 {

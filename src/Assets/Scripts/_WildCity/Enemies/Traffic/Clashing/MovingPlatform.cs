@@ -3,7 +3,7 @@ using AdvancedInspector;
 using UnityEngine;
 using _WildCity.Map;
 using _WildCity.PowerUp;
-using MiveRix;
+using THUtils;
 using _WildCity.Procedual;
 
 namespace _WildCity.Enemies
