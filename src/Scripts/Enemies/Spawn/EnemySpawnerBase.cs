@@ -93,7 +93,7 @@ namespace _WildCity.Enemies.Spawn
 
             THUtils.SingletonAutoInstance<THUtils.Scripts.UnityUpdateHelper>.Instance.OnFixedUpdate += FixedUpdate;
 
-            PrespawnEmemies();
+            PrespawnEnemies();
             if (_initialSpawnDelay > 0)
             {
                 _spawnTimeRemaining = _initialSpawnDelay;
@@ -150,7 +150,7 @@ namespace _WildCity.Enemies.Spawn
 
         protected abstract List<MovingEnemyBase> Spawn();
 
-        private void PrespawnEmemies()
+        private void PrespawnEnemies()
         {
             List<MovingEnemyBase> spawned = new List<MovingEnemyBase>();
 
