@@ -133,7 +133,7 @@ namespace _WildCity.Enemies.Spawn
             if (_spawnTimeRemaining <= 0)
             {
                 _preSpawnTriggered = false;
-                List<MovingEnemyBase> tmp = Spawn();
+                List<MovingEnemyBase> spawned = Spawn();
                 _spawnTimeRemaining = CalculateNextSpawnTime();
 
                 if (_spawnOnlyOnce)
@@ -141,7 +141,7 @@ namespace _WildCity.Enemies.Spawn
                     StopSpawn();
                 }
 
-                foreach (MovingEnemyBase e in tmp)
+                foreach (MovingEnemyBase e in spawned)
                 {
                     OnSpawned(e);
                 }
@@ -196,16 +196,16 @@ namespace _WildCity.Enemies.Spawn
                 if (spawned.Count > 100 || _spawnTimeRemaining > travelTime)
                 {
                     _spawnTimeRemaining -= travelTime;
-                    foreach (MovingEnemyBase ee in spawned)
+                    foreach (MovingEnemyBase enemy in spawned)
                     {
-                        ee.SimulateTime(travelTime);
+                        enemy.SimulateTime(travelTime);
                     }
                     break;
                 }
 
-                foreach (MovingEnemyBase ee in spawned)
+                foreach (MovingEnemyBase enemy in spawned)
                 {
-                    ee.SimulateTime(_spawnTimeRemaining);
+                    enemy.SimulateTime(_spawnTimeRemaining);
                 }
             }
         }
