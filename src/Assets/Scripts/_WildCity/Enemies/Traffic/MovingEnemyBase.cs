@@ -518,7 +518,7 @@ namespace _WildCity.Enemies
 			var totalTime = lastKeyframe.time;
 			var time = 0f;
 			var startPos = transform.position;
-			var random = UnityUtils.Map(Random.onUnitSphere, 0f, 1f, _destructionRandomSideways.min, _destructionRandomSideways.max);
+			var sidewaysSpeed = UnityUtils.Map(Random.onUnitSphere, 0f, 1f, _destructionRandomSideways.min, _destructionRandomSideways.max);
 			float rotationx = _destructionRandomRotation.RandomBetween();
 			if(Random.value < 0.5)
 			{
@@ -544,8 +544,8 @@ namespace _WildCity.Enemies
 				time = Mathf.MoveTowards(time, totalTime, Time.deltaTime);
 				var pos = startPos;
 				pos.y += _destructionY.Evaluate(time);
-				pos.x = startPos.x = startPos.x + random.x * Time.deltaTime;
-				pos.z = startPos.z = startPos.z + random.y * Time.deltaTime;
+				pos.x = startPos.x = startPos.x + sidewaysSpeed.x * Time.deltaTime;
+				pos.z = startPos.z = startPos.z + sidewaysSpeed.y * Time.deltaTime;
 				transform.position = pos;
 				yield return null;
 			}
@@ -631,9 +631,9 @@ namespace _WildCity.Enemies
 		public void SimulateTime(float timeOffset)
 		{
 			
-			var _dirxSin = Mathf.Sin(Mathf.Deg2Rad * (_tempDirection ?? Direction));
-			var _dirxCos = Mathf.Cos(Mathf.Deg2Rad * (_tempDirection ?? Direction));
-			transform.position += new Vector3(_dirxSin * SpeedMultiplier * timeOffset, 0, _dirxCos * SpeedMultiplier * timeOffset);
+			var dirxSin = Mathf.Sin(Mathf.Deg2Rad * (_tempDirection ?? Direction));
+			var dirxCos = Mathf.Cos(Mathf.Deg2Rad * (_tempDirection ?? Direction));
+			transform.position += new Vector3(dirxSin * SpeedMultiplier * timeOffset, 0, dirxCos * SpeedMultiplier * timeOffset);
 			_jumpTime = ((GetMovementFactor() % 1) * _jumpTimeTotal);
 			
 		}
