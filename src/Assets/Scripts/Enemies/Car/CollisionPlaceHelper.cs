@@ -80,8 +80,7 @@ namespace _WildCity.Enemies
                         _collisionObject.FrontEnteredNewTile(newPos);
                         if (_placeWalkable)
                         {
-                            var element = new MapElementWalkable();
-                            _collisionObject.PlaceMapElement(newPos, element);
+                            _collisionObject.PlaceMapElement(newPos, new MapElementWalkable());
                         }
 
                         if (_debug)
@@ -125,8 +124,7 @@ namespace _WildCity.Enemies
                 MapManager.Instance.CollisionManualEnter(_collisionObject, _lastPosition);
                 if (_placeWalkable)
                 {
-                    var element = new MapElementWalkable();
-                    _collisionObject.PlaceMapElement(_lastPosition, element);
+                    _collisionObject.PlaceMapElement(_lastPosition, new MapElementWalkable());
                 }
             });
 

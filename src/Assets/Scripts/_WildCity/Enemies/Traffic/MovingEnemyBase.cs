@@ -223,8 +223,7 @@ namespace _WildCity.Enemies
 			var dirxSin = Mathf.Sin(Mathf.Deg2Rad * (_tempDirection ?? Direction));
 			var dirxCos = Mathf.Cos(Mathf.Deg2Rad * (_tempDirection ?? Direction));
 			var isSin = Mathf.Abs(dirxSin) > Mathf.Abs(dirxCos);
-			var movementValue = isSin ? transform.position.x : transform.position.z;
-			return movementValue;
+			return isSin ? transform.position.x : transform.position.z;
 			
 		}
 
