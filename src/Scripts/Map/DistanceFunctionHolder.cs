@@ -1,6 +1,6 @@
 using System;
 using _WildCity.Procedual;
-using MiveRix;
+using THUtils;
 
 namespace _WildCity.Map
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using AdvancedInspector;
-using MiveRix;
+using THUtils;
 
 namespace _WildCity.Map
 {

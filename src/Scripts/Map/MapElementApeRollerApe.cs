@@ -1,7 +1,7 @@
 using System;
 using PathologicalGames;
 using _WildCity.Procedual;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 
 namespace _WildCity.Map

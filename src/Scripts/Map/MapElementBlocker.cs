@@ -3,7 +3,7 @@ using System.Collections;
 using PathologicalGames;
 using _WildCity.Enemies;
 using _WildCity.Procedual.GraphicsSections;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 
 namespace _WildCity.Map

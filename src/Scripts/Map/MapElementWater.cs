@@ -27,7 +27,7 @@ namespace _WildCity.Map
             if (other.CollisionObjectType == CollisionObjectType.Player && OnTopOfMe == null &&
                 !CollisionObjectsOnMe.Exists(o => o.CollisionObjectType == CollisionObjectType.MovingPlatform))
             {
-                MiveRix.Singleton<Player>.Instance.Die(KillReason.Water, DeathAnims.Drowning);
+                THUtils.Singleton<Player>.Instance.Die(KillReason.Water, DeathAnims.Drowning);
             }
             return true;
         }

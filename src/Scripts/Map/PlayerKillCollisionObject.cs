@@ -26,7 +26,7 @@ namespace _WildCity.Map
         {
             if (other.CollisionObjectType == CollisionObjectType.Player)
             {
-                MiveRix.Singleton<Player>.Instance.Die(_killReason, DeathAnim);
+                THUtils.Singleton<Player>.Instance.Die(_killReason, DeathAnim);
             }
             return true;
         }

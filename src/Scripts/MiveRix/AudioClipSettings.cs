@@ -1,7 +1,7 @@
 using System;
 using AdvancedInspector;
 using UnityEngine;
-using MiveRix;
+using THUtils;
 using UnityEngine.Audio;
 
 public class AudioClipSettings : ScriptableSingleton <AudioClipSettings>

@@ -1,7 +1,7 @@
 using System;
 using AdvancedInspector;
-using MiveRix;
-using MiveRix.Scripts;
+using THUtils;
+using THUtils.Scripts;
 using UnityEngine;
 
 namespace _WildCity.Map
@@ -84,7 +84,7 @@ namespace _WildCity.Map
                 _switchTimeLeft = _blocking ? _blockTime : _safeTime;
                 _shake = false;
                 _safeObject.transform.position = _worldPosition;
-                if (_blocking && _playerOnMe) MiveRix.Singleton<Player>.Instance.Die(KillReason.Other, DeathAnims.Generic);
+                if (_blocking && _playerOnMe) THUtils.Singleton<Player>.Instance.Die(KillReason.Other, DeathAnims.Generic);
             }
             if (_shake)
             {

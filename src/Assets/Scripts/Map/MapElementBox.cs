@@ -4,7 +4,7 @@ using _WildCity.Procedual;
 using DG.Tweening;
 using ProceduralToolkit;
 using PathologicalGames;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using UnityEngine.Assertions;
 

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using PathologicalGames;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 
 namespace _WildCity.Map

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using PathologicalGames;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 
 namespace _WildCity.Map
@@ -20,7 +20,7 @@ namespace _WildCity.Map
             if (!_animateFrom.HasValue) return;
 
             _spawned.transform.position = _animateFrom.Value;
-            var boxSpawnSettings = MiveRix.Singleton<CoinSpawner>.Instance;
+            var boxSpawnSettings = THUtils.Singleton<CoinSpawner>.Instance;
 
             ParticleSystem spawnedParticles =
                 PoolManager.Pools["Particles"].Spawn(boxSpawnSettings.BoxSpawnSettings.CoinFlyParticlePrefab, Vector3.zero, Quaternion.identity, _spawned.transform);

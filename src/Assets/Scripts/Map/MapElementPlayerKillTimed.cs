@@ -1,6 +1,6 @@
 using System;
-using MiveRix;
-using MiveRix.Scripts;
+using THUtils;
+using THUtils.Scripts;
 using UnityEngine;
 using AdvancedInspector;
 
@@ -48,7 +48,7 @@ namespace _WildCity.Map
         {
             if (other.CollisionObjectType == CollisionObjectType.Player)
             {
-                if (_dangerous) MiveRix.Singleton<Player>.Instance.Die(_killReason, DeathAnims.Generic);
+                if (_dangerous) THUtils.Singleton<Player>.Instance.Die(_killReason, DeathAnims.Generic);
                 _playerOnMe = true;
             }
             return true;
@@ -129,7 +129,7 @@ namespace _WildCity.Map
                 _switchTimeLeft = _dangerous ? _dangerousTime : _safeTime;
                 _shake = false;
                 _shakeObject.transform.position = _worldPosition;
-                if (_dangerous && _playerOnMe) MiveRix.Singleton<Player>.Instance.Die(_killReason, DeathAnims.Generic);
+                if (_dangerous && _playerOnMe) THUtils.Singleton<Player>.Instance.Die(_killReason, DeathAnims.Generic);
             }
             if (_shake)
             {

@@ -1,5 +1,5 @@
 using System;
-using MiveRix.Scripts;
+using THUtils.Scripts;
 using PathologicalGames;
 using UnityEngine;
 using _WildCity.Procedual;
@@ -49,7 +49,7 @@ namespace _WildCity.Map
         {
             if (other.CollisionObjectType == CollisionObjectType.Player)
             {
-                if (_dangerous) MiveRix.Singleton<Player>.Instance.Die(KillReason.TurtleTimed, DeathAnims.Drowning);
+                if (_dangerous) THUtils.Singleton<Player>.Instance.Die(KillReason.TurtleTimed, DeathAnims.Drowning);
                 _playerOnMe = true;
             }
             return true;
@@ -120,7 +120,7 @@ namespace _WildCity.Map
                 _shook = false;
                 _dived = false;
                 _surfaced = false;
-                if (_dangerous && _playerOnMe) MiveRix.Singleton<Player>.Instance.Die(KillReason.TurtleTimed, DeathAnims.Drowning);
+                if (_dangerous && _playerOnMe) THUtils.Singleton<Player>.Instance.Die(KillReason.TurtleTimed, DeathAnims.Drowning);
             }
         }
 
