@@ -140,69 +140,69 @@ public static class DifficultyManager
         return lerp;
     }
 
-    public static float GetRandom(RangeFloat min, RangeFloat max, AnimationCurve sectionCurve)
+    public static float GetRandom(RangeFloat easy, RangeFloat hard, AnimationCurve sectionCurve)
     {
         var lerp = GetLerp(sectionCurve);
-        var outMax = Mathf.Lerp(min.min, max.min, lerp);
-        var outMin = Mathf.Lerp(min.max, max.max, lerp);
-        return UnityEngine.Random.Range(outMax, outMin);
+        var outMin = Mathf.Lerp(easy.min, hard.min, lerp);
+        var outMax = Mathf.Lerp(easy.max, hard.max, lerp);
+        return UnityEngine.Random.Range(outMin, outMax);
     }
 
-    public static float GetRandom(RangeFloat min, RangeFloat max)
+    public static float GetRandom(RangeFloat easy, RangeFloat hard)
     {
-        return GetRandom(min, max, _curve);
+        return GetRandom(easy, hard, _curve);
     }
 
-    public static int GetRandom(RangeInt min, RangeInt max, AnimationCurve sectionCurve)
-    {
-        var lerp = GetLerp(sectionCurve);
-        var outMax = Mathf.Lerp(min.min, max.min, lerp);
-        var outMin = Mathf.Lerp(min.max, max.max, lerp);
-        return Mathf.RoundToInt(UnityEngine.Random.Range(outMax, outMin));
-    }
-
-
-    public static int GetRandom(RangeInt min, RangeInt max)
-    {
-        return GetRandom(min, max, _curve);
-    }
-
-    public static RangeFloat GetRange(RangeFloat min, RangeFloat max, AnimationCurve sectionCurve)
+    public static int GetRandom(RangeInt easy, RangeInt hard, AnimationCurve sectionCurve)
     {
         var lerp = GetLerp(sectionCurve);
-        var outMax = Mathf.Lerp(min.min, max.min, lerp);
-        var outMin = Mathf.Lerp(min.max, max.max, lerp);
-        return new RangeFloat(outMax, outMin);
+        var outMin = Mathf.Lerp(easy.min, hard.min, lerp);
+        var outMax = Mathf.Lerp(easy.max, hard.max, lerp);
+        return Mathf.RoundToInt(UnityEngine.Random.Range(outMin, outMax));
     }
 
-    public static RangeFloat GetRange(RangeFloat min, RangeFloat max)
+
+    public static int GetRandom(RangeInt easy, RangeInt hard)
     {
-        return GetRange(min, max, _curve);
+        return GetRandom(easy, hard, _curve);
     }
 
-    public static RangeInt GetRange(RangeInt min, RangeInt max, AnimationCurve sectionCurve)
-    {
-        var lerp = GetLerp(sectionCurve);
-        var outMax = Mathf.Lerp(min.min, max.min, lerp);
-        var outMin = Mathf.Lerp(min.max, max.max, lerp);
-        return new RangeInt(Mathf.RoundToInt(outMax), Mathf.RoundToInt(outMin));
-    }
-
-    public static RangeInt GetRange(RangeInt min, RangeInt max)
-    {
-        return GetRange(min, max, _curve);
-    }
-
-    public static float GetValue(float min, float max, AnimationCurve sectionCurve)
+    public static RangeFloat GetRange(RangeFloat easy, RangeFloat hard, AnimationCurve sectionCurve)
     {
         var lerp = GetLerp(sectionCurve);
-        var outMax = Mathf.Lerp(min, max, lerp);
+        var outMin = Mathf.Lerp(easy.min, hard.min, lerp);
+        var outMax = Mathf.Lerp(easy.max, hard.max, lerp);
+        return new RangeFloat(outMin, outMax);
+    }
+
+    public static RangeFloat GetRange(RangeFloat easy, RangeFloat hard)
+    {
+        return GetRange(easy, hard, _curve);
+    }
+
+    public static RangeInt GetRange(RangeInt easy, RangeInt hard, AnimationCurve sectionCurve)
+    {
+        var lerp = GetLerp(sectionCurve);
+        var outMin = Mathf.Lerp(easy.min, hard.min, lerp);
+        var outMax = Mathf.Lerp(easy.max, hard.max, lerp);
+        return new RangeInt(Mathf.RoundToInt(outMin), Mathf.RoundToInt(outMax));
+    }
+
+    public static RangeInt GetRange(RangeInt easy, RangeInt hard)
+    {
+        return GetRange(easy, hard, _curve);
+    }
+
+    public static float GetValue(float easy, float hard, AnimationCurve sectionCurve)
+    {
+        var lerp = GetLerp(sectionCurve);
+        var outMax = Mathf.Lerp(easy, hard, lerp);
         return outMax;
     }
 
-    public static float GetValue(float min, float max)
+    public static float GetValue(float easy, float hard)
     {
-        return GetValue(min, max, _curve);
+        return GetValue(easy, hard, _curve);
     }
 
     public static void ClearCachedValues()
