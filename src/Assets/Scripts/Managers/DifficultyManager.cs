@@ -196,8 +196,7 @@ public static class DifficultyManager
     public static float GetValue(float easy, float hard, AnimationCurve sectionCurve)
     {
         var lerp = GetLerp(sectionCurve);
-        var outMax = Mathf.Lerp(easy, hard, lerp);
-        return outMax;
+        return Mathf.Lerp(easy, hard, lerp);
     }
 
     public static float GetValue(float easy, float hard)
