@@ -130,8 +130,8 @@ public static class DifficultyManager
 
     public static float GetLerp(AnimationCurve sectionCurve)
     {
-        var percentG = sectionCurve.Evaluate(DifficultyFactor);
-        var lerp = DifficultyFactor * (percentG / DifficultyFactor);
+        var curveValue = sectionCurve.Evaluate(DifficultyFactor);
+        var lerp = DifficultyFactor * (curveValue / DifficultyFactor);
         if (float.IsNaN(lerp))
         {
             lerp = 0;
