@@ -78,14 +78,14 @@ namespace _WildCity.Map
             if (_nextSpawnPosition <= logicalPosition)
             {
                 StartCoroutine(SpawnBatchBlock(logicalPosition));
-                _nextSpawnPosition += 8;
+                _nextSpawnPosition += BatchBlockLength;
             }
         }
 
         private IEnumerator SpawnBatchBlock(int logicalPosition)
         {
             Transform rowHolder = _spawnPool.Spawn(_batchBlockHolderPrefab.transform, Vector3.zero, Quaternion.identity);
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < BatchBlockLength; i++)
             {
                 IEnumerator<Transform> spawnRow = SpawnAtLogicalPosition(logicalPosition + i);
                 while (spawnRow.MoveNext())
