@@ -107,37 +107,37 @@ namespace _WildCity.Map
 
         private void CombineMeshesInChildren(Transform rowHolder)
         {
-            MeshFilter[] componentsInChildren = rowHolder.GetComponentsInChildren<MeshFilter>(true);
-            List<CombineInstance> list = new List<CombineInstance>();
-            for (int i = 0; i < componentsInChildren.Length; i++)
+            MeshFilter[] meshFilters = rowHolder.GetComponentsInChildren<MeshFilter>(true);
+            List<CombineInstance> combineInstances = new List<CombineInstance>();
+            for (int i = 0; i < meshFilters.Length; i++)
             {
-                if (!(componentsInChildren[i].transform == rowHolder))
+                if (!(meshFilters[i].transform == rowHolder))
                 {
-                    CombineInstance item = default(CombineInstance);
-                    item.mesh = componentsInChildren[i].sharedMesh;
-                    item.transform = componentsInChildren[i].transform.localToWorldMatrix;
-                    list.Add(item);
-                    _spawnPool.Despawn(componentsInChildren[i].transform);
+                    CombineInstance combineInstance = default(CombineInstance);
+                    combineInstance.mesh = meshFilters[i].sharedMesh;
+                    combineInstance.transform = meshFilters[i].transform.localToWorldMatrix;
+                    combineInstances.Add(combineInstance);
+                    _spawnPool.Despawn(meshFilters[i].transform);
                 }
             }
             rowHolder.GetComponent<MeshFilter>().mesh = new Mesh();
-            rowHolder.GetComponent<MeshFilter>().mesh.CombineMeshes(list.ToArray());
+            rowHolder.GetComponent<MeshFilter>().mesh.CombineMeshes(combineInstances.ToArray());
         }
 
         private IEnumerator<Transform> SpawnAtLogicalPosition(int logicalPosition)
         {
-            List<GraphicsPlacementHolder> list;
-            if (GenericLayout.TryGetMeshes(logicalPosition, out list))
+            List<GraphicsPlacementHolder> holders;
+            if (GenericLayout.TryGetMeshes(logicalPosition, out holders))
             {
-                using (List<GraphicsPlacementHolder>.Enumerator enumerator = list.GetEnumerator())
+                using (List<GraphicsPlacementHolder>.Enumerator enumerator = holders.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         GraphicsPlacementHolder placementHolder = enumerator.Current;
-                        Transform t = SpawnGraphicsTile(logicalPosition, placementHolder);
-                        if (t && placementHolder.HasMesh)
+                        Transform tile = SpawnGraphicsTile(logicalPosition, placementHolder);
+                        if (tile && placementHolder.HasMesh)
                         {
-                            yield return t;
+                            yield return tile;
                         }
                     }
                 }
@@ -156,28 +156,28 @@ namespace _WildCity.Map
             {
                 return null;
             }
-            GameObject gameObject;
+            GameObject tile;
             if (holder.HasPrefab)
             {
-                gameObject = _spawnPool.Spawn(holder.Prefab, (Vector3)holder.Position + holder.Offset.AsVector3, Quaternion.identity).gameObject;
+                tile = _spawnPool.Spawn(holder.Prefab, (Vector3)holder.Position + holder.Offset.AsVector3, Quaternion.identity).gameObject;
             }
             else
             {
-                gameObject = _spawnPool.Spawn(_meshHolderPrefab, (Vector3)holder.Position + holder.Offset.AsVector3, Quaternion.identity).gameObject;
-                gameObject.GetComponent<MeshFilter>().mesh = holder.Mesh;
-                Renderer component = gameObject.GetComponent<Renderer>();
-                component.material = ScriptableSingleton<MaterialSettings>.Instance.GetMaterial(MaterialSettings.MaterialPurpose.StaticBatch);
-                component.shadowCastingMode = (holder.CastShadow ? ShadowCastingMode.On : ShadowCastingMode.Off);
-                gameObject.transform.localScale = holder.Scale;
-                gameObject.transform.position += holder.PlacementOffset;
+                tile = _spawnPool.Spawn(_meshHolderPrefab, (Vector3)holder.Position + holder.Offset.AsVector3, Quaternion.identity).gameObject;
+                tile.GetComponent<MeshFilter>().mesh = holder.Mesh;
+                Renderer tileRenderer = tile.GetComponent<Renderer>();
+                tileRenderer.material = ScriptableSingleton<MaterialSettings>.Instance.GetMaterial(MaterialSettings.MaterialPurpose.StaticBatch);
+                tileRenderer.shadowCastingMode = (holder.CastShadow ? ShadowCastingMode.On : ShadowCastingMode.Off);
+                tile.transform.localScale = holder.Scale;
+                tile.transform.position += holder.PlacementOffset;
             }
-            gameObject.transform.eulerAngles = new Vector3(0f, (float)holder.Rotation, 0f);
+            tile.transform.eulerAngles = new Vector3(0f, (float)holder.Rotation, 0f);
             if (!_helpers.ContainsKey(holder.Curve))
             {
                 _helpers.Add(holder.Curve, new GraphicsManager.GraphicsSpawnHelper(holder.Curve, Singleton<MapManager>.Instance.CurveMap.GetNextCurve(holder.Curve, false), _spawnPool));
             }
-            _helpers[holder.Curve].AddTransform(logicalPosition + holder.LogicalLength, gameObject.transform);
-            return gameObject.transform;
+            _helpers[holder.Curve].AddTransform(logicalPosition + holder.LogicalLength, tile.transform);
+            return tile.transform;
         }
 
         private const int BatchBlockLength = 8;
@@ -238,10 +238,10 @@ namespace _WildCity.Map
                         Transform transform = _unspawnMap[logicalPosition][i];
                         Transform parent = transform.parent;
                         _spawnPool.Despawn(transform);
-                        GraphicsBatchHolder component = parent.GetComponent<GraphicsBatchHolder>();
-                        if (component != null)
+                        GraphicsBatchHolder batchHolder = parent.GetComponent<GraphicsBatchHolder>();
+                        if (batchHolder != null)
                         {
-                            component.OnDisableChild();
+                            batchHolder.OnDisableChild();
                         }
                     }
                     _unspawnMap.Remove(logicalPosition);
