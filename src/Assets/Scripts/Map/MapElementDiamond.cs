@@ -20,13 +20,13 @@ namespace _WildCity.Map
             if (!_animateFrom.HasValue) return;
 
             _spawned.transform.position = _animateFrom.Value;
-            var boxSpawnSettings = THUtils.Singleton<CoinSpawner>.Instance;
+            var coinSpawner = THUtils.Singleton<CoinSpawner>.Instance;
 
             ParticleSystem spawnedParticles =
-                PoolManager.Pools["Particles"].Spawn(boxSpawnSettings.BoxSpawnSettings.CoinFlyParticlePrefab, Vector3.zero, Quaternion.identity, _spawned.transform);
+                PoolManager.Pools["Particles"].Spawn(coinSpawner.BoxSpawnSettings.CoinFlyParticlePrefab, Vector3.zero, Quaternion.identity, _spawned.transform);
             spawnedParticles.transform.localPosition = Vector3.zero;
             spawnedParticles.Play();
-            _spawned.transform.DOJump(_worldPosition, boxSpawnSettings.BoxSpawnSettings.JumpHeight, boxSpawnSettings.BoxSpawnSettings.NumJumps, boxSpawnSettings.BoxSpawnSettings.Duration).SetEase(boxSpawnSettings.BoxSpawnSettings.EasingCurve).OnComplete(() =>
+            _spawned.transform.DOJump(_worldPosition, coinSpawner.BoxSpawnSettings.JumpHeight, coinSpawner.BoxSpawnSettings.NumJumps, coinSpawner.BoxSpawnSettings.Duration).SetEase(coinSpawner.BoxSpawnSettings.EasingCurve).OnComplete(() =>
             {
                 // despawn particles
                 spawnedParticles.transform.SetParent(PoolManager.Pools["Particles"].group);
