@@ -56,19 +56,19 @@ namespace _WildCity.Map
             {
                 return;
             }
-            bool flag = true;
+            bool accepted = true;
             foreach (ICollisionObject collisionObject in CollisionObjectsOnMe.ToArray())
             {
                 if (!collisionObject.CollisionObjectEntered(obj))
                 {
-                    flag = false;
+                    accepted = false;
                 }
                 if (!obj.CollisionObjectEntered(collisionObject))
                 {
-                    flag = false;
+                    accepted = false;
                 }
             }
-            if (flag)
+            if (accepted)
             {
                 _collisionObjectsOnMe.Add(obj);
             }
