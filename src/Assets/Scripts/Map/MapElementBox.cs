@@ -139,10 +139,10 @@ namespace _WildCity.Map
                             Section section = null;
                             for (int index = 0; index < sections.Count; index++)
                             {
-                                var _section = sections[index];
-                                if (_section.LogicalStartPosition > logicalPosition)
+                                var candidate = sections[index];
+                                if (candidate.LogicalStartPosition > logicalPosition)
                                     break;
-                                section = _section;
+                                section = candidate;
                             }
 
                             if (section != null)
