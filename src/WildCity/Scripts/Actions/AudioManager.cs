@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using MiveRix;
+using THUtils;
 using _WildCity;
 
 /**

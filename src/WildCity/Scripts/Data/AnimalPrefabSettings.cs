@@ -1,6 +1,6 @@
 using _WildCity.Data;
 using System;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 
 /**
