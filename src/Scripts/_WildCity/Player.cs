@@ -614,26 +614,26 @@ namespace _WildCity
 				var left = streetPos[0] - 1;
 				var right = streetPos[streetPos.Count - 1] + 1;
 
-				var sectonLogicalPos = LogicalPosition - currentSection.LogicalStartPosition;
+				var sectionLogicalPos = LogicalPosition - currentSection.LogicalStartPosition;
 
 				Point newRelPosition;
 				//gradually increase our Z position until we find a free spot
 				while (true)
 				{
-					var worldPosL = currentSection.GetWorldPosition(left, sectonLogicalPos);
+					var worldPosL = currentSection.GetWorldPosition(left, sectionLogicalPos);
 					if (MapManager.Instance.IsFree(worldPosL))
 					{
-						newRelPosition = new Point(left, sectonLogicalPos);
+						newRelPosition = new Point(left, sectionLogicalPos);
 						break;
 					}
-					var worldPosR = currentSection.GetWorldPosition(right, sectonLogicalPos);
+					var worldPosR = currentSection.GetWorldPosition(right, sectionLogicalPos);
 					if (MapManager.Instance.IsFree(worldPosR))
 					{
-						newRelPosition = new Point(right, sectonLogicalPos);
+						newRelPosition = new Point(right, sectionLogicalPos);
 						break;
 					}
 
-					sectonLogicalPos++;
+					sectionLogicalPos++;
 				}
 				transform.position = (Vector3)currentSection.GetWorldPosition(newRelPosition);
 			}
@@ -1028,7 +1028,7 @@ namespace _WildCity
 							if (absoluteX / DisplayDevice.DotsPerCentimeter > _movementDetectDistance)
 							{
 								swipeDetected = true;
-								SwipeDetetced(_touchMovement.x > 0 ? SwipeDirection.Right : SwipeDirection.Left);
+								SwipeDetected(_touchMovement.x > 0 ? SwipeDirection.Right : SwipeDirection.Left);
 								LastInputWasSwipe = true;
 							}
 						}
@@ -1037,7 +1037,7 @@ namespace _WildCity
 							if (absoluteY / DisplayDevice.DotsPerCentimeter > _movementDetectDistance)
 							{
 								swipeDetected = true;
-								SwipeDetetced(_touchMovement.y > 0 ? SwipeDirection.Up : SwipeDirection.Down);
+								SwipeDetected(_touchMovement.y > 0 ? SwipeDirection.Up : SwipeDirection.Down);
 								LastInputWasSwipe = true;
 							}
 						}
@@ -1083,7 +1083,7 @@ namespace _WildCity
 			DoJump();
 		}
 
-		private void SwipeDetetced(SwipeDirection swipeDirection)
+		private void SwipeDetected(SwipeDirection swipeDirection)
 		{
 			switch (swipeDirection)
 			{
