@@ -1219,31 +1219,31 @@ namespace _WildCity
 				if (targetElement.CollisionObjectsOnMe.Count > 0)
 				{
 					MovingEnemyBase threat = null;
-					MapElementPlayerKillTimed powerupKilling = null;
+					MapElementPlayerKillTimed timedKiller = null;
 					for (int i = 0; i < targetElement.CollisionObjectsOnMe.Count; i++)
 					{
-						ICollisionObject obj = targetElement.CollisionObjectsOnMe[i];
-						if (obj.CollisionObjectType == CollisionObjectType.Water)
+						ICollisionObject collisionObject = targetElement.CollisionObjectsOnMe[i];
+						if (collisionObject.CollisionObjectType == CollisionObjectType.Water)
 						{
 							//tried to jump into water without a threat - don't explode
 							return true;
 						}
 
 						// a coin or a trigger is no threat, but another object on the tile may be
-						if (obj.CollisionObjectType == CollisionObjectType.Coin ||
-						    obj.CollisionObjectType == CollisionObjectType.Trigger)
+						if (collisionObject.CollisionObjectType == CollisionObjectType.Coin ||
+						    collisionObject.CollisionObjectType == CollisionObjectType.Trigger)
 						{
 							continue;
 						}
 
 						if (threat == null)
 						{
-							threat = obj as MovingEnemyBase;
+							threat = collisionObject as MovingEnemyBase;
 						}
 
-						if (powerupKilling == null)
+						if (timedKiller == null)
 						{
-							powerupKilling = obj as MapElementPlayerKillTimed;
+							timedKiller = collisionObject as MapElementPlayerKillTimed;
 						}
 
 					}
@@ -1255,7 +1255,7 @@ namespace _WildCity
 						ring.Explode();
 						return true;
 					}
-					if (powerupKilling != null && !powerupKilling.Dangerous)
+					if (timedKiller != null && !timedKiller.Dangerous)
 					{
 						return true;
 					}
