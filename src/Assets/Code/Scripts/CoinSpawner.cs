@@ -165,14 +165,14 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
         }
 
         SpawnObjects<MapElementBox>(gameplayLayout, map, boxAmount, _boxPrefab, _boxCollectSound, SpawnType.Boxes,
-            blockerFillSections, o =>
+            blockerFillSections, box =>
             {
-                o.SetBananaPrefab(_bananaPrefab);
-                o.SetCoinCollectSound(_coinCollectSound);
+                box.SetBananaPrefab(_bananaPrefab);
+                box.SetCoinCollectSound(_coinCollectSound);
             }, true);
     }
 
-    public void SpawnCoin(Vector3 transformWhere, int overwriteAmount = -1)
+    public void SpawnCoin(Vector3 position, int overwriteAmount = -1)
     {
         int countToSpawn = Random.Range(2, 5);
         if (overwriteAmount >= 0)
@@ -186,7 +186,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
         }
 
         int count = 0;
-        Point start = MapManager.GetMapPos(transformWhere);
+        Point start = MapManager.GetMapPos(position);
 
         int logicalPosition = THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(start);
         List<Unitilities.Tuples.Tuple<Point, SectionDirection>> availablePoints = new List<Unitilities.Tuples.Tuple<Point, SectionDirection>>();
@@ -247,13 +247,13 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
             {
                 spawnedDiamond = true;
                 {
-                    MapElementDiamond coin = new MapElementDiamond();
-                    coin.SetPrefab(spawner._diamondPrefab, spawner._diamondCollectSound, point.second);
-                    coin.AnimateFrom(start);
+                    MapElementDiamond diamond = new MapElementDiamond();
+                    diamond.SetPrefab(spawner._diamondPrefab, spawner._diamondCollectSound, point.second);
+                    diamond.AnimateFrom(start);
 
-                    THUtils.Singleton<MapManager>.Instance.AddElement(coin, point.first,
+                    THUtils.Singleton<MapManager>.Instance.AddElement(diamond, point.first,
                         CurveMap.Instance.GetLogicalPositionForStreetWorlPos(point.first));
-                    THUtils.Singleton<MapManager>.Instance.CollisionManualEnter(coin, point.first);
+                    THUtils.Singleton<MapManager>.Instance.CollisionManualEnter(diamond, point.first);
                 }
             }
             
@@ -282,19 +282,19 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
             Point random = ProceduralToolkit.RandomE.GetRandom(freePoints);
             Point worldPoint = randomSection.GetWorldPosition(random);
 
-            int worldPos =
+            int logicalPosition =
                 THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(worldPoint);
 
-            if (type == SpawnType.Boxes && Mathf.Abs(worldPos - lastPosition) <= 25)
+            if (type == SpawnType.Boxes && Mathf.Abs(logicalPosition - lastPosition) <= 25)
             {
                 //dont spawn boxes next to eachother
                 count++;
                 continue;
             }
 
-            lastPosition = worldPos;
+            lastPosition = logicalPosition;
 
-            Curve curve = THUtils.Singleton<MapManager>.Instance.CurveMap.GetCurveForLogicalPosition(worldPos, true);
+            Curve curve = THUtils.Singleton<MapManager>.Instance.CurveMap.GetCurveForLogicalPosition(logicalPosition, true);
             MapElement element = gameplayLayout.GetElementAt(worldPoint);
             if (element != null && element.TopMost.IsWalkable && element.CollisionObjectsOnMe.Count == 0 &&
                 element.ModifierCount == 0)
