@@ -20,7 +20,7 @@ namespace _WildCity.PowerUp
 
 		private class InstantEnemySpawnerSingle : EnemySpawnerSingle
 		{
-			private int _ennemyLifes;
+			private int _enemyLifes;
 
 			protected override bool HurtPlayer
 			{
@@ -28,9 +28,9 @@ namespace _WildCity.PowerUp
 			}
 
 
-			public InstantEnemySpawnerSingle(int ennemyLifes)
+			public InstantEnemySpawnerSingle(int enemyLifes)
 			{
-				_ennemyLifes = ennemyLifes;
+				_enemyLifes = enemyLifes;
 			}
 
 			public void DoSpawn()
@@ -46,10 +46,10 @@ namespace _WildCity.PowerUp
 			protected override List<MovingEnemyBase> Spawn()
 			{
 				var spawned = base.Spawn();
-				var powershopEnnemy = spawned[0] as PowershopEnemyBase;
-				if (powershopEnnemy != null)
+				var powershopEnemy = spawned[0] as PowershopEnemyBase;
+				if (powershopEnemy != null)
 				{
-					powershopEnnemy.Lifes = _ennemyLifes;
+					powershopEnemy.Lifes = _enemyLifes;
 				}
 				return spawned;
 			}

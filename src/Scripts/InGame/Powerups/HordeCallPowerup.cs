@@ -21,20 +21,20 @@ namespace _WildCity.PowerUp
 		protected override List<Point> GetSpawnPositions(int horizontalPlayerPosition, int streetWidth, SectionDirection direction)
 		{
 			var positions = new List<Point>();
-			var enemmies = GetValueForPowerupLevel();
-			var leftmostPos = horizontalPlayerPosition - enemmies / 2;
+			var enemyCount = GetValueForPowerupLevel();
+			var leftmostPos = horizontalPlayerPosition - enemyCount / 2;
 
 			if (direction == SectionDirection.Left)
 			{
 				leftmostPos = Mathf.Max(leftmostPos, -2);
-				leftmostPos = Mathf.Min(leftmostPos, -2 + streetWidth - enemmies);
+				leftmostPos = Mathf.Min(leftmostPos, -2 + streetWidth - enemyCount);
 			}
 			else
 			{
 				leftmostPos = Mathf.Max(leftmostPos, -3);
-				leftmostPos = Mathf.Min(leftmostPos, -3 + streetWidth - enemmies);
+				leftmostPos = Mathf.Min(leftmostPos, -3 + streetWidth - enemyCount);
 			}
-			for (int i = leftmostPos; i < leftmostPos + enemmies; i++)
+			for (int i = leftmostPos; i < leftmostPos + enemyCount; i++)
 			{
 				positions.Add(new Point(i, 0));
 			}
