@@ -12,7 +12,7 @@ public class FriendScoreSpawner : THUtils.Singleton<FriendScoreSpawner>
 
     [SerializeField] private List<int> _debugFriendPositions;
 
-    public void SpawnFriends(int levelNumber, GameplayLayout _gameplayLayout, SectionMap _sectionMap)
+    public void SpawnFriends(int levelNumber, GameplayLayout gameplayLayout, SectionMap sectionMap)
     {
         if (THUtils.Singleton<MapManager>.Instance.Parameters.LevelNumber == 0) {
             return;
@@ -47,12 +47,12 @@ public class FriendScoreSpawner : THUtils.Singleton<FriendScoreSpawner>
                 int position = (int)(friend.Value - offset) - 1;
                 bool reverse = IsLogicalPositionOnBridge(position);
                 
-                Section s = _sectionMap.GetSectionForLogicalPosition(position);
+                Section s = sectionMap.GetSectionForLogicalPosition(position);
                 Point worldPoint = s.GetWorldPosition(new Point(0, position - s.LogicalStartPosition));
                 MapElementFriendScore friendScore = new MapElementFriendScore(reverse);
                 friendScore.SetPrefab(_friendScoreDisplayPrefab, s.CurrentCurve.Direction, friend.Key.Avatar,(int)friend.Key.Score);
 
-                _gameplayLayout.AddElementDistanceFunctionsOnly(friendScore, worldPoint, position, true, true);
+                gameplayLayout.AddElementDistanceFunctionsOnly(friendScore, worldPoint, position, true, true);
             }
         }
     }

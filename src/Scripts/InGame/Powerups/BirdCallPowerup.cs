@@ -61,9 +61,9 @@ namespace _WildCity.PowerUp
 				{
 					moveNotFoundSection = section;
 
-					var _goalDistance = GetValueForPowerupLevel();
+					var goalDistance = GetValueForPowerupLevel();
 
-				if (section.LogicalStartPosition >= Mathf.Min(Player.Instance.LogicalPosition + _goalDistance, Singleton<MapManager>.Instance.LevelLength - 1))
+				if (section.LogicalStartPosition >= Mathf.Min(Player.Instance.LogicalPosition + goalDistance, Singleton<MapManager>.Instance.LevelLength - 1))
 				{
 					AddMove(section, moves);
 

@@ -62,13 +62,13 @@ namespace _WildCity.PowerUp
 			var playerPos = Player.Instance.transform.position;
 			for(int i = 0; i < _activeCoins.Count; i++)
 			{
-				var transform = _activeCoins[i].first;
-				transform.position = Vector3.Lerp(transform.position, playerPos, .1f);
-				if((transform.position - playerPos).sqrMagnitude <= 1 * 1)
+				var coinTransform = _activeCoins[i].first;
+				coinTransform.position = Vector3.Lerp(coinTransform.position, playerPos, .1f);
+				if((coinTransform.position - playerPos).sqrMagnitude <= 1 * 1)
 				{
 					Singleton<ScoreManager>.Instance.OnCoinCollected();
 					Singleton<AudioManager>.Instance.PlayEffect(_activeCoins[i].second);
-					PoolManager.Pools["Objects"].Despawn(transform);
+					PoolManager.Pools["Objects"].Despawn(coinTransform);
 					_activeCoins.RemoveAt(i--);
 				}
 			}

@@ -24,8 +24,8 @@ public class PowershopEnemyBase : MovingEnemyBase
 			{
 				SetDestroyed();
 
-				var ob = PoolManager.Pools["Particles"].Spawn(_deathParticlePrefab, transform.position, Quaternion.identity);
-				ob.Play();
+				var deathParticles = PoolManager.Pools["Particles"].Spawn(_deathParticlePrefab, transform.position, Quaternion.identity);
+				deathParticles.Play();
 
 				return true;
 			}

@@ -45,9 +45,9 @@ public class AnimalPrefabSettings : ScriptableSingleton<AnimalPrefabSettings>
 
     public Transform InstantiateAnimal(AnimalType animal)
     {
-        var rh = Instantiate(_animals[animal].Prefab);
-        rh.localScale = _animals [animal].Prefab.localScale;
-        return rh;
+        var animalTransform = Instantiate(_animals[animal].Prefab);
+        animalTransform.localScale = _animals [animal].Prefab.localScale;
+        return animalTransform;
     }
 
     public Sprite GetRewardboxSprite(AnimalType animal)
