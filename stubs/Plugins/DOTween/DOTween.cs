@@ -10,6 +10,12 @@ namespace DG.Tweening
 		private static readonly List<Tween> _tweens = new List<Tween>();
 		private static DOTweenComponent _component;
 
+		// A fresh engine plays none of the old engine's tweens.
+		static DOTween()
+		{
+			Host.EngineReset += () => _tweens.Clear();
+		}
+
 		public static Sequence Sequence()
 		{
 			return new Sequence();
