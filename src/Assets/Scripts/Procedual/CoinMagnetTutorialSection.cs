@@ -19,22 +19,22 @@ public class CoinMagnetTutorialSection : Section {
     public override void Fill(GameplayLayout gameplayLayout, GenericGraphicsLayout genericGraphicsLayout) {
         base.Fill(gameplayLayout, genericGraphicsLayout);
 
-        var coinSpawner = MiveRix.Singleton<CoinSpawner>.Instance;
+        var coinSpawner = THUtils.Singleton<CoinSpawner>.Instance;
 
-        var streetTileInformations = MiveRix.UnityUtils.GetRandomAmount(GetStreetTiles(), _amount);
+        var streetTileInformations = THUtils.UnityUtils.GetRandomAmount(GetStreetTiles(), _amount);
 
         Point pointOffset = new Point(0, -2);
         for (int i = 0; i < streetTileInformations.Count; i++) {
             Point worldPos = GetWorldPosition(streetTileInformations[i].Position + pointOffset);
-            if (worldPos == MapManager.GetMapPos(MiveRix.Singleton<Player>.Instance.transform)) {
+            if (worldPos == MapManager.GetMapPos(THUtils.Singleton<Player>.Instance.transform)) {
                 continue;
             }
 
             var coin = new MapElementCoin();
             coin.SetPrefab(coinSpawner.CoinPrefab, coinSpawner.CoinCollectSound, CurrentCurve.Direction);
 
-            MiveRix.Singleton<MapManager>.Instance.AddElement(coin, worldPos, CurveMap.Instance.GetLogicalPositionForStreetWorlPos(worldPos));
-            MiveRix.Singleton<MapManager>.Instance.CollisionManualEnter(coin, worldPos);
+            THUtils.Singleton<MapManager>.Instance.AddElement(coin, worldPos, CurveMap.Instance.GetLogicalPositionForStreetWorlPos(worldPos));
+            THUtils.Singleton<MapManager>.Instance.CollisionManualEnter(coin, worldPos);
         }
     }
 }

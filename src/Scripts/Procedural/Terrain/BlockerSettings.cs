@@ -7,7 +7,7 @@ using Random = UnityEngine.Random;
 using _WildCity.Procedual.GraphicsSections;
 using _WildCity.Map;
 using PathologicalGames;
-using MiveRix;
+using THUtils;
 
 /**
  * \addtogroup WildCity

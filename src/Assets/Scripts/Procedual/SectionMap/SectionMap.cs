@@ -19,7 +19,7 @@ namespace _WildCity.Procedual
         {
             ContinuousParameters = new ContinuousParameters(levelParameters)
             {
-                StreetWidth = MiveRix.ScriptableSingleton<BiomeGenerator>.Instance.CurrentBiomeMap.GetForPosition(0).DefaultLevelWidth,
+                StreetWidth = THUtils.ScriptableSingleton<BiomeGenerator>.Instance.CurrentBiomeMap.GetForPosition(0).DefaultLevelWidth,
                 EmptyLevel = levelParameters.EmptyLevel,
                 ManyCurves = levelParameters.ManyCurves,
                 Direction = levelParameters.StartDirection
@@ -34,7 +34,7 @@ namespace _WildCity.Procedual
 
             ContinuousParameters = new ContinuousParameters(levelParameters)
             {
-                StreetWidth = MiveRix.ScriptableSingleton<BiomeGenerator>.Instance.CurrentBiomeMap.GetForPosition(0).DefaultLevelWidth,
+                StreetWidth = THUtils.ScriptableSingleton<BiomeGenerator>.Instance.CurrentBiomeMap.GetForPosition(0).DefaultLevelWidth,
                 EmptyLevel = levelParameters.EmptyLevel,
                 ManyCurves = levelParameters.ManyCurves,
                 Direction = levelParameters.StartDirection
@@ -61,7 +61,7 @@ namespace _WildCity.Procedual
                 section.Fill(gameplayLayout, genericGraphicsLayout);
             }
 
-            MiveRix.ScriptableSingleton<StreetGraphicsManager>.Instance.PlaceGraphics(genericGraphicsLayout, this);
+            THUtils.ScriptableSingleton<StreetGraphicsManager>.Instance.PlaceGraphics(genericGraphicsLayout, this);
         }
 
         public void AddSection(Section section)

@@ -29,7 +29,7 @@ namespace _WildCity.Procedual
             _sectionsToSpawn = new Queue<Section>();
 
             var startSection = Object.Instantiate(SectionAtlas.GetCodeSectionByType<StartSection>());
-            var powerupTutorialSection = MiveRix.Singleton<TutorialManager>.Instance.GetPowerupTutorialSectionAndActivate(startSection.Length);
+            var powerupTutorialSection = THUtils.Singleton<TutorialManager>.Instance.GetPowerupTutorialSectionAndActivate(startSection.Length);
             var sectionParams = SectionMap.ContinuousParameters;
 
             if (powerupTutorialSection != null && parameters.LevelNumber > 0)
@@ -102,7 +102,7 @@ namespace _WildCity.Procedual
 
         private static void CheckSwitchBiome(SectionMap map)
         {
-            var biome = MiveRix.ScriptableSingleton<BiomeGenerator>.Instance.CurrentBiomeMap.GetForPosition(SectionMap.ContinuousParameters.LogicalPosition);
+            var biome = THUtils.ScriptableSingleton<BiomeGenerator>.Instance.CurrentBiomeMap.GetForPosition(SectionMap.ContinuousParameters.LogicalPosition);
             var lastBiome = CurveMap.Instance.GetLastCurve().Biome;
 
             if (biome != lastBiome)

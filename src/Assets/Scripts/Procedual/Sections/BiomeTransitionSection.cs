@@ -29,7 +29,7 @@ namespace _WildCity.Procedual.Sections
 	        SectionMap.ContinuousParameters.StreetWidth = _biome.DefaultLevelWidth;
 
 	        SectionMap.ContinuousParameters.StreetWidth = _biome.DefaultLevelWidth;
-	        MiveRix.Singleton<FriendScoreSpawner>.Instance.RegisterBridgePosition(LogicalStartPosition);
+	        THUtils.Singleton<FriendScoreSpawner>.Instance.RegisterBridgePosition(LogicalStartPosition);
 	    }
 
 	    public override void Fill(GameplayLayout gameplayLayout, GenericGraphicsLayout genericGraphicsLayout)

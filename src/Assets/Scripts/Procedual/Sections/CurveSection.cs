@@ -29,7 +29,7 @@ namespace _WildCity.Procedual.Sections
 
             _curve = new Curve(_curveWorldPosition, LogicalStartPosition, _direction, SectionMap.ContinuousParameters.StreetWidth, prev.CurrentCurve.Biome);
             CurrentCurve = _curve;
-            MiveRix.Singleton<MapManager>.Instance.CurveMap.AddCurve(_curve);
+            THUtils.Singleton<MapManager>.Instance.CurveMap.AddCurve(_curve);
         }
 
         protected override internal void OnCreateSection()
@@ -128,7 +128,7 @@ namespace _WildCity.Procedual.Sections
 
         protected override void OnPlayerEnter()
         {
-            if (MiveRix.Singleton<CameraController>.Instance.CurrentCurve == _curve)
+            if (THUtils.Singleton<CameraController>.Instance.CurrentCurve == _curve)
             {
                 return;
             }
@@ -142,7 +142,7 @@ namespace _WildCity.Procedual.Sections
 
         protected override void OnPlayerTryLeave()
         {
-            if (MiveRix.Singleton<CameraController>.Instance.CurrentCurve == _curve)
+            if (THUtils.Singleton<CameraController>.Instance.CurrentCurve == _curve)
             {
                 return;
             }
@@ -152,7 +152,7 @@ namespace _WildCity.Procedual.Sections
                 if (((CurrentPlayerJumpDirection == Vector2.up && _curve.IsRightDirection == false) ||
                      (CurrentPlayerJumpDirection == Vector2.right && _curve.IsRightDirection == true)) && !_wasFired)
                 {
-                    MiveRix.Singleton<CameraController>.Instance.DelayExecNextFixedUpdate(() =>
+                    THUtils.Singleton<CameraController>.Instance.DelayExecNextFixedUpdate(() =>
                     {
                         DoTurn();
                     });
@@ -163,7 +163,7 @@ namespace _WildCity.Procedual.Sections
 
         private void DoTurn()
         {
-            MiveRix.Singleton<Player>.Instance.Turn(_curve);
+            THUtils.Singleton<Player>.Instance.Turn(_curve);
         }
     }
 }
