@@ -38,7 +38,7 @@ namespace WildCity.Tests
 
 		static int Row(Point tile)
 		{
-			return MapManager.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(tile);
+			return MapManager.Instance.CurveMap.GetLogicalPositionForStreetWorldPos(tile);
 		}
 
 		// The player arrives on the tile (what its FixedUpdate does when it reaches a new tile).

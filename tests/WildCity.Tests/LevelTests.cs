@@ -88,7 +88,7 @@ namespace WildCity.Tests
 			while (open.Count > 0)
 			{
 				Point point = open.Dequeue();
-				if (Map.CurveMap.GetLogicalPositionForStreetWorlPos(point) >= Map.LevelLength - 1)
+				if (Map.CurveMap.GetLogicalPositionForStreetWorldPos(point) >= Map.LevelLength - 1)
 				{
 					return true;
 				}
@@ -257,7 +257,7 @@ namespace WildCity.Tests
 				(GameObject)SceneParts.Get(sewer, "_dangerousObject"), (GameObject)SceneParts.Get(sewer, "_safeObject"),
 				(GameObject)SceneParts.Get(blocker, "_blockObject"), (GameObject)SceneParts.Get(blocker, "_safeObject")
 			};
-			Map.GameplayLayout.BottomMoved(Map.CurveMap.GetLogicalPositionForStreetWorlPos(tile) + 5);
+			Map.GameplayLayout.BottomMoved(Map.CurveMap.GetLogicalPositionForStreetWorldPos(tile) + 5);
 			Assert.All(pooled, go => Assert.False(go.activeSelf));
 		}
 

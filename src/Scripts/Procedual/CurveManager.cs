@@ -226,7 +226,7 @@ namespace _WildCity.Procedual
             return Curves.LastOrDefault((c) => c.LogicalStartPosition <= logicalPosition && (!ignoreNonTurningCurves || c.IsChangingDirection));
         }
 
-        public int GetLogicalPositionForStreetWorlPos(Map.Point worldPos)
+        public int GetLogicalPositionForStreetWorldPos(Map.Point worldPos)
         {
             return GetCurveForWorldPosition(worldPos).GetLogicalPosition(worldPos);
         }

@@ -188,7 +188,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
         int count = 0;
         Point start = MapManager.GetMapPos(position);
 
-        int logicalPosition = THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(start);
+        int logicalPosition = THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorldPos(start);
         List<Unitilities.Tuples.Tuple<Point, SectionDirection>> availablePoints = new List<Unitilities.Tuples.Tuple<Point, SectionDirection>>();
         CoinSpawner spawner = THUtils.Singleton<CoinSpawner>.Instance;
 
@@ -239,7 +239,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
                     coin.AnimateFrom(start);
 
                     THUtils.Singleton<MapManager>.Instance.AddElement(coin, point.first,
-                        CurveMap.Instance.GetLogicalPositionForStreetWorlPos(point.first));
+                        CurveMap.Instance.GetLogicalPositionForStreetWorldPos(point.first));
                     THUtils.Singleton<MapManager>.Instance.CollisionManualEnter(coin, point.first);
                 }
             }
@@ -252,7 +252,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
                     diamond.AnimateFrom(start);
 
                     THUtils.Singleton<MapManager>.Instance.AddElement(diamond, point.first,
-                        CurveMap.Instance.GetLogicalPositionForStreetWorlPos(point.first));
+                        CurveMap.Instance.GetLogicalPositionForStreetWorldPos(point.first));
                     THUtils.Singleton<MapManager>.Instance.CollisionManualEnter(diamond, point.first);
                 }
             }
@@ -283,7 +283,7 @@ public class CoinSpawner : THUtils.Singleton<CoinSpawner>
             Point worldPoint = randomSection.GetWorldPosition(random);
 
             int logicalPosition =
-                THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(worldPoint);
+                THUtils.Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorldPos(worldPoint);
 
             if (type == SpawnType.Boxes && Mathf.Abs(logicalPosition - lastPosition) <= 25)
             {

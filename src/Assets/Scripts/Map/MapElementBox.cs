@@ -133,7 +133,7 @@ namespace _WildCity.Map
                     {
                         if (!coinMode)
                         {
-                            int logicalPosition = Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(position);
+                            int logicalPosition = Singleton<MapManager>.Instance.CurveMap.GetLogicalPositionForStreetWorldPos(position);
                             var sections = Singleton<MapManager>.Instance.SectionMap.Sections;
 
                             Section section = null;
@@ -206,7 +206,7 @@ namespace _WildCity.Map
                             MapElementCoin coin = new MapElementCoin();
                             coin.SetPrefab(inst.CoinPrefab, _coinCollectSound, _direction);
                             coin.AnimateFrom((Vector3) _worldPosition);
-                            Singleton<MapManager>.Instance.AddElement(coin, position, CurveMap.Instance.GetLogicalPositionForStreetWorlPos(position));
+                            Singleton<MapManager>.Instance.AddElement(coin, position, CurveMap.Instance.GetLogicalPositionForStreetWorldPos(position));
                             Singleton<MapManager>.Instance.CollisionManualEnter(coin, position);
                             if (amount == 0)
                             {

@@ -33,7 +33,7 @@ public class CoinMagnetTutorialSection : Section {
             var coin = new MapElementCoin();
             coin.SetPrefab(coinSpawner.CoinPrefab, coinSpawner.CoinCollectSound, CurrentCurve.Direction);
 
-            THUtils.Singleton<MapManager>.Instance.AddElement(coin, worldPos, CurveMap.Instance.GetLogicalPositionForStreetWorlPos(worldPos));
+            THUtils.Singleton<MapManager>.Instance.AddElement(coin, worldPos, CurveMap.Instance.GetLogicalPositionForStreetWorldPos(worldPos));
             THUtils.Singleton<MapManager>.Instance.CollisionManualEnter(coin, worldPos);
         }
     }

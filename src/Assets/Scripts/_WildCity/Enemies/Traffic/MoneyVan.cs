@@ -32,7 +32,7 @@ namespace _WildCity.Enemies
 			var watch = 0;
 			var startMapPos = MapManager.GetMapPos(transform);
 			var curveMap = MapManager.Instance.CurveMap;
-			var logPos = curveMap.GetLogicalPositionForStreetWorlPos(startMapPos);
+			var logPos = curveMap.GetLogicalPositionForStreetWorldPos(startMapPos);
 			var possibleCoinPositions = new List<Point>();
 			var coinSpawner = CoinSpawner.Instance;
 			AudioManager.Instance.PlayEffect(coinSpawner.CoinCollectSound);
@@ -64,7 +64,7 @@ namespace _WildCity.Enemies
 					var coin = new MapElementCoin();
 					coin.SetPrefab(coinSpawner.CoinPrefab, coinSpawner.CoinCollectSound, SectionDirection.Right);
 					coin.AnimateFrom(startMapPos);
-					MapManager.Instance.AddElement(coin, point, CurveMap.Instance.GetLogicalPositionForStreetWorlPos(point));
+					MapManager.Instance.AddElement(coin, point, CurveMap.Instance.GetLogicalPositionForStreetWorldPos(point));
 					MapManager.Instance.CollisionManualEnter(coin, point);
 					Debug.Log("Money Van, spawned Coin!");
 				}

@@ -504,7 +504,7 @@ namespace _WildCity.Enemies
 				PoolManager.Pools["Particles"].Spawn(_destructionParticlePrefab, transform.position, _destructionParticlePrefab.transform.rotation).Play();
 			
 			}
-			var logicalPosition = MapManager.Instance.CurveMap.GetLogicalPositionForStreetWorlPos(MapManager.GetMapPos(transform));
+			var logicalPosition = MapManager.Instance.CurveMap.GetLogicalPositionForStreetWorldPos(MapManager.GetMapPos(transform));
 			if(_destructionY.keys.Length < 2 || logicalPosition - 3 <= CameraNotifier.Instance.CurrentBottomLogicalPosition)
 			{
 				
