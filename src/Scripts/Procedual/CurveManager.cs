@@ -101,20 +101,20 @@ namespace _WildCity.Procedual
     public static class CurveManager
     {
         private const int MinDistanceToBiomeSwitch = 15;
-        private static ProcedualLevelParameters _levalParameters;
+        private static ProcedualLevelParameters _levelParameters;
 
         public static void Initialize(ProcedualLevelParameters parameters)
         {
-            _levalParameters = parameters;
-            ContinuousParameters parameterss = SectionMap.ContinuousParameters;
+            _levelParameters = parameters;
+            ContinuousParameters continuousParameters = SectionMap.ContinuousParameters;
 
             if (parameters.LevelHasCurves)
             {
-                parameterss.DistanceToNextCurve = GetDistanceToNextCurve();
+                continuousParameters.DistanceToNextCurve = GetDistanceToNextCurve();
             }
             else
             {
-                parameterss.DistanceToNextCurve = int.MaxValue;
+                continuousParameters.DistanceToNextCurve = int.MaxValue;
             }
         }
 
@@ -177,7 +177,7 @@ namespace _WildCity.Procedual
                 return 20;
             }
 
-            UnityEngine.Random.seed = _levalParameters.Seed + cp.LogicalPosition;
+            UnityEngine.Random.seed = _levelParameters.Seed + cp.LogicalPosition;
             int dist = THUtils.UnityUtils.RandomBetween(DifficultyManager.CurveDistance, false);
 
             if (cp.LogicalPosition + dist > DifficultyManager.LevelLength)

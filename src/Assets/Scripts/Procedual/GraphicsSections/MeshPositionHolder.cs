@@ -59,8 +59,8 @@ namespace _WildCity.Procedual.GraphicsSections
 
         private Point GetSizeOffset(int rotation, Point size)
         {
-            var absoulteRotation = (rotation + 3600) % 360;
-            switch (absoulteRotation)
+            var absoluteRotation = (rotation + 3600) % 360;
+            switch (absoluteRotation)
             {
                 case 0:
                     return Point.Zero;

@@ -205,7 +205,7 @@ namespace _WildCity
             UpdateMaterial(MasterMaterialStaticBatch, 2002);
         }
 
-        private void UpdateMaterial(Material mat, int rederQueue)
+        private void UpdateMaterial(Material mat, int renderQueue)
         {
             if (Sun == null)
             {
@@ -216,7 +216,7 @@ namespace _WildCity
             {
                 _sunDirection = Sun.transform.TransformDirection(Vector3.back);
             }
-            mat.renderQueue = rederQueue;
+            mat.renderQueue = renderQueue;
         }
 
         private static bool _needKeywordRefresh = true;
