@@ -120,11 +120,11 @@ namespace _WildCity.Map
             }
             else
             {
-                object obj;
+                object modifierValue;
 
-                if (fromPoint != null && element.ContainsModifier(MapElementModifier.BlockDirection, out obj))
+                if (fromPoint != null && element.ContainsModifier(MapElementModifier.BlockDirection, out modifierValue))
                 {
-                    Point blockDirection = (Point)obj;
+                    Point blockDirection = (Point)modifierValue;
 
                     if (blockDirection == fromPoint.Value)
                     {

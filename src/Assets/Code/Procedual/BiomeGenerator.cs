@@ -109,20 +109,20 @@ namespace _WildCity.Procedual
 
             public override string ToString()
             {
-                string r = string.Empty;
+                string description = string.Empty;
                 foreach (var biome in _biomes)
                 {
                     if (biome != null)
                     {
-                        r += biome.name + " ";
+                        description += biome.name + " ";
                     }
                     else
                     {
-                        r += "NULL ";
+                        description += "NULL ";
                     }
                 }
 
-                return r;
+                return description;
             }
         }
     }

@@ -14,7 +14,7 @@ namespace _WildCity.Procedual
 
         public override string ToString()
         {
-            string r = "Biomes: \n";
+            string description = "Biomes: \n";
 
             if (_biomes == null || _biomes.Length == 0)
             {
@@ -23,20 +23,20 @@ namespace _WildCity.Procedual
 
             foreach (var biome in _biomes)
             {
-                r += string.Format("Biome Type: {0}, from {1}  \n", biome.Holder, biome.StartPosition);
+                description += string.Format("Biome Type: {0}, from {1}  \n", biome.Holder, biome.StartPosition);
             }
 
-            return r;
+            return description;
         }
 
         public GraphicsSections.BiomeHolder GetForPosition(int logicalPosition)
         {
-            BiomeZone holderToUse =
+            BiomeZone zone =
                 _biomes.LastOrDefault(b => b.StartPosition <= logicalPosition);
 
-            if (holderToUse != null)
+            if (zone != null)
             {
-                return holderToUse.Holder;
+                return zone.Holder;
             }
 
             return _biomes[_biomes.Length - 1].Holder;
@@ -44,14 +44,14 @@ namespace _WildCity.Procedual
 
         public int GetDistanceToClosestBiomeSwitch(int logicalPosition)
         {
-            int dist = int.MaxValue;
+            int closestDistance = int.MaxValue;
             for (int i = 0; i < _biomes.Length; i++)
             {
-                int d = Mathf.Abs(_biomes[i].StartPosition - logicalPosition);
-                dist = Mathf.Min(dist, d);
+                int distance = Mathf.Abs(_biomes[i].StartPosition - logicalPosition);
+                closestDistance = Mathf.Min(closestDistance, distance);
             }
 
-            return dist;
+            return closestDistance;
         }
     }
 
