@@ -190,10 +190,10 @@ namespace _WildCity.Procedual.GraphicsSections
             {
                 var holder = new MeshPositionHolder(targetMesh, _basePosition, size, (size - Vector3.one) * 0.5f, Point.One, isMirror,
                   Direction.D0, false);
-                var holder2 = new MeshPositionHolder(targetMesh, new Point(0, 0), new Vector3(10, 1, width + 10), 
+                var cornerHolder = new MeshPositionHolder(targetMesh, new Point(0, 0), new Vector3(10, 1, width + 10), 
                     new Vector3(5.5f + length - 1, -0.001f, (-width + 10) * 0.5f - 0.5f), Point.One, isMirror,
                   Direction.D0, false);
-                return new List<MeshPositionHolder> {holder, holder2};
+                return new List<MeshPositionHolder> {holder, cornerHolder};
 
             }
             
@@ -206,7 +206,7 @@ namespace _WildCity.Procedual.GraphicsSections
                 Direction.D0, false) };
         }
 
-        private IEnumerable<MeshPositionHolder> GetRandomPositionPlacement(int length, int width, OccupationMap map, GraphicSectionType sectionType, bool curve, bool isMirrored)
+        private IEnumerable<MeshPositionHolder> GetRandomPositionPlacement(int length, int width, OccupationMap map, GraphicSectionType sectionType, bool isCurve, bool isMirrored)
         {
             var targetMesh = this.GetMesh();
             var targetMeshSize = MeshSizeHolder.Instance.GetSize(targetMesh);
@@ -215,7 +215,7 @@ namespace _WildCity.Procedual.GraphicsSections
 
         private IEnumerable<MeshPositionHolder> GetPlacementForPositions(List<Point> possiblePositions, OccupationMap map, MeshOrientation orientation, bool isMirrored)
         {
-            var farms = new List<MeshPositionHolder>();
+            var placements = new List<MeshPositionHolder>();
             Mesh targetMesh = GetMesh();
             Point targetMeshSize = MeshSizeHolder.Instance.GetSize(targetMesh);
             if (orientation == MeshOrientation.D270 || orientation == MeshOrientation.D90)
@@ -228,7 +228,7 @@ namespace _WildCity.Procedual.GraphicsSections
                 Point position;
                 if (TryFindPosition(targetMeshSize, possiblePositions, map, out position))
                 {
-                    farms.Add(new MeshPositionHolder(targetMesh, position, targetMeshSize, isMirrored, OrientationsToDirection(this._orientation), true));
+                    placements.Add(new MeshPositionHolder(targetMesh, position, targetMeshSize, isMirrored, OrientationsToDirection(this._orientation), true));
                 }
                 else
                 {
@@ -236,7 +236,7 @@ namespace _WildCity.Procedual.GraphicsSections
                     break;
                 }
             }
-            return farms;
+            return placements;
         }
 
         public void ManualSetup(Mesh mesh, GraphicsComponentType componentType)
