@@ -79,9 +79,8 @@ public class BlockerSettings: ScriptableSingleton<BlockerSettings>
 
         public BlockerPrefab GetRandom (SpawnPool _pool)
         {
-            var rh = _pool.Spawn ( RandomE.GetRandom ( _prefabs ) )
+            return _pool.Spawn ( RandomE.GetRandom ( _prefabs ) )
                 .GetComponent<BlockerPrefab>();
-            return rh;
         }
     }
 }

@@ -108,9 +108,8 @@ namespace _WildCity.Procedual
             if (biome != lastBiome)
             {
                 var codeSection = SectionAtlas.GetCodeSectionByType<BiomeTransitionSection>();
-                var biomeSection = Object.Instantiate(codeSection);
-                biomeSection.OriginalSectionAsset = codeSection;
-                var biomeTransitionSection = biomeSection;
+                var biomeTransitionSection = Object.Instantiate(codeSection);
+                biomeTransitionSection.OriginalSectionAsset = codeSection;
                 biomeTransitionSection.SetBiome(biome);
                 map.AddSection(biomeTransitionSection);
 
@@ -171,7 +170,7 @@ namespace _WildCity.Procedual
             }
 
             var sectionAsset = SectionAtlas.GetCodeSectionByType<BlockerFillSection>();
-            var blockerSection = (BlockerFillSection)Object.Instantiate(sectionAsset);
+            var blockerSection = Object.Instantiate(sectionAsset);
             blockerSection.OriginalSectionAsset = sectionAsset;
 
             if (section.CustomStreetWidth > 0)

@@ -18,8 +18,7 @@ namespace _WildCity.Procedual.Sections
 
             if (end != null)
             {
-                GraphicsSection prefab = end.GraphicsSection;
-                EnviormentGraphicsPlacer.PlaceGraphics(prefab, SectionStartPosition, CurrentCurve, true,_genericGraphicsLayout, false);
+                EnviormentGraphicsPlacer.PlaceGraphics(end.GraphicsSection, SectionStartPosition, CurrentCurve, true,_genericGraphicsLayout, false);
             }
 
             for (int i = 0; i < Length + 10; i++)
