@@ -2,7 +2,7 @@ using AdvancedInspector;
 using UnityEngine;
 using ProceduralToolkit;
 using System.Collections.Generic;
-using MiveRix;
+using THUtils;
 using _WildCity.Enemies.Spawn;
 using _WildCity.Map;
 

@@ -5,7 +5,7 @@ using _WildCity.Procedual.GraphicsSections;
 using _WildCity.Procedual.Sections.Gameplay;
 using AdvancedInspector;
 using ProceduralToolkit;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 
 namespace _WildCity.Procedual.Sections

@@ -1,7 +1,7 @@
 using System;
 using AdvancedInspector;
 using System.Collections.Generic;
-using MiveRix;
+using THUtils;
 using UnityEngine;
 using SnakeParameters = _WildCity.Enemies.Snake.SnakeParameters;
 using _WildCity.Enemies.Spawn;

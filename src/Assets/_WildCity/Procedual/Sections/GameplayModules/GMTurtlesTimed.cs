@@ -1,7 +1,7 @@
 using System;
 using AdvancedInspector;
 using UnityEngine;
-using MiveRix;
+using THUtils;
 using ProceduralToolkit;
 using System.Collections.Generic;
 using _WildCity.Map;
