@@ -85,7 +85,7 @@ namespace _WildCity.Procedual
             PlaceStreetTile(logicalPosition, curve, 26, -10.0f, length, meshToUse);
         }
 
-        public static void PlaceSideGropund(int logicalPosition, Curve curve, int length, bool rightSide, Mesh meshToUse = null)
+        public static void PlaceSideGround(int logicalPosition, Curve curve, int length, bool rightSide, Mesh meshToUse = null)
         {
             if (meshToUse == null)
             {

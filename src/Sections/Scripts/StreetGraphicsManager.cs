@@ -87,31 +87,31 @@ namespace _WildCity.Procedual
             }
         }
 
-        private Dictionary<int, LaneInformation> _laneInfoInfos;
+        private Dictionary<int, LaneInformation> _laneInfos;
         private int _logicalEndPosition;
 
         public void Initialize()
         {
-            _laneInfoInfos = new Dictionary<int, LaneInformation>();
+            _laneInfos = new Dictionary<int, LaneInformation>();
         }
 
         public void RegisterSection(int logicalStartPosition, int length, Curve curve)
         {
             for (int i = logicalStartPosition; i < logicalStartPosition + length; i++)
             {
-                _laneInfoInfos.Add(i, new LaneInformation(curve.Width, curve));
+                _laneInfos.Add(i, new LaneInformation(curve.Width, curve));
             }
         }
 
         public void RegisterBlockedTile(int logicalPosition, Point relativePosition)
         {
-            _laneInfoInfos[logicalPosition + relativePosition.Y].RegisterBlockedTile(relativePosition.X);
+            _laneInfos[logicalPosition + relativePosition.Y].RegisterBlockedTile(relativePosition.X);
         }
 
         public void PlaceGraphics(GenericGraphicsLayout layout, SectionMap map)
         {
-            int startPosition = _laneInfoInfos.Keys.ToArray()[0];
-            _logicalEndPosition = _laneInfoInfos.Keys.ToArray()[_laneInfoInfos.Count - 1] + 1;
+            int startPosition = _laneInfos.Keys.ToArray()[0];
+            _logicalEndPosition = _laneInfos.Keys.ToArray()[_laneInfos.Count - 1] + 1;
 
             PlaceStreetTiles(map, startPosition);
             PlaceCenterStripes(layout, map, startPosition);
@@ -129,8 +129,8 @@ namespace _WildCity.Procedual
             {
                 if (map.HorizontalBlocked.Contains(i) && !map.HorizontalStreetLanes.Contains(i))
                 {
-                    SpecialVisuals.PlaceSideGropund(i, _laneInfoInfos[i].Curve, 1, true);
-                    SpecialVisuals.PlaceSideGropund(i, _laneInfoInfos[i].Curve, 1, false);
+                    SpecialVisuals.PlaceSideGround(i, _laneInfos[i].Curve, 1, true);
+                    SpecialVisuals.PlaceSideGround(i, _laneInfos[i].Curve, 1, false);
                 }
             }
         }
@@ -158,7 +158,7 @@ namespace _WildCity.Procedual
                     break;
                 }
 
-                LaneInformation lane = _laneInfoInfos[i];
+                LaneInformation lane = _laneInfos[i];
 
                 if (lane.Curve.Biome.BiomeType == BiomeType.Park)
                 {
@@ -205,11 +205,11 @@ namespace _WildCity.Procedual
                 if (map.HorizontalStreetLanes.Contains(i))
                     continue;
 
-                var curve = _laneInfoInfos[i].Curve;
+                var curve = _laneInfos[i].Curve;
                 if (i - curve.LogicalStartPosition <= 5 && curve.IsChangingDirection)
                     continue;
 
-                LaneInformation lane = _laneInfoInfos[i];
+                LaneInformation lane = _laneInfos[i];
 
                 if (lane.Width < 6)
                     continue;
@@ -229,7 +229,7 @@ namespace _WildCity.Procedual
         {
             for (int i = startPosition; i < _logicalEndPosition;)
             {
-                LaneInformation lane = _laneInfoInfos[i];
+                LaneInformation lane = _laneInfos[i];
 
                 if (area == StreetArea.LeftInner || area == StreetArea.RightInner)
                 {
@@ -332,7 +332,7 @@ namespace _WildCity.Procedual
         private int GetDistanceToNextInterruption(int logicalPosition, List<int> horizontalLanes, StreetArea streetArea, out bool partlySpawnable)
         {
             partlySpawnable = true;
-            if (logicalPosition >= _logicalEndPosition || _laneInfoInfos[logicalPosition] == null)
+            if (logicalPosition >= _logicalEndPosition || _laneInfos[logicalPosition] == null)
             {
                 return 0;
             }
@@ -343,7 +343,7 @@ namespace _WildCity.Procedual
                 distanceCheck = _logicalEndPosition - logicalPosition;
             }
 
-            Curve associatedCurve = _laneInfoInfos[logicalPosition].Curve;
+            Curve associatedCurve = _laneInfos[logicalPosition].Curve;
 
             //Cut off start and ends
             if (logicalPosition - associatedCurve.LogicalStartPosition <= associatedCurve.Width - 1 && associatedCurve.IsChangingDirection)
@@ -354,7 +354,7 @@ namespace _WildCity.Procedual
 
             for (int i = 0; i < distanceCheck; i++)
             {
-                LaneInformation lane = _laneInfoInfos[i + logicalPosition];
+                LaneInformation lane = _laneInfos[i + logicalPosition];
                 if (lane == null)
                 {
                     return i - 1;

@@ -26,7 +26,7 @@ namespace _WildCity.Procedual.Sections
 			{
 				var water = new MapElementWater();
 
-				CheckAddDirectionalBocker(water, tile.Position);
+				CheckAddDirectionalBlocker(water, tile.Position);
 
 				AddGameplayElement(
 					tile.Position,
@@ -47,7 +47,7 @@ namespace _WildCity.Procedual.Sections
 			base.FillGameplayLayout();
 		}
 
-	    void CheckAddDirectionalBocker(MapElementWater element, Point position)
+	    void CheckAddDirectionalBlocker(MapElementWater element, Point position)
 	    {
 	        if (position.X == -2)
 	        {

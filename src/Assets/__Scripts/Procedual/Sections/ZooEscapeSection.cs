@@ -59,8 +59,8 @@ namespace _WildCity.Procedual.Sections
 
 			for (int x = 0; x < 2; ++x)
 			{
-				TriggerBlogger triggerBlogger = new TriggerBlogger(DestroyGate);
-				AddGameplayElement(new Point(-x, 1), triggerBlogger, true, true);
+				TriggerBlocker triggerBlocker = new TriggerBlocker(DestroyGate);
+				AddGameplayElement(new Point(-x, 1), triggerBlocker, true, true);
 			}
 		}
 
@@ -73,11 +73,11 @@ namespace _WildCity.Procedual.Sections
 
 		#region Nested classes
 
-		private class TriggerBlogger : MapElementBlocker
+		private class TriggerBlocker : MapElementBlocker
 		{
 			private readonly Action _onDestroy;
 
-			public TriggerBlogger(Action onDestroy) : base(GraphicsSections.BiomeType.Zoo, true, false, null, false)
+			public TriggerBlocker(Action onDestroy) : base(GraphicsSections.BiomeType.Zoo, true, false, null, false)
 			{
 				_onDestroy = onDestroy;
 			}

@@ -42,9 +42,9 @@ namespace _WildCity.Procedual {
             }
 
 
-            var probabilites = validHolders.Select(o => o.Probability*o.ProbabilityMultiplicator).ToList();
+            var probabilities = validHolders.Select(o => o.Probability*o.ProbabilityMultiplicator).ToList();
 
-            var chosenSection = validHolders.GetRandom(probabilites);
+            var chosenSection = validHolders.GetRandom(probabilities);
 
             chosenSection.ProbabilityMultiplicator *= 0.5f;
 

@@ -13,7 +13,7 @@ namespace _WildCity.Procedual.Sections.Gameplay
     public class GMBlockers : GameplayModule<Parameters>
     {
         private RangeInt? _overrideAmount;
-        private BlockerPrefab _custtomBlockerPrefab;
+        private BlockerPrefab _customBlockerPrefab;
 
         public override int Priority { get { return 1; } }
 
@@ -24,7 +24,7 @@ namespace _WildCity.Procedual.Sections.Gameplay
 
         public void SetCustomBlockerPrefab(BlockerPrefab _blockerPrefab)
         {
-            _custtomBlockerPrefab = _blockerPrefab;
+            _customBlockerPrefab = _blockerPrefab;
         }
 
         public override void Generate(ISectionPlacement sectionPlacement)
@@ -40,7 +40,7 @@ namespace _WildCity.Procedual.Sections.Gameplay
                 if (sectionPlacement.IsFree(point))
                 {
                     MapElementBlocker blocker = new MapElementBlocker(sectionPlacement.CurrentCurve.Biome.BiomeType,
-                        sectionPlacement.IsLocalXPositionSidewalk(point.X), true, _custtomBlockerPrefab, false);
+                        sectionPlacement.IsLocalXPositionSidewalk(point.X), true, _customBlockerPrefab, false);
                     sectionPlacement.AddGameplayElement(point, blocker);
                 }
             }
