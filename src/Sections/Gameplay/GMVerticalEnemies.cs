@@ -99,11 +99,11 @@ namespace _WildCity.Procedual.GameplayModules
 
 				if ( lastSpawner == i )
 				{
-					float val = DGetValue( spawnTime.min, spawnTime.max );
+					float fixedSpawnTime = DGetValue( spawnTime.min, spawnTime.max );
 
-					spawnTime = new RangeFloat( val, val );
+					spawnTime = new RangeFloat( fixedSpawnTime, fixedSpawnTime );
 
-					lastSpawnTimer = val;
+					lastSpawnTimer = fixedSpawnTime;
 					initialSpawnTime = 0;
 
 					lastSpawnSpeed = speedMultiplier;

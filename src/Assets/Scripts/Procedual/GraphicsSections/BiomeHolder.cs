@@ -177,8 +177,8 @@ namespace _WildCity.Procedual.GraphicsSections
 
 		private static GraphicsSection GetSectionShorterThan( GraphicsSectionBucket sectionBucket, int maxLength )
 		{
-			bool b;
-			return GetSectionShorterThan( sectionBucket, maxLength, out b );
+			bool foundFittingSection;
+			return GetSectionShorterThan( sectionBucket, maxLength, out foundFittingSection );
 		}
 
 		private static GraphicsSection GetSectionShorterThan( GraphicsSectionBucket sectionBucket, int maxLength, out bool foundFittingSection )

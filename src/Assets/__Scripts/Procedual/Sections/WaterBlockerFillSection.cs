@@ -108,8 +108,8 @@ namespace _WildCity.Procedual.Sections
                     allPossiblePoints.Add(tile);
                 }
 
-                var amount2 = UnityUtils.GetRandomAmount(allPossiblePoints, amount);
-                return amount2.Where(p =>
+                var randomPoints = UnityUtils.GetRandomAmount(allPossiblePoints, amount);
+                return randomPoints.Where(p =>
                                       {
                                           if (p.X == 2)
                                           {

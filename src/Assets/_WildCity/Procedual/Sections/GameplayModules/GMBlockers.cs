@@ -22,9 +22,9 @@ namespace _WildCity.Procedual.Sections.Gameplay
             _overrideAmount = amount;
         }
 
-        public void SetCustomBlockerPrefab(BlockerPrefab _blockerPrefab)
+        public void SetCustomBlockerPrefab(BlockerPrefab blockerPrefab)
         {
-            _customBlockerPrefab = _blockerPrefab;
+            _customBlockerPrefab = blockerPrefab;
         }
 
         public override void Generate(ISectionPlacement sectionPlacement)

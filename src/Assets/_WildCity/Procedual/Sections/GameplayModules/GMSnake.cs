@@ -69,10 +69,10 @@ namespace _WildCity.Procedual.Sections.Gameplay
 
 					float speedMult = DGetValue( _easy.SpeedMultiplier, _hard.SpeedMultiplier );
 
-					var param = new SnakeParameters( length, speedMult, DGetValue( _easy.PauseDuration, _hard.PauseDuration ), DGetRandom( _easy.SnakeLength, _hard.SnakeLength ),
+					var snakeParameters = new SnakeParameters( length, speedMult, DGetValue( _easy.PauseDuration, _hard.PauseDuration ), DGetRandom( _easy.SnakeLength, _hard.SnakeLength ),
 													 side == SpawnFrom.Right );
 
-					var snakeSpawner = new PatrolingEnemySpawner<SnakeParameters>( param );
+					var snakeSpawner = new PatrolingEnemySpawner<SnakeParameters>( snakeParameters );
 
 					snakeSpawner.Group = _snakeSpawnGroup;
 

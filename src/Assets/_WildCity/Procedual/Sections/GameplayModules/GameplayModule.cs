@@ -141,12 +141,12 @@ namespace _WildCity.Procedual.Sections.Gameplay
 
 		protected RangeFloat DGetRangeForDifficulty( RangeFloat min, RangeFloat max )
 		{
-			float val = DifficultyManager.GetLerp( _difficultyCurve );
+			float difficultyLerp = DifficultyManager.GetLerp( _difficultyCurve );
 
-			float a = Mathf.Lerp( min.min, max.min, val );
-			float b = Mathf.Lerp( min.max, max.max, val );
+			float rangeMin = Mathf.Lerp( min.min, max.min, difficultyLerp );
+			float rangeMax = Mathf.Lerp( min.max, max.max, difficultyLerp );
 
-			return new RangeFloat(a,b );
+			return new RangeFloat(rangeMin,rangeMax );
 		}
 
 		protected int DGetRandom( RangeInt min, RangeInt max )
