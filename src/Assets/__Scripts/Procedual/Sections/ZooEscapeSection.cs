@@ -25,10 +25,10 @@ namespace _WildCity.Procedual.Sections
 
 		protected override void CreateSpecialVisuals()
 		{
-		    var okBiome = CurrentCurve.Biome.LevelendSection;
-		    if (okBiome != null)
+		    var levelEndSection = CurrentCurve.Biome.LevelendSection;
+		    if (levelEndSection != null)
 		    {
-		        var graphicsSection = okBiome.GraphicsSection;
+		        var graphicsSection = levelEndSection.GraphicsSection;
 		        EnviormentGraphicsPlacer.PlaceGraphics(graphicsSection, SectionStartPosition, CurrentCurve, true, _genericGraphicsLayout);
 		    }
 
@@ -59,12 +59,12 @@ namespace _WildCity.Procedual.Sections
 
 			for (int x = 0; x < 2; ++x)
 			{
-				TriggerBlocker triggerBlocker = new TriggerBlocker(DestroyGate);
+				TriggerBlocker triggerBlocker = new TriggerBlocker(OpenGate);
 				AddGameplayElement(new Point(-x, 1), triggerBlocker, true, true);
 			}
 		}
 
-		private void DestroyGate()
+		private void OpenGate()
 		{
             if (ZooGateMesh.Instance)
                 ZooGateMesh.Instance.OpenGate();
@@ -75,18 +75,18 @@ namespace _WildCity.Procedual.Sections
 
 		private class TriggerBlocker : MapElementBlocker
 		{
-			private readonly Action _onDestroy;
+			private readonly Action _onEntered;
 
-			public TriggerBlocker(Action onDestroy) : base(GraphicsSections.BiomeType.Zoo, true, false, null, false)
+			public TriggerBlocker(Action onEntered) : base(GraphicsSections.BiomeType.Zoo, true, false, null, false)
 			{
-				_onDestroy = onDestroy;
+				_onEntered = onEntered;
 			}
 
 			public override bool CollisionObjectEntered(ICollisionObject other)
 			{
-				if (_onDestroy != null)
+				if (_onEntered != null)
 				{
-					_onDestroy();
+					_onEntered();
 				}
 				return base.CollisionObjectEntered(other);
 			}

@@ -228,13 +228,13 @@ namespace _WildCity.Procedual {
                     _freePlayerPath.Add(new Point(lastPoint.X, y));
 
                     if (!StraightPlayerPath) {
-                        var curveSpawnPropability = Random.Range(0, 100);
-                        if (curveSpawnPropability < DifficultyManager.PlayerPathCurvinessPercent) {
-                            var checkPointsInLine =
+                        var curveSpawnRoll = Random.Range(0, 100);
+                        if (curveSpawnRoll < DifficultyManager.PlayerPathCurvinessPercent) {
+                            var possibleDeltas =
                                 lastPoint.X == -sidewalkWidth ? new int[] {1}
                                 : lastPoint.X == sidewalkWidth - 1 ? new[] {-1}
                                 : new[] {1, -1};
-                            var newDelta = ProceduralToolkit.RandomE.GetRandom(checkPointsInLine);
+                            var newDelta = ProceduralToolkit.RandomE.GetRandom(possibleDeltas);
 
                             _freePlayerPath.Add(new Point(lastPoint.X + newDelta, y));
                             lastPoint.X += newDelta;
@@ -304,12 +304,12 @@ namespace _WildCity.Procedual {
             if (_streetTilesCached == null) {
                 var width = StreetWidth;
                 _streetTilesCached = new List<StreetTileInformation>(Length * width);
-                for (var x = 0; x < Length; x++) {
+                for (var y = 0; y < Length; y++) {
                     for (var localX = -width / 2; localX < width / 2; localX++) {
-                        var tileInformation = new StreetTileInformation(IsLocalXPositionSidewalk(localX), new Point(localX, x));
+                        var tileInformation = new StreetTileInformation(IsLocalXPositionSidewalk(localX), new Point(localX, y));
                         if (!IsLocalXPositionSidewalk(localX)) {
                             var centerStripCriteria = localX < 2 && localX > -2;
-                            tileInformation.HasCenterStrip = (x + LogicalStartPosition) % 2 == 0 && centerStripCriteria;
+                            tileInformation.HasCenterStrip = (y + LogicalStartPosition) % 2 == 0 && centerStripCriteria;
                         }
 
                         _streetTilesCached.Add(tileInformation);
@@ -540,10 +540,10 @@ namespace _WildCity.Procedual {
         protected virtual void CreateSpecialVisuals() { }
 
         protected virtual void FillGameplayLayout() {
-            var freePathList = GetStreetTiles();
+            var streetTiles = GetStreetTiles();
 
-            foreach (var point in freePathList) {
-                AddGameplayElement(point.Position, new MapElementWalkable());
+            foreach (var tile in streetTiles) {
+                AddGameplayElement(tile.Position, new MapElementWalkable());
             }
         }
 

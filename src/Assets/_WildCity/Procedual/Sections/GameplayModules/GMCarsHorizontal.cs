@@ -57,12 +57,12 @@ namespace _WildCity.Procedual.Sections.Gameplay
             int amount = DGetRandom(_easy.Amount, _hard.Amount);
 
             List<int> usedLines = new List<int>();
-            List<int> canUsePoints = new List<int>();
+            List<int> possibleLines = new List<int>();
             for (int i = 0; i < sectionPlacement.Length; i++)
             {
-                canUsePoints.Add(i);
+                possibleLines.Add(i);
             }
-            usedLines = canUsePoints.GetRandomAmount(amount);
+            usedLines = possibleLines.GetRandomAmount(amount);
             usedLines.Sort();
             int neighbourRight = 0;
             int neighbourLeft = 0;
