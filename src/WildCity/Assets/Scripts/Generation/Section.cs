@@ -249,8 +249,7 @@ namespace _WildCity.Procedual {
 
         public MapElement GetElementAtPoint(Point point) {
             var worldPos = GetWorldPosition(point);
-            var element = _gameplayLayout.GetElementAt(worldPos);
-            return element;
+            return _gameplayLayout.GetElementAt(worldPos);
         }
 
         public virtual void InitializeSection(Section prev) {

@@ -48,11 +48,9 @@ namespace _WildCity.Procedual.Sections.Gameplay
 
         protected virtual List<Point> GetBlockerPoints(ISectionPlacement sectionPlacement, int amount, out List<Point> allPossiblePoints)
         {
-            var collisionPath = sectionPlacement.GetFreePlayerPath();
-            _streetLayout.ClearFreePath(collisionPath);
+            _streetLayout.ClearFreePath(sectionPlacement.GetFreePlayerPath());
             allPossiblePoints = _streetLayout.AllTiles;
-			List<Point> points = _streetLayout.AllTiles.GetRandomAmount(amount);
-            return points;
+			return _streetLayout.AllTiles.GetRandomAmount(amount);
         }
 
     }
